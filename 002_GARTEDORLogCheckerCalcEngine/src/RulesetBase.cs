@@ -346,8 +346,8 @@ namespace GARTEDOR.LogChecker.CalcEngine
 			Summary.RecentDutyLength = dutyLength;
 
 			// The transition hook is called only when the ruleset actually changes, never on the
-			// first event, when the recent ruleset is still Undefined.
-			if ((Summary.RecentDutyRuleset != RuleSetTypeEnum.Undefined) && (Summary.RecentDutyRuleset != ruleset))
+			// first event, when the recent ruleset is still Null.
+			if ((Summary.RecentDutyRuleset != RuleSetTypeEnum.Null) && (Summary.RecentDutyRuleset != ruleset))
 			{
 				ProcessRulesetTransition(Summary.RecentDutyRuleset, ruleset);
 			}
