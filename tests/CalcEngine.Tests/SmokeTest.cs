@@ -1,7 +1,7 @@
 using GARTEDOR.LogChecker.CalcEngine;
 using Xunit;
 
-namespace QUADETOR.Tests
+namespace CalcEngine.Tests
 {
     public class SmokeTest
     {
