@@ -486,9 +486,8 @@ namespace GARTEDOR.LogChecker.CalcEngine.Federal
             if (Is8HourDrivingRuleEnabled)
             {
                 bool isHaulingExplosives = false;
-                // The lookup uses the full LogStartTimestamp, while PrepareStartOfLog stores
-                // entries under the date; it only matches when the log start is at midnight.
-                DateTime dateKey = Summary.LogStartTimestamp;
+                // Keyed by date, as PrepareStartOfLog stores it, so any log start time matches.
+                DateTime dateKey = Summary.LogStartTimestamp.Date;
                 if (DutyInfoByDate.ContainsKey(dateKey))
                 {
                     DutyInfo info = DutyInfoByDate[dateKey];
@@ -935,9 +934,8 @@ namespace GARTEDOR.LogChecker.CalcEngine.Federal
         /// <return>The current date info.
         private DutyInfo GetCurrentDutyInfo()
         {
-            // Keyed by the full LogStartTimestamp, not its date; a start other than midnight gets
-            // its own entry.
-            DateTime myDaysStart = Summary.LogStartTimestamp;
+            // Keyed by date, as PrepareStartOfLog stores it, so any log start time matches.
+            DateTime myDaysStart = Summary.LogStartTimestamp.Date;
             if (!DutyInfoByDate.ContainsKey(myDaysStart))
             {
                 DutyInfoByDate.Add(myDaysStart, new DutyInfo());
