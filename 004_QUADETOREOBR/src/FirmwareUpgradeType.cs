@@ -10,5 +10,9 @@ namespace QUADETOR.EOBR
         /// </summary>
         BOOTLOADER,
         APP,
+        /// <summary>
+        /// Download only: the device applies the image itself and comes back on the bus.
+        /// </summary>
+        DownloadOnly,
     }
 }

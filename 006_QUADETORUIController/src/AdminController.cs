@@ -56,7 +56,7 @@ namespace QUADETOR.UI.Controller
     {
       try
       {
-        CommunicationsMode mode = CommunicationsMode.All;
+        CommunicationsMode mode = CommunicationsMode.USB;
         string[] deviceList = EobrReader.Current.Technician_PerformFullDeviceDiscovery(mode, "All Devices");
         return deviceList;
       }
@@ -137,7 +137,7 @@ namespace QUADETOR.UI.Controller
 
     public SystemMode GetEobrSystemMode()
     {
-      SystemMode mode = SystemMode.Idle;
+      SystemMode mode = SystemMode.Unknown;
 
       if (EobrReader.Current != null)
       {
@@ -253,7 +253,7 @@ namespace QUADETOR.UI.Controller
         {
           //Get Firmware, USB Driver, Status Record and API Version
           int result = EobrReader.Current.Technician_GetEOBRRevisions(out firmwareVersion, out usbVersion, out statusRecordVersion, out dllVersion, out bootloaderVersion);
-          if (result == (int)EobrReturnCodes.ApiMethodOk)
+          if (result == (int)EobrReturnCode.S_SUCCESS)
             returnResult = true;
         }
         catch (Exception) { }
@@ -412,7 +412,7 @@ namespace QUADETOR.UI.Controller
       if (EobrReader.Current != null)
       {
         int retVal = EobrReader.Current.Technician_EnableLogging(filename);
-        if (retVal != (int)EobrReturnCodes.ApiMethodOk)
+        if (retVal != (int)EobrReturnCode.S_SUCCESS)
         {
           throw new ApplicationException(string.Format("API method failed with return code '{0:x}'", retVal));
         }
@@ -427,7 +427,7 @@ namespace QUADETOR.UI.Controller
       if (EobrReader.Current != null)
       {
         int retVal = EobrReader.Current.Technician_DisableLogging();
-        if (retVal != (int)EobrReturnCodes.ApiMethodOk)
+        if (retVal != (int)EobrReturnCode.S_SUCCESS)
         {
           throw new ApplicationException(string.Format("API method failed with return code '{0:x}'", retVal));
         }
@@ -443,16 +443,16 @@ namespace QUADETOR.UI.Controller
       {
         string pin = string.Format("EOBR{0}", GetEobrSerialNumber());
         int retVal = EobrReader.Current.Technician_ClearAllRecordData(pin, DataRecordType.ErrorLog);
-        if (retVal == (int)EobrReturnCodes.ApiMethodOk)
+        if (retVal == (int)EobrReturnCode.S_SUCCESS)
         {
           retVal = EobrReader.Current.Technician_ClearAllRecordData(pin, DataRecordType.HistoricSummaryLog2);
         }
-        if (retVal == (int)EobrReturnCodes.ApiMethodOk)
+        if (retVal == (int)EobrReturnCode.S_SUCCESS)
         {
           retVal = EobrReader.Current.Technician_ClearAllRecordData(pin, DataRecordType.FuelAndDistanceSummaryRecord);
         }
 
-        if (retVal != (int)EobrReturnCodes.ApiMethodOk)
+        if (retVal != (int)EobrReturnCode.S_SUCCESS)
         {
           throw new ApplicationException(string.Format("API method '{1}' failed with return code '{0:x}'", retVal, "Technician_ClearAllRecordData"));
         }
@@ -468,7 +468,7 @@ namespace QUADETOR.UI.Controller
       {
         DateTime timestamp = DateTime.UtcNow;
         int retVal = EobrReader.Current.Technician_SetClockUniversalTime(timestamp);
-        if (retVal != (int)EobrReturnCodes.ApiMethodOk)
+        if (retVal != (int)EobrReturnCode.S_SUCCESS)
         {
           throw new ApplicationException(string.Format("API method '{1}' failed with return code '{0:x}'", retVal, "Technician_SetClockUniversalTime"));
         }

@@ -1,7 +1,5 @@
 using System;
 
-using QUADETOR.Services.AuthenticationLibraryCF;
-using QUADETOR.UI.Controller.Client;
 using QUADETOR.UI.Controller.DataAccess;
 using QUADETOR.UI.Controller.Share;
 using QUADETOR.UI.Controller.EOBR;

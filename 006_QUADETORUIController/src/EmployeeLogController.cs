@@ -36,11 +36,11 @@ namespace QUADETOR.UI.Controller
             }
             else
             {
-               RuleSetTypeEnum[] availRulesets = CurrentUser.AvailableRulesets;
+               RuleSetTypeEnum[] availRulesets = CurrentUser.AvailableRulesets.ToArray();
                foreach (RuleSetTypeEnum ruleset in availRulesets)
                {
-                  if (ruleset == RuleSetTypeEnum.US60CanadaSouth ||
-                      ruleset == RuleSetTypeEnum.US60CanadaNorth)
+                  if (ruleset == RuleSetTypeEnum.Canadian_Cycle1 ||
+                      ruleset == RuleSetTypeEnum.Canadian_Cycle2)
                   {
                      retVal = true;
                      break;
@@ -158,7 +158,7 @@ namespace QUADETOR.UI.Controller
          // UnplannedPersonal is treated as an unrecognized ruleset elsewhere in this class, so a
          // request to switch to it is ignored. The user, the log and the events are all left
          // unchanged.
-         if (newRuleset == RuleSetTypeEnum.UnplannedPersonal)
+         if (newRuleset == RuleSetTypeEnum.Null)
          {
             return;
          }
@@ -214,7 +214,7 @@ namespace QUADETOR.UI.Controller
                // Check to see if the log's ruleset is unrecognized.  If so, set it to the 'default'
                // ruleset for the user that's logged in.
                //
-               if (downloadedLog.Ruleset == RuleSetTypeEnum.UnplannedPersonal)
+               if (downloadedLog.Ruleset == RuleSetTypeEnum.Null)
                {
                   downloadedLog.Ruleset = CurrentUser.RulesetTypeEnum;
                }
@@ -224,7 +224,7 @@ namespace QUADETOR.UI.Controller
                //
                foreach (LogEvent le in downloadedLog.LogEventList.LogEvents)
                {
-                  if (le.RulesetType == RuleSetTypeEnum.UnplannedPersonal)
+                  if (le.RulesetType == RuleSetTypeEnum.Null)
                   {
                      le.RulesetType = downloadedLog.Ruleset;
                   }
@@ -756,12 +756,12 @@ namespace QUADETOR.UI.Controller
             DateTime today = now.Date;
             DateTime then = DateTime.MinValue;
             DateTime fromLocationLogTime = DateTime.MinValue;
-            DutyStatusEnum fromLocationDutyStatus = DutyStatusEnum.Undefined;
+            DutyStatusEnum fromLocationDutyStatus = DutyStatusEnum.Null;
             Location fromLocation = null;
-            RuleSetTypeEnum ruleset = RuleSetTypeEnum.UnplannedPersonal;
+            RuleSetTypeEnum ruleset = RuleSetTypeEnum.Null;
             logEntryController.GetCurrentEventValues(out then, out fromLocationLogTime, out fromLocationDutyStatus, out fromLocation, out ruleset);
-            if ((ruleset == RuleSetTypeEnum.US60CanadaNorth) ||
-                (ruleset == RuleSetTypeEnum.US60CanadaSouth))
+            if ((ruleset == RuleSetTypeEnum.Canadian_Cycle2) ||
+                (ruleset == RuleSetTypeEnum.Canadian_Cycle1))
             {
                today = today.AddDays(-14);
             }

@@ -46,10 +46,10 @@ namespace QUADETOR.UI.Controller
 				user.IsShortHaulException = empRule.IsShortHaulException;
 				user.DrivingStartDistanceMiles = empRule.DrivingStartDistanceMiles;
 				user.DrivingStopTimeMinutes = empRule.DrivingStopTimeMinutes;
-				user.DrivingNotificationTypeEnum = DrivingNotificationTypeEnum.INTELLIGENT;
+				user.DrivingNotificationTypeEnum = DrivingNotificationTypeEnum.TwoHour;
 				// A ruleset the user already has is kept; the rule's ruleset only fills in NONE.
 				// It is still added to the available rulesets below.
-				if (user.RulesetTypeEnum == RuleSetTypeEnum.NONE)
+				if (user.RulesetTypeEnum == RuleSetTypeEnum.Null)
 				{
 					user.RulesetTypeEnum = empRule.RulesetTypeEnum;
 				}
@@ -74,14 +74,14 @@ namespace QUADETOR.UI.Controller
 			}
 			else
             {
-                user.DriverType = DriverTypeEnum.OTHER;
-                user.HomeTerminalTimeZone = TimeZoneEnum.CST;
+                user.DriverType = DriverTypeEnum.PropertyCarrying;
+                user.HomeTerminalTimeZone = TimeZoneEnum.CentralStandardTime;
                 user.Is34HourResetAllowed = true;
                 user.IsShortHaulException = true;
                 user.DrivingStartDistanceMiles = new decimal(5, 0, 0, false, 1);
                 user.DrivingStopTimeMinutes = 10;
-                user.DrivingNotificationTypeEnum = DrivingNotificationTypeEnum.INTELLIGENT;
-                user.RulesetTypeEnum = RuleSetTypeEnum.USFEDERAL_MOTOR_CARRIER_60_7;
+                user.DrivingNotificationTypeEnum = DrivingNotificationTypeEnum.TwoHour;
+                user.RulesetTypeEnum = RuleSetTypeEnum.US60Hour;
                 user.AvailableRulesets = null;
                 user.AddRuleset(user.RulesetTypeEnum);
                 user.IsHaulingExplosivesAllowed = false;
@@ -163,7 +163,7 @@ namespace QUADETOR.UI.Controller
             LogEvent latest = f.FetchMostRecentLogEventForUser();
             if (latest != null)
             {
-                if (latest.RulesetType != RuleSetTypeEnum.NONE)
+                if (latest.RulesetType != RuleSetTypeEnum.Null)
                 {
                     user.RulesetTypeEnum = latest.RulesetType;
                 }
@@ -178,7 +178,7 @@ namespace QUADETOR.UI.Controller
                 }
                 else
                 {
-                    user.InternationalUSRuleset = RuleSetTypeEnum.INTERNATIONAL_US_FEDERAL;
+                    user.InternationalUSRuleset = RuleSetTypeEnum.US60Hour;
                 }
 
                 latest = f.FetchMostRecentCanadianLogEventForUser();
@@ -188,7 +188,7 @@ namespace QUADETOR.UI.Controller
                 }
                 else
                 {
-                    user.InternationalCDRuleset = RuleSetTypeEnum.INTERNATIONAL_CD_NORTH_60_7;
+                    user.InternationalCDRuleset = RuleSetTypeEnum.Canadian_Cycle1;
                 }
             }
         }

@@ -268,7 +268,7 @@ namespace QUADETOR.UI.Controller
                     // Uploading and saving the driver's log happen only on interval records, so
                     // event records such as hard brakes wait for the next interval record to be
                     // sent.
-                    if (storedRecordType == EngineRecordTypeEnum.IntervalRecord)
+                    if (storedRecordType == EngineRecordTypeEnum.Standard)
                     {
                         // Submit the stored records
                         SubmitEngineRecordsToDMO();
@@ -454,7 +454,7 @@ namespace QUADETOR.UI.Controller
                 return false;
             }
 
-            if (returnCode == EobrReturnCode.Success)
+            if (returnCode == EobrReturnCode.S_SUCCESS)
             {
                 // Only records telemetry readings.
                 if (currentStatusRecord.IsEngineTelemetryAvailable)
@@ -477,7 +477,7 @@ namespace QUADETOR.UI.Controller
                         }
 
                         // If enough data was fetched to evaluate a trasition event, check it out.
-                        if (shouldRecord == false && DetermineRecordType(currentStatusRecord) != EngineRecordTypeEnum.None)
+                        if (shouldRecord == false && DetermineRecordType(currentStatusRecord) != EngineRecordTypeEnum.Null)
                         {
                             shouldRecord = true;
                         }
@@ -516,9 +516,9 @@ namespace QUADETOR.UI.Controller
             EngineRecordTypeEnum recordType = DetermineRecordType(eobrStatusRecord);
             // Readings with no event are stored as interval records; only those trigger the upload
             // in ProcessNewStatusRecord.
-            if (recordType == EngineRecordTypeEnum.None)
+            if (recordType == EngineRecordTypeEnum.Null)
             {
-                recordType = EngineRecordTypeEnum.IntervalRecord;
+                recordType = EngineRecordTypeEnum.Standard;
             }
 
             // If we are dealing with a hard break event
@@ -528,7 +528,7 @@ namespace QUADETOR.UI.Controller
             //    will then save the current log
             // 3. Keep track of the last time in which we've recorded something, so we'll know
             //    when we have another 10 seconds worth of data to record into the DMO
-            if (recordType == EngineRecordTypeEnum.HardBrakeStart)
+            if (recordType == EngineRecordTypeEnum.HardBrakeEvent)
             {
                 DateTime logTime = eobrStatusRecord.TimeStampUtc;
                 // For example, a brake at 12:00:30 requests the reading at 12:00:20 as the lead-in
@@ -543,7 +543,7 @@ namespace QUADETOR.UI.Controller
                 int eobrReturnCode = eobrReader.Technician_GetHistoricalData(history, start10Secsb4, false);  // use historical data
                 if (eobrReturnCode == 0)
                 {
-                    SaveEngineRecord(eobrSerialNbr, eobrTractorNbr, designatedDriver, history, EngineRecordTypeEnum.HardBrakeStop);
+                    SaveEngineRecord(eobrSerialNbr, eobrTractorNbr, designatedDriver, history, EngineRecordTypeEnum.HardBrakeSurrounding);
                 }
 
                 // Opens the post-brake window; DetermineRecordType reports HardBrakeStop for the
@@ -551,7 +551,7 @@ namespace QUADETOR.UI.Controller
                 DateTime end10SecAfter = eobrStatusRecord.TimeStampUtc.AddSeconds(HARD_BRAKE_SURROUNDING_SECONDS);
                 HardBrakeRecordingTimestamp = end10SecAfter;
             }
-            else if (recordType == EngineRecordTypeEnum.HardBrakeStop)
+            else if (recordType == EngineRecordTypeEnum.HardBrakeSurrounding)
             {
                 // The stored window end, not the current reading, is the time requested, so the
                 // saved record sits about 10 seconds after the brake.
@@ -637,7 +637,7 @@ namespace QUADETOR.UI.Controller
         private DateTime CalculateNextRecordingTime(StatusRecord eobrStatusRecord, EobrReturnCode returnCode)
         {
             DateTime calculatedTime;
-            if (returnCode == EobrReturnCode.Success)
+            if (returnCode == EobrReturnCode.S_SUCCESS)
             {
                 // The next recording timestamp should be set to the current boundary
                 // value plus the next desired boundary value.
@@ -661,7 +661,7 @@ namespace QUADETOR.UI.Controller
         /// </summary>
         private EngineRecordTypeEnum DetermineRecordType(StatusRecord currentStatusRecord)
         {
-            EngineRecordTypeEnum type = EngineRecordTypeEnum.None;
+            EngineRecordTypeEnum type = EngineRecordTypeEnum.Null;
 
             EobrConfiguration configuration = CurrentEobrConfiguration;
             StatusRecord prevStatusRecord = PreviousEobrStatusRecord;
@@ -672,7 +672,7 @@ namespace QUADETOR.UI.Controller
                 if (prevStatusRecord.IsEngineRunning != currentStatusRecord.IsEngineRunning)
                 {
                     // Engine on and off changes are reported as QueueRecord.
-                    return EngineRecordTypeEnum.QueueRecord;
+                    return EngineRecordTypeEnum.EngineRunningChange;
                 }
 
                 // When the engine is first turned on after telemetry has been received, we don't have 
@@ -681,7 +681,7 @@ namespace QUADETOR.UI.Controller
                 if (prevStatusRecord.IsEngineTelemetryAvailable &&
                     (prevStatusRecord.IsVehicleMoving != currentStatusRecord.IsVehicleMoving))
                 {
-                    return EngineRecordTypeEnum.MovementRecord;
+                    return EngineRecordTypeEnum.VehicleMovementChange;
                 }
 
                 // Compares raw speed drop between consecutive readings against the threshold; for
@@ -692,7 +692,7 @@ namespace QUADETOR.UI.Controller
                     (prevStatusRecord.SpeedometerReading - currentStatusRecord.SpeedometerReading > configuration.HardBrakeThreshold);
                 if (speedChangeTriggersHardBrakeEvent)
                 {
-                    return EngineRecordTypeEnum.HardBrakeStart;
+                    return EngineRecordTypeEnum.HardBrakeEvent;
                 }
 
                 // Evalaute speed and tach from being below threshold to being above threshold, or vice versa.
@@ -705,7 +705,7 @@ namespace QUADETOR.UI.Controller
                     {
                         // Crossing either the speed or the tachometer threshold in either
                         // direction reports the same VehicleSpeedAnomaly type.
-                        return EngineRecordTypeEnum.VehicleSpeedAnomaly;
+                        return EngineRecordTypeEnum.ThresholdExceeded;
                     }
 
                     bool isPreviousTachAboveThreshold = (prevStatusRecord.Tachometer > configuration.TachometerThreshold);
@@ -713,7 +713,7 @@ namespace QUADETOR.UI.Controller
 
                     if (isPreviousTachAboveThreshold != isCurrentTachAboveThreshold)
                     {
-                        return EngineRecordTypeEnum.VehicleSpeedAnomaly;
+                        return EngineRecordTypeEnum.ThresholdExceeded;
                     }
                 }
 
@@ -726,7 +726,7 @@ namespace QUADETOR.UI.Controller
                     // rather than now.
                     if (HardBrakeRecordingTimestamp.CompareTo(currentStatusRecord.TimeStampUtc) < 0)
                     {
-                        return EngineRecordTypeEnum.HardBrakeStop;
+                        return EngineRecordTypeEnum.HardBrakeSurrounding;
                     }
                 }
             }
@@ -779,7 +779,7 @@ namespace QUADETOR.UI.Controller
                     // Check if a hard brake occurred
                     if (prevEobrReport.SpeedometerReading - tenSecEobrReport.SpeedometerReading > hardBrakeThreshold)
                     {
-                        SaveEngineRecord(eobrSerialNbr, eobrTractorNbr, designatedDriver, tenSecEobrReport, EngineRecordTypeEnum.HardBrakeStart);
+                        SaveEngineRecord(eobrSerialNbr, eobrTractorNbr, designatedDriver, tenSecEobrReport, EngineRecordTypeEnum.HardBrakeEvent);
 
                         // Record the EobrRequest from HARD_BRAKE_SURROUNDING seconds before the hard brake occured
                         DateTime hardBrakeTime = tenSecEobrReport.TimeStampUtc;
@@ -789,7 +789,7 @@ namespace QUADETOR.UI.Controller
                         prevTenSecReturnCode = QUADETOR.UI.Controller.EOBR.EobrReader.Current.Technician_GetHistoricalData(prevEobrRequest10SecsBehind, start10SecsBehind, false);
                         if (prevTenSecReturnCode == 0)
                         {
-                            SaveEngineRecord(eobrSerialNbr, eobrTractorNbr, designatedDriver, prevEobrRequest10SecsBehind, EngineRecordTypeEnum.HardBrakeStop);
+                            SaveEngineRecord(eobrSerialNbr, eobrTractorNbr, designatedDriver, prevEobrRequest10SecsBehind, EngineRecordTypeEnum.HardBrakeSurrounding);
                         }
 
                         // Record the EobrRequest from HARD_BRAKE_SURROUNDING seconds after the hard brake occured
@@ -801,7 +801,7 @@ namespace QUADETOR.UI.Controller
                             
                             if (prevTenSecReturnCode == 0)
                             {
-                                SaveEngineRecord(eobrSerialNbr, eobrTractorNbr, designatedDriver, eobrRequest10SecsAfter, EngineRecordTypeEnum.HardBrakeStop);
+                                SaveEngineRecord(eobrSerialNbr, eobrTractorNbr, designatedDriver, eobrRequest10SecsAfter, EngineRecordTypeEnum.HardBrakeSurrounding);
                             } 
                         }
                         else

@@ -6,7 +6,6 @@ using QUADETOR.UI.Controller.DataAccess;
 using QUADETOR.Services.AuthenticationLibrary;
 using QUADETOR.UI.Controller.EOBR;
 using QUADETOR.UI.Controller.Utility;
-using GARTEDOR.LogChecker.BusinessRules;
 using System.Threading;
 using QUADETOR.UI.Controller.Configuration;
 using QUADETOR.EOBR;
@@ -87,18 +86,18 @@ namespace QUADETOR.UI.Controller
                 // check the alternate bus..
                 switch (currentBus)
                 {
-                    case ActiveBusType.Bus_4_wire_J1708:
+                    case ActiveBusType.J1708:
                         is4WireJ1708Bus = isCurrBusConfigValid;
-                        errorCode = eobrReader.Technician_SetBusType((int)ActiveBusType.Bus_6_wire_J1939);
+                        errorCode = eobrReader.Technician_SetBusType((int)ActiveBusType.J1939);
                         break;
-                    case ActiveBusType.Bus_6_wire_J1939:
+                    case ActiveBusType.J1939:
                         is6WireJ1939Bus = isCurrBusConfigValid;
-                        errorCode = eobrReader.Technician_SetBusType((int)ActiveBusType.Bus_4_wire_J1708);
+                        errorCode = eobrReader.Technician_SetBusType((int)ActiveBusType.J1708);
                         break;
                 }
 
                 // The switch to the alternate bus has to succeed, or that bus cannot be tested.
-                if (errorCode != (int)EobrReader.TechnicianConfigErrorCode.None)
+                if (errorCode != EobrReader.ERR_SUCCESS)
                 {
                     return false;
                 }
@@ -113,10 +112,10 @@ namespace QUADETOR.UI.Controller
 
                 switch (currentBus)
                 {
-                    case ActiveBusType.Bus_4_wire_J1708:
+                    case ActiveBusType.J1708:
                         is4WireJ1708Bus = isCurrBusConfigValid;
                         break;
-                    case ActiveBusType.Bus_6_wire_J1939:
+                    case ActiveBusType.J1939:
                         is6WireJ1939Bus = isCurrBusConfigValid;
                         break;
                 }
@@ -137,17 +136,17 @@ namespace QUADETOR.UI.Controller
                 // now reset to the valid bus
                 switch (currentBus)
                 {
-                    case ActiveBusType.Bus_4_wire_J1708:
+                    case ActiveBusType.J1708:
                         if (!is4WireJ1708Bus)
                         {
-                            errorCode = eobrReader.Technician_SetBusType((int)ActiveBusType.Bus_4_wire_J1708);
+                            errorCode = eobrReader.Technician_SetBusType((int)ActiveBusType.J1708);
                             Thread.Sleep(BUS_CONFIG_WAIT_MILLISECONDS);
                         }
                         break;
-                    case ActiveBusType.Bus_6_wire_J1939:
+                    case ActiveBusType.J1939:
                         if (!is6WireJ1939Bus)
                         {
-                            errorCode = eobrReader.Technician_SetBusType((int)ActiveBusType.Bus_6_wire_J1939);
+                            errorCode = eobrReader.Technician_SetBusType((int)ActiveBusType.J1939);
                             Thread.Sleep(BUS_CONFIG_WAIT_MILLISECONDS);
                         }
                         break;
@@ -155,7 +154,7 @@ namespace QUADETOR.UI.Controller
 
                 // If the device was already on the valid bus, errorCode still holds the earlier
                 // successful result.
-                if (errorCode != (int)EobrReader.TechnicianConfigErrorCode.None)
+                if (errorCode != EobrReader.ERR_SUCCESS)
                 {
                     return false;
                 }
@@ -191,7 +190,7 @@ namespace QUADETOR.UI.Controller
                     }
 
                     int errorCode = eobrReader.Technician_SetBusType((int)busType);
-                    if (errorCode != (int)EobrReader.TechnicianConfigErrorCode.None)
+                    if (errorCode != EobrReader.ERR_SUCCESS)
                     {
                         return false;
                     }
@@ -222,7 +221,7 @@ namespace QUADETOR.UI.Controller
 
                 QUADETOR.EOBR.StatusRecord record = new QUADETOR.EOBR.StatusRecord();
                 int result = eobrReader.Technician_GetCurrentData(record, false, false);
-                if (result == EobrReader.SUCCESS)
+                if (result == EobrReader.ERR_SUCCESS)
                 {
                     double offset = 0;
                     double multiplier = 0;
@@ -264,7 +263,7 @@ namespace QUADETOR.UI.Controller
                 EobrReader reader = EobrReader.Current;
                 QUADETOR.EOBR.StatusRecord record = new QUADETOR.EOBR.StatusRecord();
                 int result = reader.Technician_GetCurrentData(record, false, false);
-                if (result == EobrReader.SUCCESS && record.IsEngineTelemetryAvailable)
+                if (result == EobrReader.ERR_SUCCESS && record.IsEngineTelemetryAvailable)
                 {
 
                     // The values placed in these out parameters are never used.
@@ -410,7 +409,7 @@ namespace QUADETOR.UI.Controller
                 EobrReader reader = EobrReader.Current;
                 QUADETOR.EOBR.StatusRecord record = new QUADETOR.EOBR.StatusRecord();
                 int result = reader.Technician_GetCurrentData(record, false, false);
-                if (result == EobrReader.SUCCESS && record.IsEngineTelemetryAvailable)
+                if (result == EobrReader.ERR_SUCCESS && record.IsEngineTelemetryAvailable)
                 {
                     decimal lastDashBoardOdometer = -1.0m;
                     decimal lastEobrOdometer = -1.0m;
@@ -602,7 +601,7 @@ namespace QUADETOR.UI.Controller
 
             QUADETOR.EOBR.StatusRecord record = new QUADETOR.EOBR.StatusRecord();
             int statusResult = reader.Technician_GetCurrentData(record, false, false);
-            if (statusResult == EobrReader.SUCCESS)
+            if (statusResult == EobrReader.ERR_SUCCESS)
             {
                 decimal lastDashOdom = -1.0m;
                 decimal lastEobrOdom = -1.0m;
@@ -726,7 +725,7 @@ namespace QUADETOR.UI.Controller
                 // verify that the eobr selection is connected.
                 try
                 {
-                    if (EobrReader.Current.CurrentConnectionState == EobrReader.ConnectionState.Connected)
+                    if (EobrReader.Current.CurrentConnectionState == EobrReader.ConnectionState.ONLINE)
                     {
                         selectedEobrIsOnline = true;
                     }
@@ -755,7 +754,7 @@ namespace QUADETOR.UI.Controller
             {
                 // set unique identifier
                 errorCode = eobrReader.SetUniqueIdentifier(eobrId);
-                if (errorCode != EobrReader.SUCCESS)
+                if (errorCode != EobrReader.ERR_SUCCESS)
                 {
                     return false;
                 }
@@ -766,7 +765,7 @@ namespace QUADETOR.UI.Controller
             {
                 // set Eobr sleep mode setting
                 errorCode = eobrReader.Technician_SetEngineOffCommsTimeoutDuration(Globals.CompanyConfigSettings.EobrSleepModeMinutes);
-                if (errorCode != EobrReader.SUCCESS)
+                if (errorCode != EobrReader.ERR_SUCCESS)
                 {
                     return false;
                 }
@@ -776,7 +775,7 @@ namespace QUADETOR.UI.Controller
             {
                 // set Eobr Data Collection Rate Seconds setting
                 errorCode = eobrReader.Technician_SetDataCollectionRate(Globals.CompanyConfigSettings.EobrDataCollectionRateSeconds);
-                if (errorCode != EobrReader.SUCCESS)
+                if (errorCode != EobrReader.ERR_SUCCESS)
                 {
                     return false;
                 }
@@ -787,7 +786,7 @@ namespace QUADETOR.UI.Controller
             {
                 // set Passkey
                 errorCode = eobrReader.Technician_SetCompanyPassKey(Globals.CompanyConfigSettings.EobrDiscoveryPasskey);
-                if (errorCode != EobrReader.SUCCESS)
+                if (errorCode != EobrReader.ERR_SUCCESS)
                 {
                     return false;
                 }
@@ -803,7 +802,7 @@ namespace QUADETOR.UI.Controller
                 {
                     QUADETOR.EOBR.StatusRecord record = new QUADETOR.EOBR.StatusRecord();
                     errorCode = eobrReader.Technician_GetCurrentData(record, true, false);
-                    if (errorCode != EobrReader.SUCCESS)
+                    if (errorCode != EobrReader.ERR_SUCCESS)
                     {
                         return false;
                     }
@@ -858,11 +857,11 @@ namespace QUADETOR.UI.Controller
                 // For any other bus type, DatabusType keeps its default.
                 switch (bustype)
                 {
-                    case ActiveBusType.Bus_4_wire_J1708:
-                        config.DatabusType = DatabusTypeEnum.Bus_4_wire_J1708;
+                    case ActiveBusType.J1708:
+                        config.DatabusType = DatabusTypeEnum.J1708;
                         break;
-                    case ActiveBusType.Bus_6_wire_J1939:
-                        config.DatabusType = DatabusTypeEnum.Bus_6_wire_J1939;
+                    case ActiveBusType.J1939:
+                        config.DatabusType = DatabusTypeEnum.J1939;
                         break;
                 }
 
@@ -881,7 +880,7 @@ namespace QUADETOR.UI.Controller
             bool success = false;
             EobrReader reader = EobrReader.Current;
             int result = reader.Technician_SetOdometerCalibration(offset, multiplier);
-            success = (result == EobrReader.SUCCESS);
+            success = (result == EobrReader.ERR_SUCCESS);
 
             // This overwrites the device result, so the method always returns true even if setting
             // the calibration failed.

@@ -67,14 +67,14 @@ namespace QUADETOR.UI.Controller
             // Marks the clock unsynchronized before recording, so VerifyLoginTimeConsistency keeps
             // checking until a later sync sets it back.
             IsMobileClockSychronized = false;
-            FailureReport report = CreateFailure(FailureCategory.TIMESYNC, startTimestampUtc, message);
+            FailureReport report = CreateFailure(FailureCategory.ClockSynchronization, startTimestampUtc, message);
             StartFailureOnCurrentLog(null, report);
         }
 
         public bool StopPendingClockSyncFailure(DateTime endTimestampUtc)
         {
             IsMobileClockSychronized = true;
-            return StopFailureOnCurrentLog(null, FailureCategory.TIMESYNC, endTimestampUtc);
+            return StopFailureOnCurrentLog(null, FailureCategory.ClockSynchronization, endTimestampUtc);
         }
 
         /// <summary>
@@ -174,7 +174,7 @@ namespace QUADETOR.UI.Controller
 
         public void ReportEobrFailure(EmployeeLog empLog, DateTime startTimestampUtc, string message)
         {
-            FailureReport report = CreateFailure(FailureCategory.EOBR, startTimestampUtc, message);
+            FailureReport report = CreateFailure(FailureCategory.EobrDevice, startTimestampUtc, message);
             StartFailureOnCurrentLog(empLog, report);
         }
 
@@ -185,7 +185,7 @@ namespace QUADETOR.UI.Controller
             // false is returned.
             if (EobrReader.Current.CurrentConnectionState != EobrReader.ConnectionState.DEVICEFAILURE)
             {
-                foundFailure = StopFailureOnCurrentLog(empLog, FailureCategory.EOBR, endTimestampUtc);
+                foundFailure = StopFailureOnCurrentLog(empLog, FailureCategory.EobrDevice, endTimestampUtc);
             }
             return foundFailure;
         }
@@ -397,11 +397,11 @@ namespace QUADETOR.UI.Controller
                 bool anyFailuresToReport = false;
                 switch (report.Category)
                 {
-                    case FailureCategory.TIMESYNC:
+                    case FailureCategory.ClockSynchronization:
                         anyFailuresToReport = AnyFailuresToReport(empLog.TimeSyncFailureList);
                         break;
 
-                    case FailureCategory.EOBR:
+                    case FailureCategory.EobrDevice:
                         anyFailuresToReport = AnyFailuresToReport(empLog.EobrFailureList);
                         break;
                 }
@@ -444,11 +444,11 @@ namespace QUADETOR.UI.Controller
                 bool pendingFailure = false;
                 switch (category)
                 {
-                    case FailureCategory.TIMESYNC:
+                    case FailureCategory.ClockSynchronization:
                         pendingFailure = AnyFailuresToReport(empLog.TimeSyncFailureList);
                         break;
 
-                    case FailureCategory.EOBR:
+                    case FailureCategory.EobrDevice:
                         pendingFailure = AnyFailuresToReport(empLog.EobrFailureList);
                         break;
                 }
@@ -465,7 +465,7 @@ namespace QUADETOR.UI.Controller
                 // A clock-sync stop also removes log events after the corrected time, since events
                 // recorded under the bad clock may lie in the future; the log is saved if either
                 // step changed it.
-                if (category == FailureCategory.TIMESYNC)
+                if (category == FailureCategory.ClockSynchronization)
                 {
                     if (EmployeeLogUtilities.RemoveAllEventsAfter(empLog, endTime))
                     {

@@ -1,9 +1,7 @@
 using System;
 using QUADETOR.UI.Controller.Share;
-using LogChecker.Core;
 using System.ServiceModel;
 using System.IO;
-using LC = LogChecker.Core.Shared;
 using QUADETOR.Services.AuthenticationLibrary;
 using QUADETOR.UI.Controller.Utility;
 using QUADETOR.UI.Controller.Configuration;
@@ -176,7 +174,7 @@ namespace QUADETOR.UI.Controller
                 EobrReader eobrReader = EobrReader.Current;
                 // When no reader is connected, nothing is cleared and false is returned without
                 // logging anything.
-                if (eobrReader != null && eobrReader.CurrentConnectionState == EobrReader.EobrConnectionState.Connected)
+                if (eobrReader != null && eobrReader.CurrentConnectionState == EobrReader.ConnectionState.ONLINE)
                 {
                     string clientName = string.Format("EOBR{0}", eobrReader.EobrSerialNumber);
                     // Clear Error Logs

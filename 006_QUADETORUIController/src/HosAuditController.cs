@@ -270,7 +270,7 @@ namespace QUADETOR.UI.Controller
             used = TimeSpan.Zero;
             avail = TimeSpan.Zero;
             allowedHours = 0;
-            // No call in this method sets this value, so it is always returned as false.
+            // Stays false when there is no engine or summary.
             shortHaulExceptionAvailable = false;
             regulatorySection = null;
 
@@ -278,6 +278,10 @@ namespace QUADETOR.UI.Controller
             if (engine != null)
             {
                 engine.DailyDutySummary(this.CalcEngineSummary, out used, out avail, out allowedHours, out regulatorySection);
+                if (this.CalcEngineSummary != null)
+                {
+                    shortHaulExceptionAvailable = this.CalcEngineSummary.IsShortHaulExceptionAvailable;
+                }
             }
         }
 
@@ -362,7 +366,7 @@ namespace QUADETOR.UI.Controller
         public void MarkBeginningOfDrivingPeriod(System.DateTime drivingStartTime)
         {
             // Selectable Driving Violation Alerts is turned OFF, so no need to schedule any messages.
-            if (this.CurrentDesignatedDriver.DrivingNotificationTypeEnum == DrivingNotificationTypeEnum.None)
+            if (this.CurrentDesignatedDriver.DrivingNotificationTypeEnum == DrivingNotificationTypeEnum.NoAlert)
             {
                 return;
             }
@@ -381,7 +385,7 @@ namespace QUADETOR.UI.Controller
 
                 switch (this.CurrentDesignatedDriver.DrivingNotificationTypeEnum)
                 {
-                    case DrivingNotificationTypeEnum.LessThanHalfHour:
+                    case DrivingNotificationTypeEnum.OneHour:
                         // The first pending step is the largest warning that still fits. With 45
                         // minutes left, OneHour is chosen and fires at the next check because 45
                         // minutes is not over one hour. With no time left, ZeroHour is chosen.
@@ -400,7 +404,7 @@ namespace QUADETOR.UI.Controller
                         
                         break;
 
-                    case DrivingNotificationTypeEnum.LessThanAnHour:
+                    case DrivingNotificationTypeEnum.TwoHour:
                         // This setting adds a two-hour warning. With 90 minutes left, TwoHour is
                         // chosen first.
                         if (remaining.CompareTo(ONE_HOUR) > 0)
@@ -433,7 +437,7 @@ namespace QUADETOR.UI.Controller
         private void MarkBeginningOfRestBreakPeriod(System.DateTime drivingStartTime)
         {
             // Selectable Driving Violation Alerts is turned OFF, so no need to schedule any messages.
-            if (this.CurrentDesignatedDriver.DrivingNotificationTypeEnum == DrivingNotificationTypeEnum.None)
+            if (this.CurrentDesignatedDriver.DrivingNotificationTypeEnum == DrivingNotificationTypeEnum.NoAlert)
             {
                 return;
             }
@@ -463,7 +467,7 @@ namespace QUADETOR.UI.Controller
 
                 switch (this.CurrentDesignatedDriver.DrivingNotificationTypeEnum)
                 {
-                    case DrivingNotificationTypeEnum.LessThanHalfHour:
+                    case DrivingNotificationTypeEnum.OneHour:
                         if (remaining.CompareTo(HALF_HOUR) > 0)
                         {
                             this.NextRestBreakAlertMessageType = AlertMessageTypeEnum.OneHour;
@@ -479,7 +483,7 @@ namespace QUADETOR.UI.Controller
 
                         break;
 
-                    case DrivingNotificationTypeEnum.LessThanAnHour:
+                    case DrivingNotificationTypeEnum.TwoHour:
                         if (remaining.CompareTo(ONE_HOUR) > 0)
                         {
                             this.NextRestBreakAlertMessageType = AlertMessageTypeEnum.TwoHour;
@@ -564,7 +568,7 @@ namespace QUADETOR.UI.Controller
             bool result = false;
 
             // Selectable Driving Violation Alerts is turned OFF
-            if (this.CurrentDesignatedDriver.DrivingNotificationTypeEnum == DrivingNotificationTypeEnum.None)
+            if (this.CurrentDesignatedDriver.DrivingNotificationTypeEnum == DrivingNotificationTypeEnum.NoAlert)
             {
                 return false;
             }
@@ -659,7 +663,7 @@ namespace QUADETOR.UI.Controller
             bool result = false;
 
             // Selectable Driving Violation Alerts is turned OFF
-            if (this.CurrentDesignatedDriver.DrivingNotificationTypeEnum == DrivingNotificationTypeEnum.None)
+            if (this.CurrentDesignatedDriver.DrivingNotificationTypeEnum == DrivingNotificationTypeEnum.NoAlert)
             {
                 return false;
             }
@@ -847,7 +851,7 @@ namespace QUADETOR.UI.Controller
             bool isTeamDriver = false;
             // Team-driver status is only looked up for the Canadian rulesets, because only those
             // engine factories take it. It comes from today's log only.
-            if (usr.RulesetTypeEnum == QUADETOR.Shared.ProxyData.RuleSetTypeEnum.TravelCanada70Hour || usr.RulesetTypeEnum == QUADETOR.Shared.ProxyData.RuleSetTypeEnum.TravelCanada120Hour)
+            if (usr.RulesetTypeEnum == QUADETOR.Shared.ProxyData.RuleSetTypeEnum.Canadian_Cycle1 || usr.RulesetTypeEnum == QUADETOR.Shared.ProxyData.RuleSetTypeEnum.Canadian_Cycle2)
             {
                 DateTime today = ClockUtilities.CurrentHomeTerminalTime(usr);
                 EmployeeLogController employeeLogController = new EmployeeLogController();
@@ -869,8 +873,8 @@ namespace QUADETOR.UI.Controller
 
             switch (usr.RulesetTypeEnum)
             {
-                case QUADETOR.Shared.ProxyData.RuleSetTypeEnum.US60HourRuleSet:
-                    if (usr.DriverType == DriverTypeEnum.Passenger)
+                case QUADETOR.Shared.ProxyData.RuleSetTypeEnum.US60Hour:
+                    if (usr.DriverType == DriverTypeEnum.PassengerCarrying)
                     {
                         engineForcreate = RulesetFactory.ForUS60Passenger();
                     }
@@ -880,8 +884,8 @@ namespace QUADETOR.UI.Controller
                     }
                     break;
 
-                case QUADETOR.Shared.ProxyData.RuleSetTypeEnum.US70HourRuleSet:
-                    if (usr.DriverType == DriverTypeEnum.Passenger)
+                case QUADETOR.Shared.ProxyData.RuleSetTypeEnum.US70Hour:
+                    if (usr.DriverType == DriverTypeEnum.PassengerCarrying)
                     {
                         engineForcreate = RulesetFactory.ForUS70Passenger();
                     }
@@ -891,19 +895,19 @@ namespace QUADETOR.UI.Controller
                     }
                     break;
 
-                case QUADETOR.Shared.ProxyData.RuleSetTypeEnum.TravelCanada70Hour:
+                case QUADETOR.Shared.ProxyData.RuleSetTypeEnum.Canadian_Cycle1:
                     engineForcreate = RulesetFactory.ForCanadianCycle1(isTeamDriver);
                     break;
 
-                case QUADETOR.Shared.ProxyData.RuleSetTypeEnum.TravelCanada120Hour:
+                case QUADETOR.Shared.ProxyData.RuleSetTypeEnum.Canadian_Cycle2:
                     engineForcreate = RulesetFactory.ForCanadianCycle2(isTeamDriver);
                     break;
 
-                case QUADETOR.Shared.ProxyData.RuleSetTypeEnum.Florida7DayRuleSet:
+                case QUADETOR.Shared.ProxyData.RuleSetTypeEnum.Florida_7Day:
                     // For Florida, any driver type other than Property gets the passenger engine.
                     // For the US rulesets it is the other way around: only Passenger gets the
                     // passenger engine.
-                    if (usr.DriverType == DriverTypeEnum.Property)
+                    if (usr.DriverType == DriverTypeEnum.PropertyCarrying)
                     {
                         engineForcreate = RulesetFactory.ForFlorida7DayProperty();
                     }
@@ -913,8 +917,8 @@ namespace QUADETOR.UI.Controller
                     }
                     break;
 
-                case QUADETOR.Shared.ProxyData.RuleSetTypeEnum.Florida8DayRuleSet:
-                    if (usr.DriverType == DriverTypeEnum.Property)
+                case QUADETOR.Shared.ProxyData.RuleSetTypeEnum.Florida_8Day:
+                    if (usr.DriverType == DriverTypeEnum.PropertyCarrying)
                     {
                         engineForcreate = RulesetFactory.ForFlorida8DayProperty();
                     }
@@ -924,7 +928,7 @@ namespace QUADETOR.UI.Controller
                     }
                     break;
 
-                case QUADETOR.Shared.ProxyData.RuleSetTypeEnum.TexasSelfDailyIntrastate:
+                case QUADETOR.Shared.ProxyData.RuleSetTypeEnum.Texas:
                     engineForcreate = RulesetFactory.ForTexas();
                     break;
 
@@ -1006,11 +1010,15 @@ namespace QUADETOR.UI.Controller
                             controller.SaveLocalEmployeeLog(usr, empLog);
                             
                             // The in-memory current logs are updated too, so screens using them
-                            // agree with the saved log without reloading it.
+                            // agree with the saved log without reloading it. The current user's log
+                            // is only changed when this user is the current user.
                             LogEntryController lec = new LogEntryController();
-                            lec.CurrentEmployeeLog.WeeklyResetStartTimestamp = empLog.WeeklyResetStartTimestamp;
-                            lec.CurrentEmployeeLog.IsWeeklyResetUsed = empLog.IsWeeklyResetUsed;
-                            lec.CurrentEmployeeLog.IsWeeklyResetUsedOverridden = empLog.IsWeeklyResetUsedOverridden;
+                            if (lec.IsTheCurrentActiveUser(usr) == true)
+                            {
+                                lec.CurrentEmployeeLog.WeeklyResetStartTimestamp = empLog.WeeklyResetStartTimestamp;
+                                lec.CurrentEmployeeLog.IsWeeklyResetUsed = empLog.IsWeeklyResetUsed;
+                                lec.CurrentEmployeeLog.IsWeeklyResetUsedOverridden = empLog.IsWeeklyResetUsedOverridden;
+                            }
                             // The driver's own log is only updated when this user is the current
                             // driver.
                             if (lec.IsTheDriver(usr) == true)
@@ -1031,16 +1039,16 @@ namespace QUADETOR.UI.Controller
         {
             HoursOfServiceSummary summary = null;
             bool isLastLogEvent = false; 
-            CanadaDeferralTypeEnum deferralType = CanadaDeferralTypeEnum.Undefined;
+            CanadaDeferralTypeEnum deferralType = CanadaDeferralTypeEnum.None;
             // Any deferral type other than Deferred or Reinstated is passed to the engine as
             // Undefined.
-            if (empLog.CanadaDeferralType == QUADETOR.Shared.ProxyData.CanadaDeferralTypeEnum.Deferred)
+            if (empLog.CanadaDeferralType == QUADETOR.Shared.ProxyData.CanadaDeferralTypeEnum.DayOne)
             {
-                deferralType = CanadaDeferralTypeEnum.Deferred;
+                deferralType = CanadaDeferralTypeEnum.DayOne;
             }
-            if (empLog.CanadaDeferralType == QUADETOR.Shared.ProxyData.CanadaDeferralTypeEnum.Reinstated)
+            if (empLog.CanadaDeferralType == QUADETOR.Shared.ProxyData.CanadaDeferralTypeEnum.DayTwo)
             {
-                deferralType = CanadaDeferralTypeEnum.Reinstated;
+                deferralType = CanadaDeferralTypeEnum.DayTwo;
             }
 
             // The log must be prepared before its events are added. An open log is marked by
@@ -1097,21 +1105,21 @@ namespace QUADETOR.UI.Controller
         private DutyStatusEnum Convert(QUADETOR.Shared.ProxyData.DutyStatusEnum dutyStatusToConvert)
         {
             // Any status not listed is treated as OffDuty.
-            DutyStatusEnum statusToReturn = DutyStatusEnum.OffDuty;
+            DutyStatusEnum statusToReturn = DutyStatusEnum.OFF;
             
             switch (dutyStatusToConvert)
             {
                 case QUADETOR.Shared.ProxyData.DutyStatusEnum.OffDuty:
-                    statusToReturn = DutyStatusEnum.OffDuty;
+                    statusToReturn = DutyStatusEnum.OFF;
                     break;
                 case QUADETOR.Shared.ProxyData.DutyStatusEnum.Sleeper:
-                    statusToReturn = DutyStatusEnum.SleeperBerth;
+                    statusToReturn = DutyStatusEnum.SLP;
                     break;
                 case QUADETOR.Shared.ProxyData.DutyStatusEnum.OnDuty:
-                    statusToReturn = DutyStatusEnum.OnDuty;
+                    statusToReturn = DutyStatusEnum.ON;
                     break;
                 case QUADETOR.Shared.ProxyData.DutyStatusEnum.Driving:
-                    statusToReturn = DutyStatusEnum.Driving;
+                    statusToReturn = DutyStatusEnum.DRV;
                     break;
             }
 
@@ -1122,24 +1130,24 @@ namespace QUADETOR.UI.Controller
         {
             // Only the US and Canadian rulesets are mapped here. Florida, Texas and any other
             // ruleset fall back to US60Hrs.
-            RuleSetTypeEnum rulesetToReturn = RuleSetTypeEnum.US60Hrs;
+            RuleSetTypeEnum rulesetToReturn = RuleSetTypeEnum.US60Hour;
 
             switch (rulesetToConvert)
             {
-                case QUADETOR.Shared.ProxyData.RuleSetTypeEnum.US60HourRuleSet:
-                    rulesetToReturn = RuleSetTypeEnum.US60Hrs;
+                case QUADETOR.Shared.ProxyData.RuleSetTypeEnum.US60Hour:
+                    rulesetToReturn = RuleSetTypeEnum.US60Hour;
                     break;
 
-                case QUADETOR.Shared.ProxyData.RuleSetTypeEnum.US70HourRuleSet:
-                    rulesetToReturn = RuleSetTypeEnum.US70Hrs;
+                case QUADETOR.Shared.ProxyData.RuleSetTypeEnum.US70Hour:
+                    rulesetToReturn = RuleSetTypeEnum.US70Hour;
                     break;
 
-                case QUADETOR.Shared.ProxyData.RuleSetTypeEnum.TravelCanada70Hour:
-                    rulesetToReturn = RuleSetTypeEnum.Canada70Hrs;
+                case QUADETOR.Shared.ProxyData.RuleSetTypeEnum.Canadian_Cycle1:
+                    rulesetToReturn = RuleSetTypeEnum.Canadian_Cycle1;
                     break;
 
-                case QUADETOR.Shared.ProxyData.RuleSetTypeEnum.TravelCanada120Hour:
-                    rulesetToReturn = RuleSetTypeEnum.Canada120Hrs;
+                case QUADETOR.Shared.ProxyData.RuleSetTypeEnum.Canadian_Cycle2:
+                    rulesetToReturn = RuleSetTypeEnum.Canadian_Cycle2;
                     break;
             }
 

@@ -432,7 +432,7 @@ namespace QUADETOR.UI.Controller
 
             // Times next to a driving event are never editable. This applies when either the last
             // event or the one before it is driving.
-            if (lastLogEvent.DutyStatusEnum == DutyStatusEnum.D || (earlierLogEvent != null && earlierLogEvent.DutyStatusEnum == DutyStatusEnum.D))
+            if (lastLogEvent.DutyStatusEnum == DutyStatusEnum.Driving || (earlierLogEvent != null && earlierLogEvent.DutyStatusEnum == DutyStatusEnum.Driving))
             {
                 errMsg = string.Format("The time can not be changed because 'Driving' time will be effected.");
             }
@@ -601,7 +601,7 @@ namespace QUADETOR.UI.Controller
             LogEvent lastLogEventOnEmpLog = EmployeeLogUtilities.GetLastEventInLog(empLog);
 
             DateTime drivingStopTime = DateTime.MinValue;
-            if (lastLogEventOnEmpLog.DutyStatusEnum == DutyStatusEnum.D)
+            if (lastLogEventOnEmpLog.DutyStatusEnum == DutyStatusEnum.Driving)
             {
                 VehicleMotionDetector vmd = this.VehicleMotionDetector;
 
@@ -639,9 +639,9 @@ namespace QUADETOR.UI.Controller
                 // Leaving driving for OFF or SB first writes an ON event at the detected stop
                 // time, so the log shows the stop when it happened. For ON or D targets, the stop
                 // time becomes the new event's own time instead.
-                if (dutyStatus != DutyStatusEnum.ON && dutyStatus != DutyStatusEnum.D)
+                if (dutyStatus != DutyStatusEnum.OnDuty && dutyStatus != DutyStatusEnum.Driving)
                 {
-                    this.PerformStatusChange(this.CurrentUser, ref empLog, drivingStopTime, DutyStatusEnum.ON, newLocation, false);
+                    this.PerformStatusChange(this.CurrentUser, ref empLog, drivingStopTime, DutyStatusEnum.OnDuty, newLocation, false);
                 }
                 else
                 {
@@ -657,7 +657,7 @@ namespace QUADETOR.UI.Controller
 
             // Any non-driving status resets motion detection, so the next movement begins a new
             // driving period.
-            if (dutyStatus != DutyStatusEnum.D)
+            if (dutyStatus != DutyStatusEnum.Driving)
             {
                 // We are not in driving, so reset VehicleMotionDetect object to accept new driving
                 // periods and force prompt cation when necessary.
@@ -686,7 +686,7 @@ namespace QUADETOR.UI.Controller
 
                 // Rulesets not covered by GetBorderCrossingRuleset map to NONE. In that case
                 // nothing is recorded and the user's ruleset is left unchanged.
-                if (newRuleset == RuleSetTypeEnum.NONE)
+                if (newRuleset == RuleSetTypeEnum.Null)
                 {
                     return;
                 }
@@ -730,7 +730,7 @@ namespace QUADETOR.UI.Controller
 
             // Only the time of day is passed on, so an offset that crosses midnight wraps onto the
             // current date.
-            this.PerformManualStatusChange(timestamp.TimeOfDay, DutyStatusEnum.OFF, location.Name);
+            this.PerformManualStatusChange(timestamp.TimeOfDay, DutyStatusEnum.OffDuty, location.Name);
 
             EmployeeLog empLog = this.CurrentEmployeeLog;
             LogEvent logEvent = EmployeeLogUtilities.GetLastEventInLog(empLog);
@@ -1024,20 +1024,20 @@ namespace QUADETOR.UI.Controller
         public void GetBorderCrossingRuleset(out RuleSetTypeEnum currentRuleset, out RuleSetTypeEnum newRuleset)
         {
             currentRuleset = this.CurrentUser.RulesetTypeEnum;
-            newRuleset = RuleSetTypeEnum.NONE;
+            newRuleset = RuleSetTypeEnum.Null;
 
             // AZ_US and ALTA_US map to the user's international CD ruleset, and NV_US and TEX_US
             // to the international US ruleset. Every other ruleset yields NONE.
             switch (currentRuleset)
             {
-                case RuleSetTypeEnum.AZ_US:
-                case RuleSetTypeEnum.ALTA_US:
+                case RuleSetTypeEnum.US60Hour:
+                case RuleSetTypeEnum.US70Hour:
 
                     newRuleset = this.CurrentUser.InternationalCDRuleset;
                     break;
 
-                case RuleSetTypeEnum.NV_US:
-                case RuleSetTypeEnum.TEX_US:
+                case RuleSetTypeEnum.Canadian_Cycle1:
+                case RuleSetTypeEnum.Canadian_Cycle2:
 
                     newRuleset = this.CurrentUser.InternationalUSRuleset;
                     break;
@@ -1147,7 +1147,7 @@ namespace QUADETOR.UI.Controller
                 DateTime nextTimestamp = this.NextEobrReaderEventProcessingTimestamp;
 
                 // EOBR timestamp is sent as UTC time. Do not apply timezone conversion here
-                if (e.ReturnCode == (int)EobrReturnCode.SUCCESS && nextTimestamp.CompareTo(e.StatusRecord.TimeStampUtc) > 0)
+                if (e.ReturnCode == (int)EobrReturnCode.S_SUCCESS && nextTimestamp.CompareTo(e.StatusRecord.TimeStampUtc) > 0)
                 {
                     // Eobr is transmitting data faster than expected. Wait for the expected delay time between consecutive
                     // data transmit sequences before processing the next report
@@ -1165,7 +1165,7 @@ namespace QUADETOR.UI.Controller
 
                 // A driving log that runs past the next day's log start is rolled over before the
                 // record is applied, so events land on the correct day.
-                if (currentEmployeeLogEventEntry.DutyStatusEnum == DutyStatusEnum.D && this.BelongOnFutureLog(log, fromStatusRecordTimestamp))
+                if (currentEmployeeLogEventEntry.DutyStatusEnum == DutyStatusEnum.Driving && this.BelongOnFutureLog(log, fromStatusRecordTimestamp))
                 {
                     this.CreateNewLogIfNecessary(this.CurrentDesignatedDriver, ref log, fromStatusRecordTimestamp);
                 }
@@ -1174,7 +1174,7 @@ namespace QUADETOR.UI.Controller
 
             // Only successful records without a significant device failure drive duty status
             // detection. Everything else goes to the failure branch below.
-            if (e.ReturnCode == (int)EobrReturnCode.SUCCESS && e.StatusRecord != null && !e.StatusRecord.IsSignificantDeviceFailureDetected())
+            if (e.ReturnCode == (int)EobrReturnCode.S_SUCCESS && e.StatusRecord != null && !e.StatusRecord.IsSignificantDeviceFailureDetected())
             {
                 FailureController failureCtrl = new FailureController();
                 // A working record closes any pending device failure. The result decides which
@@ -1183,15 +1183,15 @@ namespace QUADETOR.UI.Controller
 
                 DateTime timestamp = ClockUtilities.ToHomeTerminalTime(this.CurrentUser, e.StatusRecord.TimeStampUtc);
 
-                DutyStatusEnum selectedDutyStatus = DutyStatusEnum.UNDEFINED;
-                DutyStatusEnum currentEmployeeLogEventDS = DutyStatusEnum.UNDEFINED;
+                DutyStatusEnum selectedDutyStatus = DutyStatusEnum.Null;
+                DutyStatusEnum currentEmployeeLogEventDS = DutyStatusEnum.Null;
                 bool isVmdInMotion = false;
 
                 Location newLocation = new Location();
 
                 // The odometer is skipped while the odometer-failed flag is set, so readings from
                 // a failed odometer never become the last valid value.
-                if (!e.StatusRecord.IsFailureDetected(DeviceErrorFlags.OE_FAILED))
+                if (!e.StatusRecord.IsFailureDetected(DeviceErrorFlags.Odometer))
                 {
                     if (e.StatusRecord.OdometerReading > 0)
                     {
@@ -1239,13 +1239,13 @@ namespace QUADETOR.UI.Controller
                     // can become D, and D can become ON. Other statuses are never changed here.
                     switch (currentEmployeeLogEventDS)
                     {
-                        case DutyStatusEnum.OFF:
-                        case DutyStatusEnum.SB:
-                        case DutyStatusEnum.ON:
+                        case DutyStatusEnum.OffDuty:
+                        case DutyStatusEnum.Sleeper:
+                        case DutyStatusEnum.OnDuty:
 
                             if (vmd.IsConfirmedDrivingPeriodStart)
                             {
-                                selectedDutyStatus = DutyStatusEnum.D;
+                                selectedDutyStatus = DutyStatusEnum.Driving;
                                 // The driving event is dated back to the confirmed start, and uses
                                 // the start's position and odometer, not those of the current
                                 // record.
@@ -1256,7 +1256,7 @@ namespace QUADETOR.UI.Controller
 
                             break;
 
-                        case DutyStatusEnum.D:
+                        case DutyStatusEnum.Driving:
 
                             // Movement again after a stop cancels any pending extension.
                             if (isVmdInMotion)
@@ -1267,7 +1267,7 @@ namespace QUADETOR.UI.Controller
 
                             if (!isVmdInMotion && vmd.IsConfirmedDrivingPeriodStop)
                             {
-                                selectedDutyStatus = DutyStatusEnum.ON;
+                                selectedDutyStatus = DutyStatusEnum.OnDuty;
                                 timestamp = ClockUtilities.ToHomeTerminalTime(this.CurrentUser, vmd.ConfirmedDrivingStopTimestamp);
                                 newLocation.GpsInfo = vmd.DrivingPeriodStopLocation;
                                 newLocation.OdometerReading = vmd.DrivingPeriodStopOdometer;
@@ -1292,14 +1292,14 @@ namespace QUADETOR.UI.Controller
                 //
                 // Don't process records of the existing driving period - log only initial driving period for this case
                 //
-                if (selectedDutyStatus != DutyStatusEnum.UNDEFINED)
+                if (selectedDutyStatus != DutyStatusEnum.Null)
                 {
                     employeeLogCtrl.ReverseGeocodeLocation(log, newLocation.GpsInfo);
 
                     this.PerformStatusChange(CurrentDesignatedDriver, ref log, timestamp, selectedDutyStatus, newLocation, isVmdInMotion);
 
                     // this is true if we transition into driving state
-                    if (selectedDutyStatus == DutyStatusEnum.D)
+                    if (selectedDutyStatus == DutyStatusEnum.Driving)
                     {
                         // load the trailer data once per driving period
                         string eobrId = EobrReader.Current.EobrIdentifier;
@@ -1329,9 +1329,7 @@ namespace QUADETOR.UI.Controller
 
                 switch ((EobrReturnCode)e.ReturnCode)
                 {
-                    case EobrReturnCode.SUCCESS:
-                    // A pending firmware update is not reported as a failure here.
-                    case EobrReturnCode.FIRMWARE_UPDATE_PENDING: // not an error - periodic messages user is notified of this condition                        
+                    case EobrReturnCode.S_SUCCESS:
                         // do nothing
                         break;
 
@@ -1367,13 +1365,13 @@ namespace QUADETOR.UI.Controller
 
                 // if we were in motion then we are certainly not in motion.
                 // transition to the on state
-                if (currentEmployeeLogEventEntry.DutyStatusEnum == DutyStatusEnum.D && e.ConnectionState == EobrReader.ConnectionState.OFFLINE)
+                if (currentEmployeeLogEventEntry.DutyStatusEnum == DutyStatusEnum.Driving && e.ConnectionState == EobrReader.ConnectionState.OFFLINE)
                 {
                     DateTime localTimestamp = this.CurrentClockHomeTerminalTime;
                     Location newLocation = new Location();
                     newLocation.GpsInfo = this.LastValidGPSLocation;
                     newLocation.OdometerReading = this.LastValidOdometerReading;
-                    this.PerformStatusChange(this.CurrentDesignatedDriver, ref log, localTimestamp, DutyStatusEnum.ON, newLocation, false);
+                    this.PerformStatusChange(this.CurrentDesignatedDriver, ref log, localTimestamp, DutyStatusEnum.OnDuty, newLocation, false);
                 }
                 else
                 {
@@ -1485,17 +1483,17 @@ namespace QUADETOR.UI.Controller
             EmployeeLog log = this.CurrentEmployeeLog;
             LogEvent lastLogEvent = EmployeeLogUtilities.GetLastEventInLog(log);
 
-            if (lastLogEvent.DutyStatusEnum == DutyStatusEnum.ON)
+            if (lastLogEvent.DutyStatusEnum == DutyStatusEnum.OnDuty)
             {
                 LogEvent previousLogEvent = EmployeeLogUtilities.GetEventPriorToTime(log, lastLogEvent.StartTime);
 
-                if (previousLogEvent != null && previousLogEvent.DutyStatusEnum == DutyStatusEnum.D)
+                if (previousLogEvent != null && previousLogEvent.DutyStatusEnum == DutyStatusEnum.Driving)
                 {
                     EmployeeLogUtilities.RemoveEventFromLog(log, lastLogEvent.StartTime);
                 }
                 else
                 {
-                    lastLogEvent.DutyStatusEnum = DutyStatusEnum.D;
+                    lastLogEvent.DutyStatusEnum = DutyStatusEnum.Driving;
                 }
 
                 EmployeeLogController empLogCtrl = new EmployeeLogController();
@@ -1576,11 +1574,11 @@ namespace QUADETOR.UI.Controller
                 LogEvent lastEventInOldDriversLog = EmployeeLogUtilities.GetLastEventInLog(oldDriverLog);
 
                 // if we are still driving change to ON DS - this is the drive end signoff behavior
-                if (lastEventInOldDriversLog.DutyStatusEnum == DutyStatusEnum.D)
+                if (lastEventInOldDriversLog.DutyStatusEnum == DutyStatusEnum.Driving)
                 {
                     // The old driver is moved out of driving before the designated driver changes,
                     // so the old log never stays in driving.
-                    this.PerformStatusChange(oldDriver, ref oldDriverLog, timestamp, DutyStatusEnum.ON, null, true);
+                    this.PerformStatusChange(oldDriver, ref oldDriverLog, timestamp, DutyStatusEnum.OnDuty, null, true);
                 }
 
                 this.CurrentDesignatedDriver = newDriver;
@@ -1686,7 +1684,7 @@ namespace QUADETOR.UI.Controller
 
 
 
-            if (existingEvent.DutyStatusEnum == DutyStatusEnum.D)
+            if (existingEvent.DutyStatusEnum == DutyStatusEnum.Driving)
             {
                 decimal lastOdometer = existingEvent.Location.OdometerReading;
                 decimal difDistance = currentOdometer - lastOdometer;
@@ -1706,7 +1704,7 @@ namespace QUADETOR.UI.Controller
 
                 }
 
-                if (dutyStatus != DutyStatusEnum.D)
+                if (dutyStatus != DutyStatusEnum.Driving)
                 {
                     // We are not in driving, so reset VehicleMotionDetect object to accept new driving
                     // periods and force prompt cation when necessary.
@@ -1722,7 +1720,7 @@ namespace QUADETOR.UI.Controller
             existingEvent.Location.EndOdometerReading = currentOdometer; 
 
 
-            if (dutyStatus == DutyStatusEnum.D || existingEvent.DutyStatusEnum == DutyStatusEnum.D)
+            if (dutyStatus == DutyStatusEnum.Driving || existingEvent.DutyStatusEnum == DutyStatusEnum.Driving)
             {
                 // only record end routes we are leaving driving state
 
@@ -1742,7 +1740,7 @@ namespace QUADETOR.UI.Controller
             // published, so listeners read the stored log.
             empLogCtrl.SaveLocalEmployeeLog(user, empLog);
 
-            if (dutyStatus == DutyStatusEnum.D)
+            if (dutyStatus == DutyStatusEnum.Driving)
             {
                 HosAuditController hosCtrl = new HosAuditController();
                 hosCtrl.MarkBeginningOfDrivingPeriod(timestampOfNewEvent);

@@ -81,6 +81,9 @@ public class CheckForUpdatesResponse {
     }
 }
 
+/// <summary>
+/// Activation and application update service contract
+/// </summary>
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "3.0.0.0")]
 [System.ServiceModel.ServiceContractAttribute(Namespace="http://www.fleetservices.example/Mobile/Services", ConfigurationName="IQuadetorActivationService")]
 public interface IQuadetorActivationService {

@@ -1,17 +1,6 @@
 using System;
 
 /// <summary>
-/// Activation and application update service contract
-/// </summary>
-[System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "3.0.0.0")]
-public interface IQuadetorActivationService
-{
-    QUADETOR.Shared.ProxyData.CompanyConfigSettings GetCompanyConfig(string accessCode);
-
-    QUADETOR.Shared.ProxyData.ApplicationUpdateInfo CheckForUpdates(string applicationName, string platform, string architecture, string versionNumber, bool autoUpdateEnabled);
-}
-
-/// <summary>
 /// Log checker service contract
 /// </summary>
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "3.0.0.0")]

@@ -80,7 +80,7 @@ namespace QUADETOR.UI.Controller
             {
                 // The USB driver is loaded only in the AutomaticUsb or Both modes; discovery still
                 // runs in every other mode.
-                if ((Globals.CompanyConfigSettings.EobrCommunicationMode == EobrCommunicationModeEnum.AutomaticUsb) || (Globals.CompanyConfigSettings.EobrCommunicationMode == EobrCommunicationModeEnum.Both))
+                if ((Globals.CompanyConfigSettings.EobrCommunicationMode == EobrCommunicationModeEnum.USB) || (Globals.CompanyConfigSettings.EobrCommunicationMode == EobrCommunicationModeEnum.USB_BT))
                 {
                     PublishUpdateEvent("Loading driver...");
                     EobrReader.LoadUsbDriver();
@@ -190,7 +190,7 @@ namespace QUADETOR.UI.Controller
                 try
                 {
                     // Any connection state other than Connected counts as offline.
-                    if (EobrReader.Current.CurrentConnectionState == EobrReader.EobrConnectionStates.Connected)
+                    if (EobrReader.Current.CurrentConnectionState == EobrReader.ConnectionState.ONLINE)
                     {
                         retval = true;
                     }
@@ -212,7 +212,7 @@ namespace QUADETOR.UI.Controller
                 {
                     // The device is shut down only while connected; in any other state this
                     // returns false and does nothing.
-                    if (EobrReader.Current.CurrentConnectionState == EobrReader.EobrConnectionStates.Connected)
+                    if (EobrReader.Current.CurrentConnectionState == EobrReader.ConnectionState.ONLINE)
                     {
                         EobrReader.Current.ShutdownEobrDevice();
                         retval = true;
@@ -315,7 +315,7 @@ namespace QUADETOR.UI.Controller
 
                 if (!string.IsNullOrEmpty(retval))
                 {
-                    if (EobrReader.Current.CurrentConnectionState == EobrReader.EobrConnectionStates.Connected)
+                    if (EobrReader.Current.CurrentConnectionState == EobrReader.ConnectionState.ONLINE)
                     {
                         //set these so they are available on the app screen when it loads
                         //cannot do after login because the EOBR would likely have its own lat/long becuse it is lost while the phone sleeps.

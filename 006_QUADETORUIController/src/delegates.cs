@@ -17,13 +17,6 @@ namespace QUADETOR.UI.Controller
     public delegate void FileUploadEventHandler(object sender, FileUploadEventArgs e);
 
     /// <summary>
-    /// Handles system startup progress events
-    /// </summary>
-    /// <param name="sender">Sender</param>
-    /// <param name="e">System Progress Event Arguments</param>
-    public delegate void SystemStartupProgressEventHandler(object sender, SystemStartupProgressEventArgs e);
-
-    /// <summary>
     /// Event for application updates
     /// </summary>
     /// <param name="sender">Sender</param>

@@ -124,7 +124,7 @@ namespace QUADETOR.UI.Controller.CalcEngine
 				logSummary.IsComplete = IsLogComplete(empLog);
 				logSummary.Distance = empLog.TotalLogDistance + empLog.MobileDerivedDistance();
 				logSummary.DrivingTotal = EmployeeLogUtilities.CalculateLogEventTotal(empLog, DutyStatusEnum.Driving, currentCalcTime);
-				logSummary.OnDutyTotal = EmployeeLogUtilities.CalculateLogEventTotal(empLog, DutyStatusEnum.On_Duty, currentCalcTime);
+				logSummary.OnDutyTotal = EmployeeLogUtilities.CalculateLogEventTotal(empLog, DutyStatusEnum.OnDuty, currentCalcTime);
 				logSummary.DriverType = empLog.DriverType;
 				logSummary.Ruleset = empLog.Ruleset;
 				// Filled in later by CalculateWeeklyTotals.
@@ -159,17 +159,17 @@ namespace QUADETOR.UI.Controller.CalcEngine
 			// DateTime.MinValue, so the loop walks every date up to the current day.
 			switch ( logSummary.Ruleset )
 			{
-				case RuleSetTypeEnum.Rule60HrIn7DaysTruck:
+				case RuleSetTypeEnum.US60Hour:
 					dateRangeDate = currentLogDate.AddDays(-6);
 					break;
-				case RuleSetTypeEnum.Rule70HrIn8DaysTruck:
+				case RuleSetTypeEnum.US70Hour:
 					dateRangeDate = currentLogDate.AddDays(-7);
 					break;
 				default:
 					break;
 			}
 
-			bool resetThresholdOn = logSummary.DriverType == DriverTypeEnum.Property && user.Is34HourResetAllowed;
+			bool resetThresholdOn = logSummary.DriverType == DriverTypeEnum.PropertyCarrying && user.Is34HourResetAllowed;
 			TimeSpan weeklyTotal = TimeSpan.Zero;
 
 			LogSummary otherLogSummary = null;

@@ -247,11 +247,11 @@ namespace QUADETOR.UI.Controller.CalcEngine
 						
 					switch ( ev.DutyStatusEnum )
 					{
-						case DutyStatusEnum.Off_Duty:
+						case DutyStatusEnum.OffDuty:
 							durationInMinutes = durationInMinutes.Add(durationInMinutesA);
 							durationInMinutesA = durationInMinutes;
 							break;
-						case DutyStatusEnum.Resting:
+						case DutyStatusEnum.Sleeper:
 							durationInMinutes = durationInMinutes.Add(durationInMinutesB);
 							durationInMinutesB = durationInMinutes;
 							break;
@@ -262,7 +262,7 @@ namespace QUADETOR.UI.Controller.CalcEngine
 							// beats 5 minutes of on-duty.
 							durationInMinutes = new TimeSpan(0, _drivingBalance, 0);
 							break;
-						case DutyStatusEnum.On_Duty:
+						case DutyStatusEnum.OnDuty:
 							durationInMinutes = durationInMinutes.Add(durationInMinutesD);
 							durationInMinutesD = durationInMinutes;
 							break;

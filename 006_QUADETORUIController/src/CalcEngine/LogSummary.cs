@@ -10,8 +10,8 @@ namespace QUADETOR.UI.Controller.CalcEngine
 	public class LogSummary
 	{
 		private DateTime		_logDate = DateTime.MinValue;
-		private DriverTypeEnum	_driverType = DriverTypeEnum.Property;
-		private RuleSetTypeEnum	_ruleset = RuleSetTypeEnum.Rule60HrIn7DaysTruck;
+		private DriverTypeEnum	_driverType = DriverTypeEnum.PropertyCarrying;
+		private RuleSetTypeEnum	_ruleset = RuleSetTypeEnum.US60Hour;
 		private bool			_logExists = false;
 		private bool			_isComplete = false;
 		private TimeSpan		_drivingTotal = TimeSpan.Zero;

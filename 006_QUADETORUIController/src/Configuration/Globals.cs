@@ -72,13 +72,13 @@ namespace QUADETOR.UI.Controller.Configuration
             get
             {
                 Assembly assemblyExe = Assembly.GetExecutingAssembly();
-                // CodeBase is a URI-style path; on the desktop it keeps a "file:\" prefix after
-                // GetDirectoryName, so it is stripped below before the path is combined with
-                // folder names.
+                // CodeBase is a URI ("file:///..."); off Windows CE it is turned into a local
+                // path before the folder is taken, so the result is a plain folder on Windows and
+                // on Mono alike.
                 string location = Path.GetDirectoryName(assemblyExe.GetName().CodeBase);
                 if (Environment.OSVersion.Platform != PlatformID.WinCE)
                 {
-                    location = location.Replace("file:\\", "");
+                    location = Path.GetDirectoryName(new Uri(assemblyExe.GetName().CodeBase).LocalPath);
                 }
                 
                 return location;

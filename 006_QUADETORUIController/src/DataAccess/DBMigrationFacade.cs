@@ -3,7 +3,6 @@ using System.IO;
 using QUADETOR.UI.Controller.Share;
 using QUADETOR.UI.Controller.Utility;
 using QUADETOR.UI.Controller.Configuration;
-using QUADETOR.UI.Controller.Communications;
 using QUADETOR.UI.Controller.DataAccess;
 using System.Net.NetworkInformation;
 using QUADETOR.UI.Controller.DataAccess.DB;
@@ -418,7 +417,7 @@ namespace QUADETOR.UI.Controller.DataAccess
 
         private void MigrateLogFailureReportTable(SqlCeCommand currentDBCommand, SqlCeCommand updateDBCommand, Version currentVersion, Version updateVersion, int currentLogKey, int updateLogKey)
         {
-            DB.LogFailureReportPersist LogFailureReportPersist = new DB.LogFailureReportPersist(CurrentUser, updateLogKey, FailureCategory.Full);
+            DB.LogFailureReportPersist LogFailureReportPersist = new DB.LogFailureReportPersist(CurrentUser, updateLogKey, FailureCategory.EobrDevice);
             currentDBCommand.CommandText = "SELECT [LogFailureReport].* FROM [LogFailureReport] WHERE EmployeeLogKey=" + currentLogKey.ToString();
 
             using (SqlCeDataReader reader = currentDBCommand.ExecuteReader())

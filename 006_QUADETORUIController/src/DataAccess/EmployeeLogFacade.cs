@@ -6,13 +6,10 @@ using QUADETOR.UI.Controller.Configuration;
 using QUADETOR.UI.Controller.Share;
 using QUADETOR.UI.Controller.Utility;
 
-using QUADETOR.LogChecker;
 
 using QUADETOR.Shared.ProxyData;
-using ELDEventType = QUADETOR.Shared.ProxyData.EventType;
 
 using System.ServiceModel;
-using QUADETOR.Services.Authentication;
 
 namespace QUADETOR.UI.Controller.DataAccess 
 {

@@ -3,12 +3,10 @@ using QUADETOR.UI.Controller.Configuration;
 using QUADETOR.UI.Controller.Share;
 using QUADETOR.UI.Controller.Utility;
 
-using QUADETOR.LogChecker;
 
 using QUADETOR.Shared.ProxyData;
 using QUADETOR.Shared.ProxyData.Utility;
 
-using ELDEventType = QUADETOR.Shared.ProxyData.EventType;
 
 namespace QUADETOR.UI.Controller.DataAccess
 {

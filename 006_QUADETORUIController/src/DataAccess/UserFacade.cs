@@ -8,7 +8,6 @@ using QUADETOR.UI.Controller.Utility;
 
 using QUADETOR.Shared.ProxyData;
 
-using QUADETOR.Services.Authentication;
 using System.ServiceModel;
 
 namespace QUADETOR.UI.Controller.DataAccess

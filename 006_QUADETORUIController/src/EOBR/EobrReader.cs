@@ -20,7 +20,7 @@ namespace QUADETOR.UI.Controller.EOBR
         #region Constants
         private const int EOBR_FAILURE_IGNORE_DURATION_SECONDS = 60;
 
-        private const int ERR_SUCCESS = 0;
+        internal const int ERR_SUCCESS = 0;
         private const int ERR_POTENTIAL_INCOMPLETE_RECORD = 9;
         private const int ERR_NOT_CONNECTED = 10;
         private const int ERR_TIMESTAMP_NOT_FOUND = 11;
@@ -426,22 +426,22 @@ namespace QUADETOR.UI.Controller.EOBR
             // Different modes have been observed to have issues on different platforms.  To this end,
             // how we use this is driven by what was authored in config.  Again, two views into the
             // same thing for the app. People driving us, might see one only.
-            QUADETOR.EOBR.CommunicationsMode currentMode = QUADETOR.EOBR.CommunicationsMode.USB_MODE;
+            QUADETOR.EOBR.CommunicationsMode currentMode = QUADETOR.EOBR.CommunicationsMode.USB;
 
             // Pass_Through, BTH_USB_Fallback and any unlisted value all start in USB_MODE.
             switch (QUADETOR.UI.Controller.Configuration.Globals.CompanyConfigSettings.EobrCommunicationMode)
             {
-                case QUADETOR.Shared.ProxyData.EobrCommunicationModeEnum.Pass_Through:
-                    currentMode = QUADETOR.EOBR.CommunicationsMode.USB_MODE;
+                case QUADETOR.Shared.ProxyData.EobrCommunicationModeEnum.USB:
+                    currentMode = QUADETOR.EOBR.CommunicationsMode.USB;
                     break;
-                case QUADETOR.Shared.ProxyData.EobrCommunicationModeEnum.USB_Direct:
-                    currentMode = QUADETOR.EOBR.CommunicationsMode.USB_DIRECT_MODE;
+                case QUADETOR.Shared.ProxyData.EobrCommunicationModeEnum.BT:
+                    currentMode = QUADETOR.EOBR.CommunicationsMode.Bluetooth;
                     break;
-                case QUADETOR.Shared.ProxyData.EobrCommunicationModeEnum.BTH_USB_Fallback:
-                    currentMode = QUADETOR.EOBR.CommunicationsMode.USB_MODE;
+                case QUADETOR.Shared.ProxyData.EobrCommunicationModeEnum.USB_BT:
+                    currentMode = QUADETOR.EOBR.CommunicationsMode.USB;
                     break;
                 default:
-                    currentMode = QUADETOR.EOBR.CommunicationsMode.USB_MODE;
+                    currentMode = QUADETOR.EOBR.CommunicationsMode.USB;
                     break;
             }
 
@@ -450,11 +450,11 @@ namespace QUADETOR.UI.Controller.EOBR
             
             // If we couldn't discover with the configured setting, try the other one.
             if (String.IsNullOrEmpty(discoveredEobrId) &&
-                QUADETOR.UI.Controller.Configuration.Globals.CompanyConfigSettings.EobrCommunicationMode == QUADETOR.Shared.ProxyData.EobrCommunicationModeEnum.BTH_USB_Fallback)
+                QUADETOR.UI.Controller.Configuration.Globals.CompanyConfigSettings.EobrCommunicationMode == QUADETOR.Shared.ProxyData.EobrCommunicationModeEnum.USB_BT)
             {
                 // Only BTH_USB_Fallback gets a second try in USB_DIRECT_MODE. numDevicesDiscovered
                 // comes from the last attempt.
-                currentMode = QUADETOR.EOBR.CommunicationsMode.USB_DIRECT_MODE;
+                currentMode = QUADETOR.EOBR.CommunicationsMode.Bluetooth;
                 discoveredEobrId = DiscoverFirstDeviceOnBus(currentMode, QUADETOR.UI.Controller.Configuration.Globals.CompanyConfigSettings.EobrDiscoveryPasskey, out numDevicesDiscovered);
             }
             
@@ -482,21 +482,21 @@ namespace QUADETOR.UI.Controller.EOBR
             // Different modes have been observed to have issues on different platforms.  To this end,
             // how we use this is driven by what was authored in config.  Again, two views into the
             // same thing for the app. People driving us, might see one only.
-            QUADETOR.EOBR.CommunicationsMode currentMode = QUADETOR.EOBR.CommunicationsMode.USB_MODE;
+            QUADETOR.EOBR.CommunicationsMode currentMode = QUADETOR.EOBR.CommunicationsMode.USB;
 
             switch (QUADETOR.UI.Controller.Configuration.Globals.CompanyConfigSettings.EobrCommunicationMode)
             {
-                case QUADETOR.Shared.ProxyData.EobrCommunicationModeEnum.Pass_Through:
-                    currentMode = QUADETOR.EOBR.CommunicationsMode.USB_MODE;
+                case QUADETOR.Shared.ProxyData.EobrCommunicationModeEnum.USB:
+                    currentMode = QUADETOR.EOBR.CommunicationsMode.USB;
                     break;
-                case QUADETOR.Shared.ProxyData.EobrCommunicationModeEnum.USB_Direct:
-                    currentMode = QUADETOR.EOBR.CommunicationsMode.USB_DIRECT_MODE;
+                case QUADETOR.Shared.ProxyData.EobrCommunicationModeEnum.BT:
+                    currentMode = QUADETOR.EOBR.CommunicationsMode.Bluetooth;
                     break;
-                case QUADETOR.Shared.ProxyData.EobrCommunicationModeEnum.BTH_USB_Fallback:
-                    currentMode = QUADETOR.EOBR.CommunicationsMode.USB_MODE;
+                case QUADETOR.Shared.ProxyData.EobrCommunicationModeEnum.USB_BT:
+                    currentMode = QUADETOR.EOBR.CommunicationsMode.USB;
                     break;
                 default:
-                    currentMode = QUADETOR.EOBR.CommunicationsMode.USB_MODE;
+                    currentMode = QUADETOR.EOBR.CommunicationsMode.USB;
                     break;
             }
 
@@ -504,11 +504,11 @@ namespace QUADETOR.UI.Controller.EOBR
             discoveredEobrId = DiscoverAllDevicesOnBus(currentMode, QUADETOR.UI.Controller.Configuration.Globals.CompanyConfigSettings.EobrDiscoveryPasskey);
             
             // If we couldn't discover with the configured setting, try the other one.
-            if (QUADETOR.UI.Controller.Configuration.Globals.CompanyConfigSettings.EobrCommunicationMode == QUADETOR.Shared.ProxyData.EobrCommunicationModeEnum.BTH_USB_Fallback)
+            if (QUADETOR.UI.Controller.Configuration.Globals.CompanyConfigSettings.EobrCommunicationMode == QUADETOR.Shared.ProxyData.EobrCommunicationModeEnum.USB_BT)
             {                
                 if ((discoveredEobrId == null) || (discoveredEobrId.Length == 0))
                 {
-                    discoveredEobrId = DiscoverAllDevicesOnBus(QUADETOR.EOBR.CommunicationsMode.USB_DIRECT_MODE, QUADETOR.UI.Controller.Configuration.Globals.CompanyConfigSettings.EobrDiscoveryPasskey);
+                    discoveredEobrId = DiscoverAllDevicesOnBus(QUADETOR.EOBR.CommunicationsMode.Bluetooth, QUADETOR.UI.Controller.Configuration.Globals.CompanyConfigSettings.EobrDiscoveryPasskey);
                 }
             }
             
@@ -728,7 +728,7 @@ namespace QUADETOR.UI.Controller.EOBR
                 {
                     // The first record with no usable odometer ends the search with null. It does
                     // not skip ahead.
-                    if ((newRecord.OdometerReading > 0) && !newRecord.IsFailureDetected(QUADETOR.EOBR.DeviceErrorFlags.METER_OUT_OF_RANGE))
+                    if ((newRecord.OdometerReading > 0) && !newRecord.IsFailureDetected(QUADETOR.EOBR.DeviceErrorFlags.Odometer))
                     {
                         //Check if odometer is valid
                         if ((newRecord.OdometerReading >= startOdometerRange) && (newRecord.OdometerReading <= endOdometerRange))
@@ -968,7 +968,7 @@ namespace QUADETOR.UI.Controller.EOBR
 
         public int GetSystemMode()
         {
-            QUADETOR.EOBR.SystemMode mode = QUADETOR.EOBR.SystemMode.NORMAL_MODE;
+            QUADETOR.EOBR.SystemMode mode = QUADETOR.EOBR.SystemMode.Unknown;
             EobrDevice.TechnicianIF_GetSystemMode(out mode);
             return (int)mode;
         }
@@ -1057,13 +1057,13 @@ namespace QUADETOR.UI.Controller.EOBR
 
         public int Technician_FirmwareUpgrade(String fileName)
         {
-            int rc = EobrDevice.TechnicianIF_FirmwareUpgrade(fileName, QUADETOR.EOBR.FirmwareUpgradeType.APP_FIRMWARE_UPGRADE);
+            int rc = EobrDevice.TechnicianIF_FirmwareUpgrade(fileName, QUADETOR.EOBR.FirmwareUpgradeType.APP);
             return rc;
         }
 
         public QUADETOR.EOBR.ActiveBusType Technician_GetBusType()
         {
-            QUADETOR.EOBR.ActiveBusType type = QUADETOR.EOBR.ActiveBusType.SAE_J1939;
+            QUADETOR.EOBR.ActiveBusType type = QUADETOR.EOBR.ActiveBusType.J1939;
             EobrDevice.TechnicianIF_GetBusType(out type);
             return type;
         }
@@ -1336,10 +1336,10 @@ namespace QUADETOR.UI.Controller.EOBR
             String[] eobrIds = null;
 
             // Start off always assuming failure to discover/initialize.
-            CurrentCommunicationMode = QUADETOR.EOBR.CommunicationsMode.CONNECTION_MODE_NOT_SET;
+            CurrentCommunicationMode = QUADETOR.EOBR.CommunicationsMode.Unknown;
 
             // USB_MODE always searches with this fixed key, ignoring the configured one.
-            if (mode == QUADETOR.EOBR.CommunicationsMode.USB_MODE)
+            if (mode == QUADETOR.EOBR.CommunicationsMode.USB)
             {
                 // Force pass-key to All Devices for this mode.
                 companyPassKey = "All Devices";
@@ -1349,7 +1349,7 @@ namespace QUADETOR.UI.Controller.EOBR
             int rc = EobrDevice.SearchForEOBRDevices(mode, companyPassKey, out eobrIds);
             // The driver loader runs only for USB_MODE and only once, followed by one repeat of
             // the search.
-            if (mode == QUADETOR.EOBR.CommunicationsMode.USB_MODE && rc == ERR_UNSUPPORTED_DRIVER)
+            if (mode == QUADETOR.EOBR.CommunicationsMode.USB && rc == ERR_UNSUPPORTED_DRIVER)
             {
 
                 LoadUsbDriver();
@@ -1435,6 +1435,14 @@ namespace QUADETOR.UI.Controller.EOBR
 
         private void LoadOdometerCalibrationValues()
         {
+            // A failed read leaves the values loaded before.
+            double offset;
+            double multiplier;
+            if (ReadOdometerCalibrationValues(out offset, out multiplier))
+            {
+                OdometerOffset = offset;
+                OdometerMultiplier = multiplier;
+            }
         }
 
         #region ProcessTimerPop Logic
@@ -2188,7 +2196,7 @@ namespace QUADETOR.UI.Controller.EOBR
 
                     // Only a status exactly equal to SHUTDOWN_REASON is masked. Combined with any
                     // other flag, it is published.
-                    if (overallStatus == (int)QUADETOR.EOBR.DeviceErrorFlags.SHUTDOWN_REASON)
+                    if (overallStatus == (int)QUADETOR.EOBR.DeviceErrorFlags.TemperatureShutdown)
                     {
                         DateTime timeNow = statusRec.TimeStampUtc;
                         TimeSpan diffTime = timeNow.Subtract(_eobrFailureStartTimestamp);
@@ -2292,12 +2300,12 @@ namespace QUADETOR.UI.Controller.EOBR
 
                         if (success && QUADETOR.UI.Controller.Configuration.Globals.AppSettings.FirmwareUpdate.UpdateBootloader)
                         {
-                            TransitionDeviceToNewState(ConnectionState.FIRMWAREUPDATE, QUADETOR.EOBR.FirmwareUpgradeType.BOOTLOADER_UPGRADE.ToString());
+                            TransitionDeviceToNewState(ConnectionState.FIRMWAREUPDATE, QUADETOR.EOBR.FirmwareUpgradeType.BOOTLOADER.ToString());
 
                             // Reset so the application upgrade runs only if the device is
                             // rediscovered after the bootloader upgrade.
                             success = false;
-                            rc = EobrDevice.TechnicianIF_FirmwareUpgrade(firmwareUpdateFile, QUADETOR.EOBR.FirmwareUpgradeType.BOOTLOADER_UPGRADE);
+                            rc = EobrDevice.TechnicianIF_FirmwareUpgrade(firmwareUpdateFile, QUADETOR.EOBR.FirmwareUpgradeType.BOOTLOADER);
 
                             if (rc == ERR_SUCCESS)
                             {
@@ -2320,11 +2328,11 @@ namespace QUADETOR.UI.Controller.EOBR
 
                         if (success)
                         {
-                            TransitionDeviceToNewState(ConnectionState.FIRMWAREUPDATE, QUADETOR.EOBR.FirmwareUpgradeType.APP_FIRMWARE_UPGRADE.ToString());
+                            TransitionDeviceToNewState(ConnectionState.FIRMWAREUPDATE, QUADETOR.EOBR.FirmwareUpgradeType.APP.ToString());
 
                             Current.OnStatusChangeEnabled = false; // Disable OnStatusChange while we are doing firmware update
 
-                            rc = EobrDevice.TechnicianIF_FirmwareUpgrade(firmwareUpdateFile, QUADETOR.EOBR.FirmwareUpgradeType.APP_FIRMWARE_UPGRADE);
+                            rc = EobrDevice.TechnicianIF_FirmwareUpgrade(firmwareUpdateFile, QUADETOR.EOBR.FirmwareUpgradeType.APP);
 
                             if (rc == ERR_SUCCESS)
                             {

@@ -88,7 +88,7 @@ namespace QUADETOR.UI.Controller.Share
         /// <summary>
         /// Starts at NONE, which IsInternationalDrivingAllowed treats as not set.
         /// </summary>
-        private RuleSetTypeEnum _intUSRuleset = RuleSetTypeEnum.NONE;
+        private RuleSetTypeEnum _intUSRuleset = RuleSetTypeEnum.Null;
         public RuleSetTypeEnum InternationalUSRuleset
         {
             get { return _intUSRuleset; }
@@ -96,7 +96,7 @@ namespace QUADETOR.UI.Controller.Share
             {
                 // Assigning either of these two values throws, so the stored value is never one of
                 // them.
-                if (value == RuleSetTypeEnum.USUndefinedProp395 || value == RuleSetTypeEnum.USUndefinedProp395Gambling)
+                if (value == RuleSetTypeEnum.Canadian_Cycle1 || value == RuleSetTypeEnum.Canadian_Cycle2)
                 {
                     throw new ApplicationException(String.Format("International US Ruleset can not be set to '{0}'", value));
                 }
@@ -107,7 +107,7 @@ namespace QUADETOR.UI.Controller.Share
         /// <summary>
         /// Starts at NONE, which IsInternationalDrivingAllowed treats as not set.
         /// </summary>
-        private RuleSetTypeEnum _intCanadianRuleset = RuleSetTypeEnum.NONE;
+        private RuleSetTypeEnum _intCanadianRuleset = RuleSetTypeEnum.Null;
         public RuleSetTypeEnum InternationalCDRuleset
         {
             get { return _intCanadianRuleset; }
@@ -115,7 +115,7 @@ namespace QUADETOR.UI.Controller.Share
             {
                 // Assigning either of these two values throws, so the stored value is never one of
                 // them.
-                if (value == RuleSetTypeEnum.Alberta70_Alberta_120_OCC || value == RuleSetTypeEnum.British_Columbia_Passenger) 
+                if (value == RuleSetTypeEnum.US70Hour || value == RuleSetTypeEnum.US60Hour) 
                 {
                     throw new ApplicationException(String.Format("International Canadian Ruleset can not be set to '{0}'", value));
                 }
@@ -144,12 +144,12 @@ namespace QUADETOR.UI.Controller.Share
         {
             bool returnValue = false;
 
-            if (_intCanadianRuleset != RuleSetTypeEnum.NONE
-                && _intUSRuleset != RuleSetTypeEnum.NONE
-                && (_ruleset == RuleSetTypeEnum.Alberta70_Alberta_120_OCC
-                || _ruleset == RuleSetTypeEnum.British_Columbia_Passenger
-                || _ruleset == RuleSetTypeEnum.USUndefinedProp395
-                || _ruleset == RuleSetTypeEnum.USUndefinedProp395Gambling))
+            if (_intCanadianRuleset != RuleSetTypeEnum.Null
+                && _intUSRuleset != RuleSetTypeEnum.Null
+                && (_ruleset == RuleSetTypeEnum.US70Hour
+                || _ruleset == RuleSetTypeEnum.US60Hour
+                || _ruleset == RuleSetTypeEnum.Canadian_Cycle1
+                || _ruleset == RuleSetTypeEnum.Canadian_Cycle2))
                 returnValue = true;
 
             return returnValue;
@@ -201,14 +201,14 @@ namespace QUADETOR.UI.Controller.Share
             {
                 foreach(RuleSetTypeEnum ruleset in AvailableRulesets)
                 {
-                    if ((ruleset == RuleSetTypeEnum.Alberta70_Alberta_120_OCC
-                        || ruleset == RuleSetTypeEnum.British_Columbia_Passenger))
+                    if ((ruleset == RuleSetTypeEnum.US70Hour
+                        || ruleset == RuleSetTypeEnum.US60Hour))
                     {
                         canadian = true;
                     }
 
-                    if ((ruleset == RuleSetTypeEnum.USUndefinedProp395
-                        || ruleset == RuleSetTypeEnum.USUndefinedProp395Gambling))
+                    if ((ruleset == RuleSetTypeEnum.Canadian_Cycle1
+                        || ruleset == RuleSetTypeEnum.Canadian_Cycle2))
                     {
                         us = true;
                     }                  
@@ -226,8 +226,8 @@ namespace QUADETOR.UI.Controller.Share
             {
                 foreach (RuleSetTypeEnum ruleset in AvailableRulesets)
                 {
-                    if ((ruleset == RuleSetTypeEnum.USUndefinedProp395
-                        || ruleset == RuleSetTypeEnum.USUndefinedProp395Gambling))
+                    if ((ruleset == RuleSetTypeEnum.Canadian_Cycle1
+                        || ruleset == RuleSetTypeEnum.Canadian_Cycle2))
                     {
                         canadianRuleset = true;
                         break;

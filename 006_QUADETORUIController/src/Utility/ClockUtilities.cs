@@ -114,22 +114,22 @@ namespace QUADETOR.UI.Controller.Utility
             int universalTimeAdjustment = 0;
             switch (tz)
             {
-                case TimeZoneEnum.AKST:
+                case TimeZoneEnum.AlaskaStandardTime:
                     universalTimeAdjustment = -9;
                     break;
-                case TimeZoneEnum.PST:
+                case TimeZoneEnum.PacificStandardTime:
                     universalTimeAdjustment = -8;
                     break;
-                case TimeZoneEnum.MST:
+                case TimeZoneEnum.MountainStandardTime:
                     universalTimeAdjustment = -7;
                     break;
-                case TimeZoneEnum.CST:
+                case TimeZoneEnum.CentralStandardTime:
                     universalTimeAdjustment = -6;
                     break;
-                case TimeZoneEnum.EST:
+                case TimeZoneEnum.EasternStandardTime:
                     universalTimeAdjustment = -5;
                     break;
-                case TimeZoneEnum.AST:
+                case TimeZoneEnum.AtlanticStandardTime:
                     universalTimeAdjustment = -4;
                     break;
                 default:

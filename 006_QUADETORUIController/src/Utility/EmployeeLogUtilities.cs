@@ -62,8 +62,8 @@ namespace QUADETOR.UI.Controller.Utility
 
             // Under the two Canadian rulesets shown here, returned-to-location starts false and
             // explosives stay unset; other rulesets take both from the user's settings.
-            if (user.RulesetTypeEnum == RuleSetTypeEnum.Canada_2007CarrierSetId38 ||
-                user.RulesetTypeEnum == RuleSetTypeEnum.Canada_2007ConstructionIndustrySetId39)
+            if (user.RulesetTypeEnum == RuleSetTypeEnum.Canadian_Cycle1 ||
+                user.RulesetTypeEnum == RuleSetTypeEnum.Canadian_Cycle2)
             {
                 empLog.HasReturnedToLocation = false;
             }
@@ -453,7 +453,7 @@ namespace QUADETOR.UI.Controller.Utility
             LogEvent priorLogEvent = EmployeeLogUtilities.GetEventPriorToTime(empLog, timestamp);
 
             // An Unknown ruleset falls back to the log's current ruleset.
-            if (ruleset == RuleSetTypeEnum.Unknown)
+            if (ruleset == RuleSetTypeEnum.Null)
             {
                 ruleset = empLog.Ruleset;
             }
@@ -497,7 +497,7 @@ namespace QUADETOR.UI.Controller.Utility
             {   // Determine if beginning and ending odometer values need updating
                 // When two on-duty events fold together, the earlier event's odometer range widens
                 // to cover both; a zero starting reading never lowers the start.
-                if (priorLogEvent.DutyStatusEnum == DutyStatusEnum.Onduty &&
+                if (priorLogEvent.DutyStatusEnum == DutyStatusEnum.OnDuty &&
                     addedEvent.Location != null && priorLogEvent.Location != null)
                 {   // Both logs events are on duty
                     if (addedEvent.Location.OdometerReading > 0M &&
@@ -737,7 +737,7 @@ namespace QUADETOR.UI.Controller.Utility
                 LogEvent startEvent = eventList.LogEvents[0];
 
                 // If the log doesn't start off duty, the difference is zero.
-                if( startEvent.DutyStatusEnum == DutyStatusEnum.Off || startEvent.DutyStatusEnum == DutyStatusEnum.Sleeper )
+                if( startEvent.DutyStatusEnum == DutyStatusEnum.OffDuty || startEvent.DutyStatusEnum == DutyStatusEnum.Sleeper )
                 {
                     LogEvent previousEvent = startEvent;
                     LogEvent firstOnDuty = null;
@@ -745,7 +745,7 @@ namespace QUADETOR.UI.Controller.Utility
                     for (int i = 1; i < eventList.LogEvents.Length; ++i)
                     {
                         LogEvent currentEvent = eventList.LogEvents[i];
-                        if (currentEvent.DutyStatusEnum == DutyStatusEnum.Onduty || currentEvent.DutyStatusEnum == DutyStatusEnum.Driving)
+                        if (currentEvent.DutyStatusEnum == DutyStatusEnum.OnDuty || currentEvent.DutyStatusEnum == DutyStatusEnum.Driving)
                         {
                             firstOnDuty = currentEvent;
                             break;
@@ -801,7 +801,7 @@ namespace QUADETOR.UI.Controller.Utility
                 LogEvent finishEvent = eventList.LogEvents[eventList.LogEvents.Length - 1];
 
                 // If the log doesn't finish off duty, the difference is zero.
-                if (finishEvent.DutyStatusEnum == DutyStatusEnum.Off || finishEvent.DutyStatusEnum == DutyStatusEnum.Sleeper)
+                if (finishEvent.DutyStatusEnum == DutyStatusEnum.OffDuty || finishEvent.DutyStatusEnum == DutyStatusEnum.Sleeper)
                 {
                     LogEvent previousEvent = finishEvent;
 
@@ -810,7 +810,7 @@ namespace QUADETOR.UI.Controller.Utility
                     for (int i = eventList.LogEvents.Length - 1; i >= 0; --i)
                     {
                         LogEvent currentEvent = eventList.LogEvents[i];
-                        if (currentEvent.DutyStatusEnum == DutyStatusEnum.Onduty || currentEvent.DutyStatusEnum == DutyStatusEnum.Driving)
+                        if (currentEvent.DutyStatusEnum == DutyStatusEnum.OnDuty || currentEvent.DutyStatusEnum == DutyStatusEnum.Driving)
                         {
                             // The day can end before off duty, but extends into the next day.
                             break;
@@ -870,10 +870,10 @@ namespace QUADETOR.UI.Controller.Utility
             // list null and the dereference below throws.
             switch( failureReport.Category )
             {
-                case FailureCategory.ElapsedTime:
+                case FailureCategory.ClockSynchronization:
                     failureReportList = empLog.TimeSyncFailureList;
                     break;
-                case FailureCategory.Engine:
+                case FailureCategory.EobrDevice:
                     failureReportList = empLog.EobrFailureList;
                     break;
                 default:
@@ -904,10 +904,10 @@ namespace QUADETOR.UI.Controller.Utility
             FailureReportList failureReportList = null;
             switch (category)
             {
-                case FailureCategory.ElapsedTime:
+                case FailureCategory.ClockSynchronization:
                     failureReportList = empLog.TimeSyncFailureList;
                     break;
-                case FailureCategory.Engine:
+                case FailureCategory.EobrDevice:
                     failureReportList = empLog.EobrFailureList;
                     break;
                 default:

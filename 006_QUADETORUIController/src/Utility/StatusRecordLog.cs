@@ -31,7 +31,7 @@ namespace QUADETOR.UI.Controller.Utility
 
                     // FileMode.Append creates the file if it is absent and writes at its end, so
                     // records build up across runs.
-                    using (FileStream fstream = new FileStream(logFileName, FileMode.Append, FileAccess.Write))
+                    using (FileStream fstream = new FileStream(logFileName, FileMode.Append, System.IO.FileAccess.Write))
                     {
                         using (BinaryWriter binWriter = new BinaryWriter(fstream))
                         {
@@ -99,7 +99,7 @@ namespace QUADETOR.UI.Controller.Utility
         /// </summary>
         public static void ExampleReadLog(string logFileName)
         {
-            using (FileStream fstream = new FileStream(logFileName, FileMode.Open, FileAccess.Read))
+            using (FileStream fstream = new FileStream(logFileName, FileMode.Open, System.IO.FileAccess.Read))
             {
                 using (BinaryReader binReader = new BinaryReader(fstream))
                 {

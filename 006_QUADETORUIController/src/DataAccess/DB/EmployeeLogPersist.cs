@@ -862,13 +862,13 @@ namespace QUADETOR.UI.Controller.DataAccess.DB
                     log.TeamDriverList.TeamDrivers = drivers.ToArray();
 
                 // fetch EOBR failures
-                LogFailureReportPersist logEobrFailures = new LogFailureReportPersist(CurrentUser, log.PrimaryKey, QUADETOR.Shared.ProxyData.FailureCategory.MalfunctioningEOBR);
+                LogFailureReportPersist logEobrFailures = new LogFailureReportPersist(CurrentUser, log.PrimaryKey, QUADETOR.Shared.ProxyData.FailureCategory.EobrDevice);
                 List<QUADETOR.Shared.ProxyData.FailureReport> eobrFailures = logEobrFailures.FetchList();
                 if (eobrFailures != null)
                     log.EobrFailureList.FailureReports = eobrFailures.ToArray();
 
                 // fetch time sync failures
-                LogFailureReportPersist logTimeSyncFailures = new LogFailureReportPersist(CurrentUser, log.PrimaryKey, QUADETOR.Shared.ProxyData.FailureCategory.TimeSynchFailure);
+                LogFailureReportPersist logTimeSyncFailures = new LogFailureReportPersist(CurrentUser, log.PrimaryKey, QUADETOR.Shared.ProxyData.FailureCategory.ClockSynchronization);
                 List<QUADETOR.Shared.ProxyData.FailureReport> timeSyncFailures = logTimeSyncFailures.FetchList();
                 if (timeSyncFailures != null)
                     log.TimeSyncFailureList.FailureReports = timeSyncFailures.ToArray();
@@ -904,7 +904,7 @@ namespace QUADETOR.UI.Controller.DataAccess.DB
             if (!employeeLog.EobrFailureList.IsEmpty)
             {
                 List<QUADETOR.Shared.ProxyData.FailureReport> eobrReports = new List<QUADETOR.Shared.ProxyData.FailureReport>(employeeLog.EobrFailureList.FailureReports);
-                LogFailureReportPersist failureReportPersistEobr = new LogFailureReportPersist(CurrentUser, employeeLog.PrimaryKey, QUADETOR.Shared.ProxyData.FailureCategory.MalfunctioningEOBR);
+                LogFailureReportPersist failureReportPersistEobr = new LogFailureReportPersist(CurrentUser, employeeLog.PrimaryKey, QUADETOR.Shared.ProxyData.FailureCategory.EobrDevice);
                 failureReportPersistEobr.Save(eobrReports);
             }
 
@@ -912,7 +912,7 @@ namespace QUADETOR.UI.Controller.DataAccess.DB
             if (!employeeLog.TimeSyncFailureList.IsEmpty)
             {
                 List<QUADETOR.Shared.ProxyData.FailureReport> timesyncReports = new List<QUADETOR.Shared.ProxyData.FailureReport>(employeeLog.TimeSyncFailureList.FailureReports);
-                LogFailureReportPersist failureReportPersistTimeSync = new LogFailureReportPersist(CurrentUser, employeeLog.PrimaryKey, QUADETOR.Shared.ProxyData.FailureCategory.TimeSynchFailure);
+                LogFailureReportPersist failureReportPersistTimeSync = new LogFailureReportPersist(CurrentUser, employeeLog.PrimaryKey, QUADETOR.Shared.ProxyData.FailureCategory.ClockSynchronization);
                 failureReportPersistTimeSync.Save(timesyncReports);
             }
         }

@@ -131,9 +131,9 @@ IsHaulingExplosivesDefault
             // all flags false) is what the driver gets when the column is null or missing.
             obj.DrivingStartDistanceMiles = this.ReadValue(reader, "distance", (decimal)0.5);
             obj.DrivingStopTimeMinutes = this.ReadValue(reader, "minutes", 10);
-            obj.HomeTerminalTimeZone = (TimeZoneEnum)this.ReadValue(reader, "timezoneType", (int)TimeZoneEnum.Central);
-            obj.DriverType = (DriverTypeEnum)this.ReadValue(reader, "driverType", (int)DriverTypeEnum.Solo);
-            obj.RulesetTypeEnum = (RuleSetTypeEnum)this.ReadValue(reader, "rulesetType", (int)RuleSetTypeEnum.USA70HrIn8Days);
+            obj.HomeTerminalTimeZone = (TimeZoneEnum)this.ReadValue(reader, "timezoneType", (int)TimeZoneEnum.CentralStandardTime);
+            obj.DriverType = (DriverTypeEnum)this.ReadValue(reader, "driverType", (int)DriverTypeEnum.PropertyCarrying);
+            obj.RulesetTypeEnum = (RuleSetTypeEnum)this.ReadValue(reader, "rulesetType", (int)RuleSetTypeEnum.US70Hour);
             obj.Is34HourResetAllowed = this.ReadValue(reader, "is34HourReset", false);
             obj.IsShortHaulException = this.ReadValue(reader, "IsShortHaulException", false);
             obj.IsHaulingExplosivesAllowed = this.ReadValue(reader, "isHaulingExplosivesAllowed", false);
@@ -164,8 +164,8 @@ IsHaulingExplosivesDefault
 
             // These two columns appeared in later schema versions, so NONE is the value used for
             // rows migrated from builds that lacked them.
-            obj.InternationalCDRuleset = (RuleSetTypeEnum)this.ReadValue(reader, "intCDRuleset", (int)RuleSetTypeEnum.NONE);
-            obj.InternationalUSRuleset = (RuleSetTypeEnum)this.ReadValue(reader, "intUSRuleset", (int)RuleSetTypeEnum.NONE);
+            obj.InternationalCDRuleset = (RuleSetTypeEnum)this.ReadValue(reader, "intCDRuleset", (int)RuleSetTypeEnum.Null);
+            obj.InternationalUSRuleset = (RuleSetTypeEnum)this.ReadValue(reader, "intUSRuleset", (int)RuleSetTypeEnum.Null);
             
             return obj;
         }
@@ -263,8 +263,8 @@ IsHaulingExplosivesDefault
             }
             else
             {
-                this.AddParm(command, "@intCDRuleset", System.Data.DbType.Int32, RuleSetTypeEnum.NONE);
-                this.AddParm(command, "@intUSRuleset", System.Data.DbType.Int32, RuleSetTypeEnum.NONE);
+                this.AddParm(command, "@intCDRuleset", System.Data.DbType.Int32, RuleSetTypeEnum.Null);
+                this.AddParm(command, "@intUSRuleset", System.Data.DbType.Int32, RuleSetTypeEnum.Null);
             }
 
             // Builds up to 4800 lack the explosives columns, so both flags start out false.

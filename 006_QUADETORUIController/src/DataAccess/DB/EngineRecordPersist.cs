@@ -411,7 +411,7 @@ namespace QUADETOR.UI.Controller.DataAccess.DB
             }
             else
             {
-                this.AddParm(command, "@recordType", DbType.Int32, (int)EngineRecordTypeEnum.Recovery);
+                this.AddParm(command, "@recordType", DbType.Int32, (int)EngineRecordTypeEnum.Null);
              }
 
             // Sources at or below RELEASE_3176 lack the fuel, brake and transmission columns.

@@ -163,7 +163,7 @@ namespace QUADETOR.UI.Controller.DataAccess.DB
 			logEvent.PrimaryKey = ReadValue(reader, "key", -1);
 			logEvent.StartTime = ReadValue(reader, "startTime", DateTime.MinValue);
 			// A missing status falls back to AvailableStatus rather than failing the read.
-			logEvent.DutyStatusEnum = (DutyStatusEnum)ReadValue(reader, "dutyStatusEnum", (int) DutyStatusEnum.AvailableStatus);
+			logEvent.DutyStatusEnum = (DutyStatusEnum)ReadValue(reader, "dutyStatusEnum", (int) DutyStatusEnum.OnDuty);
 			logEvent.IsStartTimeValidated = ReadValue(reader, "isStartTimeValidated", false);
 			logEvent.Location.Name = ReadValue(reader, "locationName", (string)null);
 			// -1 marks an odometer reading that was not stored; saves write NULL instead when the

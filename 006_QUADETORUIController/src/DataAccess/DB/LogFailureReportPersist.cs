@@ -81,7 +81,7 @@ namespace QUADETOR.UI.Controller.DataAccess.DB
 
             // UndefinedCategory is rejected because selects filter on the category and would match
             // nothing useful.
-            if (category == FailureCategory.UndefinedCategory)
+            if (category == FailureCategory.Null)
             {
                 throw new ApplicationException("FailureCategory is undefined.");
             }
