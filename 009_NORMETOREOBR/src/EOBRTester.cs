@@ -63,7 +63,7 @@ namespace NORMETOR.EOBR
             {
                 try
                 {
-                    if(this.ConnectToDevice(commMode) != EobrReturnCode.Success)
+                    if(this.ConnectToDevice(commMode) != EobrReturnCode.S_SUCCESS)
                     {
                         throw new Exception("FAILED to connect to device.");
                     }
@@ -81,7 +81,7 @@ namespace NORMETOR.EOBR
                 {
                       try
                       {
-                          if (this.InitializeDevice() != EobrReturnCode.Success)
+                          if (this.InitializeDevice() != EobrReturnCode.S_SUCCESS)
                           {
                               throw new Exception("FAILED to initialize EOBR API");
                           }
@@ -136,13 +136,13 @@ namespace NORMETOR.EOBR
         /// </summary>
         public bool SetSerialNumber(string serial)
         {
-            EobrReturnCode retCode = EobrReturnCode.UnknownError;
+            EobrReturnCode retCode = EobrReturnCode.S_GENERAL_ERROR;
             bool success = false;
 
             // **** Set serial number, then verify
             retCode = (EobrReturnCode)this.eobrDevice.TechnicianIF_SetSerialNumber(serial);
 
-            if (retCode == EobrReturnCode.Success)
+            if (retCode == EobrReturnCode.S_SUCCESS)
             {
                 success = VerifySerialNumber(serial);
 
@@ -155,12 +155,12 @@ namespace NORMETOR.EOBR
 
         public bool VerifySerialNumber(string serial)
         {
-            EobrReturnCode retCode = EobrReturnCode.UnknownError;
+            EobrReturnCode retCode = EobrReturnCode.S_GENERAL_ERROR;
             string retSerialNumber = String.Empty;
             bool success = false;
 
             retCode = (EobrReturnCode)this.eobrDevice.GetSerialNumber(out retSerialNumber);
-            if (retCode == EobrReturnCode.Success)
+            if (retCode == EobrReturnCode.S_SUCCESS)
             {
                 success = retSerialNumber.Equals(serial);
             }
@@ -171,7 +171,7 @@ namespace NORMETOR.EOBR
         public bool GetSerialNumber(out string serial)
         {
              EobrReturnCode retCode = (EobrReturnCode)this.eobrDevice.GetSerialNumber(out serial);
-             bool success = retCode == EobrReturnCode.Success;
+             bool success = retCode == EobrReturnCode.S_SUCCESS;
              return success;
         }
 
@@ -181,18 +181,18 @@ namespace NORMETOR.EOBR
             // The StatusRecord is created first and passed in to be filled, so callers always
             // receive a non-null record even when the call fails.
             EobrReturnCode retCode = (EobrReturnCode)this.eobrDevice.GetCurrentData(statusRecord, true);
-            bool success = retCode == EobrReturnCode.Success;
+            bool success = retCode == EobrReturnCode.S_SUCCESS;
             return success;
         }
         public bool SetId(string id)
         {
-            EobrReturnCode retCode = EobrReturnCode.UnknownError;
+            EobrReturnCode retCode = EobrReturnCode.S_GENERAL_ERROR;
             bool success = false;
 
             // **** Set ID, then verify
             retCode = (EobrReturnCode)this.eobrDevice.TechnicianIF_SetUniqueIdentifier(id);
 
-            if (retCode == EobrReturnCode.Success)
+            if (retCode == EobrReturnCode.S_SUCCESS)
             {
                 success = VerifyIdNumber(id);
 
@@ -205,12 +205,12 @@ namespace NORMETOR.EOBR
 
         public bool VerifyIdNumber(string id)
         {
-            EobrReturnCode retCode = EobrReturnCode.UnknownError;
+            EobrReturnCode retCode = EobrReturnCode.S_GENERAL_ERROR;
             string retIdNumber = String.Empty;
             bool success = false;
 
             retCode = (EobrReturnCode)this.eobrDevice.GetUniqueIdentifier(out retIdNumber);
-            if (retCode == EobrReturnCode.Success)
+            if (retCode == EobrReturnCode.S_SUCCESS)
             {
                 success = retIdNumber.Equals(id);
             }
@@ -223,7 +223,7 @@ namespace NORMETOR.EOBR
             // The current UTC time is taken when the call is made, so any transfer delay shows up
             // as drift that VerifyRtc has to tolerate.
             EobrReturnCode retCode = (EobrReturnCode)this.eobrDevice.SetClockUniversalTime(DateTime.UtcNow);
-            bool success = retCode == EobrReturnCode.Success;
+            bool success = retCode == EobrReturnCode.S_SUCCESS;
 
             return success;
         }
@@ -234,7 +234,7 @@ namespace NORMETOR.EOBR
             bool success = false;
 
             EobrReturnCode retCode = (EobrReturnCode)this.eobrDevice.ReadClockUniversalTime(out retRTC);
-            if (retCode == EobrReturnCode.Success)
+            if (retCode == EobrReturnCode.S_SUCCESS)
             {
                 // Duration() makes the check symmetric, so the device clock may run ahead of or
                 // behind UTC by under 10 minutes. Exactly 10 minutes fails.
@@ -251,7 +251,7 @@ namespace NORMETOR.EOBR
             EobrReturnCode retCode = (EobrReturnCode)this.eobrDevice.TechnicianIF_SetCompanyPassKey(passkey);
             bool success = false;
 
-            if (retCode == EobrReturnCode.Success)
+            if (retCode == EobrReturnCode.S_SUCCESS)
             {
                 success = VerifyCompanyPasskey(passkey);
 
@@ -264,12 +264,12 @@ namespace NORMETOR.EOBR
 
         public bool VerifyCompanyPasskey(string passkey)
         {
-            EobrReturnCode retCode = EobrReturnCode.UnknownError;
+            EobrReturnCode retCode = EobrReturnCode.S_GENERAL_ERROR;
             bool success = false;
             string retPasskey;
 
             retCode = (EobrReturnCode)this.eobrDevice.TechnicianIF_GetCompanyPassKey(out retPasskey);
-            if (retCode == EobrReturnCode.Success)
+            if (retCode == EobrReturnCode.S_SUCCESS)
             {
                 success = retPasskey.Equals(passkey);
             }
@@ -280,10 +280,10 @@ namespace NORMETOR.EOBR
         [Obsolete("Use SetSystemMode() method instead.")]
         public bool SetSystemModeUsbAndBluetooth()
         {
-            EobrReturnCode retCode = (EobrReturnCode)this.eobrDevice.TechnicianIF_SetSystemMode(SystemMode.UsbAndBluetooth);
+            EobrReturnCode retCode = (EobrReturnCode)this.eobrDevice.TechnicianIF_SetSystemMode(SystemMode.Usb_and_Bluetooth);
             bool success = false;
 
-            if (retCode == EobrReturnCode.Success)
+            if (retCode == EobrReturnCode.S_SUCCESS)
             {
                 success = VerifySystemModeUsbAndBluetooth();
 
@@ -297,14 +297,14 @@ namespace NORMETOR.EOBR
         [Obsolete("Use VerifySystemMode() instead.")]
         public bool VerifySystemModeUsbAndBluetooth()
         {
-            EobrReturnCode retCode = EobrReturnCode.UnknownError;
+            EobrReturnCode retCode = EobrReturnCode.S_GENERAL_ERROR;
             bool success = false;
             SystemMode retMode;
 
             retCode = (EobrReturnCode)this.eobrDevice.TechnicianIF_GetSystemMode(out retMode);
-            if (retCode == EobrReturnCode.Success)
+            if (retCode == EobrReturnCode.S_SUCCESS)
             {
-                success = (retMode == SystemMode.UsbAndBluetooth);
+                success = (retMode == SystemMode.Usb_and_Bluetooth);
             }
 
             return success;
@@ -315,7 +315,7 @@ namespace NORMETOR.EOBR
             EobrReturnCode retCode = (EobrReturnCode)this.eobrDevice.TechnicianIF_SetSystemMode(mode);
             bool success = false;
 
-            if (retCode == EobrReturnCode.Success)
+            if (retCode == EobrReturnCode.S_SUCCESS)
             {
                 success = VerifySystemMode(mode);
 
@@ -328,12 +328,12 @@ namespace NORMETOR.EOBR
 
         public bool VerifySystemMode(SystemMode mode)
         {
-            EobrReturnCode retCode = EobrReturnCode.UnknownError;
+            EobrReturnCode retCode = EobrReturnCode.S_GENERAL_ERROR;
             bool success = false;
             SystemMode retMode;
 
             retCode = (EobrReturnCode)this.eobrDevice.TechnicianIF_GetSystemMode(out retMode);
-            if (retCode == EobrReturnCode.Success)
+            if (retCode == EobrReturnCode.S_SUCCESS)
             {
                 success = (retMode == mode);
             }
@@ -346,7 +346,7 @@ namespace NORMETOR.EOBR
             EobrReturnCode retCode = (EobrReturnCode)this.eobrDevice.TechnicianIF_SetOdometerCalibration(offset, multiplier);
             bool success = false;
 
-            if (retCode == EobrReturnCode.Success)
+            if (retCode == EobrReturnCode.S_SUCCESS)
             {
                 double waterFilterMultiplier = 0;
                 double waterFilterOffset = 0;
@@ -355,7 +355,7 @@ namespace NORMETOR.EOBR
                 // read returns false without throwing.
                 retCode = (EobrReturnCode)this.eobrDevice.GetOdometerCalibration(out waterFilterOffset, out waterFilterMultiplier);
 
-                if (retCode == EobrReturnCode.Success)
+                if (retCode == EobrReturnCode.S_SUCCESS)
                 {
                     success = VerifyCalibrationMultiplierAndOffset(offset, multiplier);
 
@@ -373,7 +373,7 @@ namespace NORMETOR.EOBR
             bool success = false;
 
             EobrReturnCode retCode = (EobrReturnCode)this.eobrDevice.GetOdometerCalibration(out retOffset, out retMultiplier);
-            if (retCode == EobrReturnCode.Success)
+            if (retCode == EobrReturnCode.S_SUCCESS)
             {
                 // Exact double equality is used, so the device must return the same binary values
                 // that were sent.
@@ -388,7 +388,7 @@ namespace NORMETOR.EOBR
             EobrReturnCode retCode = (EobrReturnCode)this.eobrDevice.TechnicianIF_ChangeDataCollectionRate(seconds);
             bool success = false;
 
-            if (retCode == EobrReturnCode.Success)
+            if (retCode == EobrReturnCode.S_SUCCESS)
             {
                 success = VerifyDataCollectionRate(seconds);
 
@@ -402,18 +402,18 @@ namespace NORMETOR.EOBR
         {
             EobrReturnCode retCode = (EobrReturnCode)this.eobrDevice.TechnicianIF_ReadDataCollectionRate(out seconds);
             bool success = false;
-            success = retCode == EobrReturnCode.Success;
+            success = retCode == EobrReturnCode.S_SUCCESS;
             return success;
         }
 
         public bool VerifyDataCollectionRate(UInt32 seconds)
         {
-            EobrReturnCode retCode = EobrReturnCode.UnknownError;
+            EobrReturnCode retCode = EobrReturnCode.S_GENERAL_ERROR;
             bool success = false;
             UInt32 retSeconds = 0;
 
             retCode = (EobrReturnCode)this.eobrDevice.TechnicianIF_ReadDataCollectionRate(out retSeconds);
-            if (retCode == EobrReturnCode.Success)
+            if (retCode == EobrReturnCode.S_SUCCESS)
             {
                 success = (retSeconds == seconds);
             }
@@ -426,7 +426,7 @@ namespace NORMETOR.EOBR
             EobrReturnCode retCode = (EobrReturnCode)this.eobrDevice.TechnicianIF_SetEngineOffCommsTimeoutDuration(timeoutInMinutes);
             bool success = false;
 
-            if (retCode == EobrReturnCode.Success)
+            if (retCode == EobrReturnCode.S_SUCCESS)
             {
                 success = VerifySleepTimeout(timeoutInMinutes);
 
@@ -439,12 +439,12 @@ namespace NORMETOR.EOBR
 
         public bool VerifySleepTimeout(UInt32 timeoutInMinutes)
         {
-            EobrReturnCode retCode = EobrReturnCode.UnknownError;
+            EobrReturnCode retCode = EobrReturnCode.S_GENERAL_ERROR;
             bool success = false;
             UInt32 retTimeout = 0;
 
             retCode = (EobrReturnCode)this.eobrDevice.TechnicianIF_GetEngineOffCommsTimeoutDuration(out retTimeout);
-            if (retCode == EobrReturnCode.Success)
+            if (retCode == EobrReturnCode.S_SUCCESS)
             {
                 success = (retTimeout == timeoutInMinutes);
             }
@@ -457,7 +457,7 @@ namespace NORMETOR.EOBR
             EobrReturnCode retCode = (EobrReturnCode)this.eobrDevice.TechnicianIF_ChangeBusType(busType);
             bool success = false;
 
-            if (retCode == EobrReturnCode.Success)
+            if (retCode == EobrReturnCode.S_SUCCESS)
             {
                 success = VerifyJBusType(busType);
 
@@ -470,12 +470,12 @@ namespace NORMETOR.EOBR
 
         public bool VerifyJBusType(ActiveBusType busType)
         {
-            EobrReturnCode retCode = EobrReturnCode.UnknownError;
+            EobrReturnCode retCode = EobrReturnCode.S_GENERAL_ERROR;
             bool success = false;
             ActiveBusType retBusType;
 
             retCode = (EobrReturnCode)this.eobrDevice.TechnicianIF_GetBusType(out retBusType);
-            if (retCode == EobrReturnCode.Success)
+            if (retCode == EobrReturnCode.S_SUCCESS)
             {
                 success = (retBusType == busType);
             }
@@ -512,21 +512,21 @@ namespace NORMETOR.EOBR
         }
         public bool ProgramBootloader(string fileName)
         {
-            return this.UpgradeFirmware(fileName, FirmwareUpgradeType.BootLoaderCode);
+            return this.UpgradeFirmware(fileName, FirmwareUpgradeType.BOOTLOADER);
         }
 
         public bool ProgramApplication(string fileName)
         {
-            return this.UpgradeFirmware(fileName, FirmwareUpgradeType.ApplicationCode);
+            return this.UpgradeFirmware(fileName, FirmwareUpgradeType.APP);
         }
 
         public bool EraseAllData()
         {
-            EobrReturnCode retCode = EobrReturnCode.UnknownError;
+            EobrReturnCode retCode = EobrReturnCode.S_GENERAL_ERROR;
             string password = PASSWORD_PREFIX;
             string serialNumber;
             retCode = (EobrReturnCode)this.eobrDevice.GetSerialNumber(out serialNumber);
-            if (retCode == EobrReturnCode.Success)
+            if (retCode == EobrReturnCode.S_SUCCESS)
             {
                 // The erase password is the literal prefix followed by the serial read back from
                 // the device. For serial "123", the password is "EOBR123". If the serial read
@@ -537,39 +537,58 @@ namespace NORMETOR.EOBR
                 // the other settings.
                 retCode = (EobrReturnCode)this.eobrDevice.TechnicianIF_ClearAllRecordData(password, CLEAR_HISTORICAL_DATA | CLEAR_ERROR_LOG | CLEAR_JBUS_DIAG_DATA);
             }
-            return retCode == EobrReturnCode.Success;
+            return retCode == EobrReturnCode.S_SUCCESS;
         }
         public bool EraseHistoricalData()
         {
-            EobrReturnCode retCode = EobrReturnCode.UnknownError;
+            EobrReturnCode retCode = EobrReturnCode.S_GENERAL_ERROR;
             string password = PASSWORD_PREFIX;
             string serialNumber;
             retCode = (EobrReturnCode)this.eobrDevice.GetSerialNumber(out serialNumber);
-            if (retCode == EobrReturnCode.Success)
+            if (retCode == EobrReturnCode.S_SUCCESS)
             {
                 password += serialNumber;
                 retCode = (EobrReturnCode)this.eobrDevice.TechnicianIF_ClearAllRecordData(password, CLEAR_HISTORICAL_DATA);
             }
-            return retCode == EobrReturnCode.Success;
+            return retCode == EobrReturnCode.S_SUCCESS;
         }
 
         public bool VerifyEraseHistoricalData()
         {
-            return false;
+            bool success = false;
+            EobrReturnCode retCode = EobrReturnCode.S_GENERAL_ERROR;
+            StatusRecord record = new StatusRecord();
+            DateTime rtc;
+            UInt32 seconds = 0;
+
+            // Erasure counts only when no record is left from before the erase: one collection
+            // interval and a minute before the unit's clock, no record may be in force.
+            retCode = (EobrReturnCode)this.eobrDevice.ReadClockUniversalTime(out rtc);
+            if (retCode == EobrReturnCode.S_SUCCESS)
+            {
+                retCode = (EobrReturnCode)this.eobrDevice.TechnicianIF_ReadDataCollectionRate(out seconds);
+                if (retCode == EobrReturnCode.S_SUCCESS)
+                {
+                    retCode = (EobrReturnCode)this.eobrDevice.GetHistoricalData(rtc.AddSeconds(-(seconds + 60.0)), record);
+                    success = (retCode == EobrReturnCode.S_NO_HISTORICAL_DATA);
+                }
+            }
+
+            return success;
         }
 
         public bool EraseErrorLog()
         {
-            EobrReturnCode retCode = EobrReturnCode.UnknownError;
+            EobrReturnCode retCode = EobrReturnCode.S_GENERAL_ERROR;
             string password = PASSWORD_PREFIX;
             string serialNumber;
             retCode = (EobrReturnCode)this.eobrDevice.GetSerialNumber(out serialNumber);
-            if (retCode == EobrReturnCode.Success)
+            if (retCode == EobrReturnCode.S_SUCCESS)
             {
                 password += serialNumber;
                 retCode = (EobrReturnCode)this.eobrDevice.TechnicianIF_ClearAllRecordData(password, CLEAR_ERROR_LOG);
             }
-            return retCode == EobrReturnCode.Success;
+            return retCode == EobrReturnCode.S_SUCCESS;
         }
 
         public bool VerifyEraseErrorLog()
@@ -597,23 +616,23 @@ namespace NORMETOR.EOBR
 
         public bool EraseJbusDiagnosticData()
         {
-            EobrReturnCode retCode = EobrReturnCode.UnknownError;
+            EobrReturnCode retCode = EobrReturnCode.S_GENERAL_ERROR;
             string password = PASSWORD_PREFIX;
             string serialNumber;
             retCode = (EobrReturnCode)this.eobrDevice.GetSerialNumber(out serialNumber);
-            if (retCode == EobrReturnCode.Success)
+            if (retCode == EobrReturnCode.S_SUCCESS)
             {
                 password += serialNumber;
                 retCode = (EobrReturnCode)this.eobrDevice.TechnicianIF_ClearAllRecordData(password, CLEAR_JBUS_DIAG_DATA);
             }
-            return retCode == EobrReturnCode.Success;
+            return retCode == EobrReturnCode.S_SUCCESS;
         }
 
         public bool VerifyEraseJbusDiagnosticData()
         {
             bool success = true;
-            EobrReturnCode retCode = EobrReturnCode.UnknownError;
-            EobrReturnCode retCode2 = EobrReturnCode.UnknownError;
+            EobrReturnCode retCode = EobrReturnCode.S_GENERAL_ERROR;
+            EobrReturnCode retCode2 = EobrReturnCode.S_GENERAL_ERROR;
             JbusDiagRecord record = new JbusDiagRecord();
             JbusDiagRecord[] activeRecords;
 
@@ -621,12 +640,12 @@ namespace NORMETOR.EOBR
             // Erasure counts only when the active list comes back empty. Each of the
             // HIST_DIAGNOSTIC_RANGE historical slots must then also fail to read, and a single
             // successful read means data survived.
-            if (retCode2 == EobrReturnCode.Success && activeRecords.Length == 0)
+            if (retCode2 == EobrReturnCode.S_SUCCESS && (activeRecords == null || activeRecords.Length == 0))
             {
                 for (uint ctr = 0; ctr < HIST_DIAGNOSTIC_RANGE; ctr++)
                 {
                     retCode = (EobrReturnCode)this.eobrDevice.GetHistoricalJbusDiagMsg(record, ctr);
-                    if (retCode == EobrReturnCode.Success)
+                    if (retCode == EobrReturnCode.S_SUCCESS)
                     {
                         success = false;
                         break;
@@ -643,20 +662,28 @@ namespace NORMETOR.EOBR
 
         public bool EraseConfigurationData()
         {
-            EobrReturnCode retCode = EobrReturnCode.UnknownError;
+            EobrReturnCode retCode = EobrReturnCode.S_GENERAL_ERROR;
             string password = PASSWORD_PREFIX;
             string serialNumber;
             retCode = (EobrReturnCode)this.eobrDevice.GetSerialNumber(out serialNumber);
-            if (retCode == EobrReturnCode.Success)
+            if (retCode == EobrReturnCode.S_SUCCESS)
             {
                 password += serialNumber;
                 retCode = (EobrReturnCode)this.eobrDevice.TechnicianIF_ClearAllRecordData(password, CLEAR_CONFIG_DATA);
             }
-            return retCode == EobrReturnCode.Success;
+            return retCode == EobrReturnCode.S_SUCCESS;
         }
         public bool VerifyEraseConfigurationData()
         {
-            return false;
+            EOBRConfiguration readConfig = GetEOBRConfiguration();
+
+            // An erased unit is unconfigured again: its ID is back to its serial number and it
+            // holds no company passkey and no odometer calibration.
+            return (readConfig.serialNumber != String.Empty &&
+                    readConfig.unitID == readConfig.serialNumber &&
+                    readConfig.companyPasskey == String.Empty &&
+                    readConfig.odometerCalibrationOffset == 0 &&
+                    readConfig.odometerCalibrationMultiplier == 0);
         }
         #endregion Configuration
 
@@ -697,36 +724,36 @@ namespace NORMETOR.EOBR
 
             // On any failed read the field falls back to its constructor default, so a failed read
             // cannot be told apart from a unit that really holds that value.
-            if (this.eobrDevice.GetSerialNumber(out config.serialNumber) != (int)EobrReturnCode.Success)
+            if (this.eobrDevice.GetSerialNumber(out config.serialNumber) != (int)EobrReturnCode.S_SUCCESS)
             {
                 config.serialNumber = String.Empty;
             }
-            if (this.eobrDevice.GetUniqueIdentifier(out config.unitID) != (int)EobrReturnCode.Success)
+            if (this.eobrDevice.GetUniqueIdentifier(out config.unitID) != (int)EobrReturnCode.S_SUCCESS)
             {
                 config.unitID = String.Empty;
             }
-            if (this.eobrDevice.TechnicianIF_GetCompanyPassKey(out config.companyPasskey) != (int)EobrReturnCode.Success)
+            if (this.eobrDevice.TechnicianIF_GetCompanyPassKey(out config.companyPasskey) != (int)EobrReturnCode.S_SUCCESS)
             {
                 config.companyPasskey = String.Empty;
             }
-            if (this.eobrDevice.TechnicianIF_GetSystemMode(out config.systemMode) != (int)EobrReturnCode.Success)
+            if (this.eobrDevice.TechnicianIF_GetSystemMode(out config.systemMode) != (int)EobrReturnCode.S_SUCCESS)
             {
-                config.systemMode = SystemMode.Development;
+                config.systemMode = SystemMode.Unknown;
             }
-            if (this.eobrDevice.TechnicianIF_ReadDataCollectionRate(out config.dataCollectionRate) != (int)EobrReturnCode.Success)
+            if (this.eobrDevice.TechnicianIF_ReadDataCollectionRate(out config.dataCollectionRate) != (int)EobrReturnCode.S_SUCCESS)
             {
                 config.dataCollectionRate = 0;
             }
-            if (this.eobrDevice.ReadClockUniversalTime(out config.realTimeClock) != (int)EobrReturnCode.Success)
+            if (this.eobrDevice.ReadClockUniversalTime(out config.realTimeClock) != (int)EobrReturnCode.S_SUCCESS)
             {
                 config.realTimeClock = DateTime.MinValue;
             }
-            if (this.eobrDevice.TechnicianIF_GetEngineOffCommsTimeoutDuration(out config.engineOffTimeout) != (int)EobrReturnCode.Success)
+            if (this.eobrDevice.TechnicianIF_GetEngineOffCommsTimeoutDuration(out config.engineOffTimeout) != (int)EobrReturnCode.S_SUCCESS)
             {
                 config.engineOffTimeout = 0;
             }
             if (this.eobrDevice.GetOdometerCalibration(out config.odometerCalibrationOffset, 
-                                                       out config.odometerCalibrationMultiplier) != (int)EobrReturnCode.Success)
+                                                       out config.odometerCalibrationMultiplier) != (int)EobrReturnCode.S_SUCCESS)
             {
                 config.odometerCalibrationOffset = 0;
                 config.odometerCalibrationMultiplier = 0;
@@ -768,7 +795,7 @@ namespace NORMETOR.EOBR
 
         protected EobrReturnCode ConnectToDevice(CommunicationsMode commMode)
         {
-            EobrReturnCode retCode = EobrReturnCode.UnknownError;
+            EobrReturnCode retCode = EobrReturnCode.S_GENERAL_ERROR;
             this.eobrDeviceName = String.Empty;
             bool found = false;
 
@@ -779,7 +806,7 @@ namespace NORMETOR.EOBR
                 string[] deviceList;
                 string search = "All Devices";
                 retCode = (EobrReturnCode)this.eobrDevice.SearchForEOBRDevices(commMode, search, out deviceList);
-                if (retCode == EobrReturnCode.Success && deviceList != null)
+                if (retCode == EobrReturnCode.S_SUCCESS && deviceList != null)
                 {
                     for (int ii = 0; ii < deviceList.Length && !found; ii++)
                     {
@@ -806,7 +833,7 @@ namespace NORMETOR.EOBR
 
         protected EobrReturnCode InitializeDevice()
         {
-            EobrReturnCode retCode = EobrReturnCode.UnknownError;
+            EobrReturnCode retCode = EobrReturnCode.S_GENERAL_ERROR;
 
             // Each step overwrites retCode, so only the TestConnection result reaches the caller.
             // A failed Initialize or logging call shows up only if the connection test also fails.
@@ -820,17 +847,17 @@ namespace NORMETOR.EOBR
         protected string GetBadBlockIndices()
         {
             StringBuilder sb = new StringBuilder();
-            EobrReturnCode retCode = EobrReturnCode.Success;
+            EobrReturnCode retCode = EobrReturnCode.S_SUCCESS;
             int prevIndex = 0;
             int index = 1;
             try
             {
                 // The device is walked one bad block at a time, each call starting after the
                 // previous index. An index of 0 or less, or any non-success code, ends the walk.
-                while (index > 0 && retCode == EobrReturnCode.Success)
+                while (index > 0 && retCode == EobrReturnCode.S_SUCCESS)
                 {
                     retCode = (EobrReturnCode)this.eobrDevice.TechnicianIF_GetNextBadBlock(prevIndex, out index);
-                    if (retCode == EobrReturnCode.Success && index > 0)
+                    if (retCode == EobrReturnCode.S_SUCCESS && index > 0)
                     {
                         // Indices go one per line with CRLF and no trailing break. For example,
                         // blocks 5 and 9 give "5\r\n9".
@@ -874,9 +901,9 @@ namespace NORMETOR.EOBR
 
             try
             {
-                EobrReturnCode retCode = EobrReturnCode.UnknownError;
+                EobrReturnCode retCode = EobrReturnCode.S_GENERAL_ERROR;
                 retCode = (EobrReturnCode)this.eobrDevice.TechnicianIF_FirmwareUpgrade(fileName, upgradeType);
-                success = (retCode == EobrReturnCode.Success);
+                success = (retCode == EobrReturnCode.S_SUCCESS);
             }
             catch (Exception e)
             {
@@ -927,7 +954,7 @@ namespace NORMETOR.EOBR
             serialNumber = String.Empty;
             unitID = String.Empty;
             companyPasskey = String.Empty;
-            systemMode = SystemMode.Development;
+            systemMode = SystemMode.Unknown;
             busType = String.Empty;
             dataCollectionRate = 0;
             realTimeClock = DateTime.MinValue;

@@ -775,7 +775,7 @@ namespace NORMETOR.EOBR
 		/// </summary>
 		static QUADETOR.EOBR.JbusDiagRecord[] m_jbusDiagRecord = new QUADETOR.EOBR.JbusDiagRecord[NUM_JBUS_DIAG_DATA];
         static QUADETOR.EOBR.JbusDeviceInfo[] m_jbusDevInfo = new QUADETOR.EOBR.JbusDeviceInfo[NUM_JBUS_DEV];
-        static QUADETOR.EOBR.CommunicationsMode m_ConnectionMode = QUADETOR.EOBR.CommunicationsMode.Undefined;
+        static QUADETOR.EOBR.CommunicationsMode m_ConnectionMode = QUADETOR.EOBR.CommunicationsMode.Unknown;
         /// <summary>
         /// Set only by Initialize for Bluetooth, and read by the one-shot init timer to decide
         /// whether to delete the address.
@@ -811,7 +811,7 @@ namespace NORMETOR.EOBR
             QUADETOR.EOBR.CommunicationsMode commsMode, string companyPassKey, out string[] rDeviceNameArray)
 		{
 			DllErrorCode apiResult = DllErrorCode.S_SUCCESS;
-			QUADETOR.EOBR.EobrReturnCode returnCode = QUADETOR.EOBR.EobrReturnCode.Success;
+			QUADETOR.EOBR.EobrReturnCode returnCode = QUADETOR.EOBR.EobrReturnCode.S_SUCCESS;
 			bool isPlatformWinCE = IsPlatformWinCE(System.Environment.OSVersion.Platform);
 			StringBuilder deviceName = new StringBuilder(string.Empty, this.m_charSize);
 			List<string> deviceList = new List<string>();
@@ -1748,8 +1748,8 @@ namespace NORMETOR.EOBR
             {
                 // Decoding applies the same scale factors the Set path uses: 32 for the offset,
                 // 4194304 for the multiplier. On any failure both outputs are 0.0.
-                offset = RevertToUserValue(customParam, ODOMETER_OFFSET_5BIT_FRACTION, QUADETOR.EOBR.OdometerCalibrationDataParameter.Offset);
-                multiplier = RevertToUserValue(customParamValue, ODOMETER_MULTIPLIER_22BIT_FRACTION, QUADETOR.EOBR.OdometerCalibrationDataParameter.Multiplier);
+                offset = RevertToUserValue(customParam, ODOMETER_OFFSET_5BIT_FRACTION, QUADETOR.EOBR.OdometerCalibrationDataParameter.OFFSET);
+                multiplier = RevertToUserValue(customParamValue, ODOMETER_MULTIPLIER_22BIT_FRACTION, QUADETOR.EOBR.OdometerCalibrationDataParameter.MULTIPLIER);
             }
             else
             {
@@ -2288,7 +2288,7 @@ namespace NORMETOR.EOBR
         {
             int errorCode = 0;
             int convertedErrorCode = 0;
-            systemMode = QUADETOR.EOBR.SystemMode.Undefined;
+            systemMode = QUADETOR.EOBR.SystemMode.Unknown;
 
             WriteToApiLogIfNecessary(
                 true, "TechnicianIF_GetSystemMode", null);
@@ -3310,12 +3310,12 @@ namespace NORMETOR.EOBR
                 }
                 else
                 {
-                    convertedErrorCode = (int) QUADETOR.EOBR.EobrReturnCode.ParameterOutOfRange;
+                    convertedErrorCode = (int) QUADETOR.EOBR.EobrReturnCode.S_DATA_OUT_OF_BOUND;
                 }
             }
             else
             {
-                convertedErrorCode = (int) QUADETOR.EOBR.EobrReturnCode.ParameterOutOfRange;
+                convertedErrorCode = (int) QUADETOR.EOBR.EobrReturnCode.S_DATA_OUT_OF_BOUND;
             }
 
             // ParameterOutOfRange is returned as-is, without passing through MapErrorCode, and no
@@ -3737,58 +3737,58 @@ namespace NORMETOR.EOBR
 
         private QUADETOR.EOBR.EobrReturnCode MapErrorCode(DllErrorCode errorCode)
 		{
-			QUADETOR.EOBR.EobrReturnCode mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.Success;
+			QUADETOR.EOBR.EobrReturnCode mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.S_SUCCESS;
 
 			switch(errorCode) 
 			{
 				case DllErrorCode.S_SUCCESS:
-					mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.Success;
+					mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.S_SUCCESS;
 					break;
 				case DllErrorCode.S_NO_DATA:
-					mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.NoCurrentOperationalData;
+					mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.S_NO_DATA;
 					break;
 				case DllErrorCode.S_NO_HIST_DATA:
-					mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.NoHistoricalData;
+					mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.S_NO_HISTORICAL_DATA;
 					break;
 				case DllErrorCode.S_DEV_NOT_CONNECTED:
-					mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.DeviceNotConnected;
+					mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.S_DEV_NOT_CONNECTED;
 					break;
 				// A no-response result is reported to callers exactly like not-connected.
 				// BTCheckReturnStatus treats both as a lost link too.
 				case DllErrorCode.S_DEV_NO_RESPONSE:
-					mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.DeviceNotConnected;
+					mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.S_DEV_NOT_CONNECTED;
 					break;
 				case DllErrorCode.S_WRONG_COMMAND_BACK:
-					mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.Unknown;
+					mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.S_GENERAL_ERROR;
 					break;
-				// A signature or CRC mismatch is also reported as DeviceNotConnected.
+				// A signature or CRC mismatch is also reported as S_DEV_NOT_CONNECTED.
 				case DllErrorCode.S_WRONG_SIGNATURE_CRC:
-					mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.DeviceNotConnected;
+					mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.S_DEV_NOT_CONNECTED;
 					break;
 				case DllErrorCode.S_NO_SERIAL_DRIVER:
-					mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.ResourceAcquisitionfailure;
+					mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.S_NO_SERIAL_DRIVER;
 					break;
 				case DllErrorCode.S_UNKNOWN_ERROR:
-					mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.Unknown;
+					mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.S_GENERAL_ERROR;
 					break;
 				case DllErrorCode.S_INVALID_DATE_TIME:
-					mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.InvalidParameter;
+					mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.S_INVALID_DATE_TIME;
 					break;
 				case DllErrorCode.S_DEV_INTERNAL_ERROR:
-					mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.InternalError;
+					mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.S_DEV_INTERNAL_ERROR;
 					break;
 				case DllErrorCode.S_DEV_FLASH_FAILURE:
-					mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.InternalError;
+					mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.S_DEV_INTERNAL_ERROR;
 					break;
                 case DllErrorCode.S_FUNC_NOT_IMPLEMENTED:
-                    mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.FeatureNotSupported;
+                    mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.S_FUNC_NOT_IMPLEMENTED;
                     break;
-                // A busy-communications result is reported as IncompatableFirmwareVersion.
+                // A busy-communications result is reported as S_COMMS_BUSY.
                 case DllErrorCode.S_COMMS_BUSY:
-                    mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.IncompatableFirmwareVersion;
+                    mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.S_COMMS_BUSY;
                     break;
 				default:
-					mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.Unknown;
+					mappedErrorCode = QUADETOR.EOBR.EobrReturnCode.S_GENERAL_ERROR;
 					break;
 			}
 
@@ -3829,7 +3829,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                eobrData.CruiseControlStatus = QUADETOR.EOBR.StatusRecord.CruiseControlSetEnum.Invalid;
+                eobrData.CruiseControlStatus = QUADETOR.EOBR.StatusRecord.CruiseControlSetEnum.Null;
             }
             eobrData.TransmissionRangeAttained = new QUADETOR.EOBR.TransmissionRange(
                 convertData.transmissionRangeAttained.firstChar, convertData.transmissionRangeAttained.secondChar);
@@ -3967,7 +3967,7 @@ namespace NORMETOR.EOBR
 
             // Only the offset is read as sign-magnitude. A multiplier keeps bit 31 as part of its
             // value, which its range needs: 1023.9999997 * 4194304 rounds up to 0xFFFFFFFF.
-            if ((odometerParameter == QUADETOR.EOBR.OdometerCalibrationDataParameter.Offset) 
+            if ((odometerParameter == QUADETOR.EOBR.OdometerCalibrationDataParameter.OFFSET) 
                 && ((varToRevert & 0x80000000) == 0x80000000))
             {
                 isVarToRevertNeg = true;

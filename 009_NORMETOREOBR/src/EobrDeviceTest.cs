@@ -280,14 +280,14 @@ namespace NORMETOR.EOBR
                 // PassiveBluetooth is always set first. Over USB the mode is then switched to
                 // PassiveUSB, but over Bluetooth it is left as is. If the first call returns
                 // false, nothing is logged and no exception is thrown.
-                if (eobrTest.SetSystemMode(SystemMode.PassiveBluetooth))
+                if (eobrTest.SetSystemMode(SystemMode.Usb_and_Bluetooth))
                 {
-                    if (commMode == CommunicationsMode.BLUETOOTH)
+                    if (commMode == CommunicationsMode.Bluetooth)
                     {
                         LogStatusUpdate("Current system mode is bluetooth.  Skipping setting System Mode to just USB.");
                         LogPass("System Mode set correctly.");
                     }
-                    else if (eobrTest.SetSystemMode(SystemMode.PassiveUSB))
+                    else if (eobrTest.SetSystemMode(SystemMode.USB))
                         LogPass("System Mode set correctly.");
                     else
                     {
@@ -307,7 +307,7 @@ namespace NORMETOR.EOBR
             {
                 // Both bus types are written in turn, so the device ends up on Type1708. The &&
                 // stops after the first false, and the second type is then never written.
-                if (eobrTest.SetJBusType(ActiveBusType.Type1939) && eobrTest.SetJBusType(ActiveBusType.Type1708))
+                if (eobrTest.SetJBusType(ActiveBusType.J1939) && eobrTest.SetJBusType(ActiveBusType.J1708))
                     LogPass("Bus Type set correctly.");
                 else
                 {
@@ -381,9 +381,9 @@ namespace NORMETOR.EOBR
             #region Set Odometer Calibration
             try
             {
-                // These are the class defaults, multiplier 0 and offset -1, applied on every run.
+                // These are the class defaults, offset -1 and multiplier 0, applied on every run.
                 // The previous calibration is not restored.
-                if (eobrTest.SetOdometerCalibrationMultiplierAndOffset(DEFAULT_CALIBRATION_MULTIPLIER, DEFAULT_CALIBRATION_OFFSET))
+                if (eobrTest.SetOdometerCalibrationMultiplierAndOffset(DEFAULT_CALIBRATION_OFFSET, DEFAULT_CALIBRATION_MULTIPLIER))
                     LogPass("Odometer Calibration set correctly.");
                 else
                 {
