@@ -393,10 +393,10 @@ namespace QUADETOR.UI.Controller
         {
           byte errCode = 0;
           DateTime timeStamp = DateTime.MinValue;
-          EobrReader.Current.Technician_GetErrorLog((byte)errLogNbr, out errCode, out timeStamp);
+          int rc = EobrReader.Current.Technician_GetErrorLog((byte)errLogNbr, out errCode, out timeStamp);
           timestamp = timeStamp;
           code = errCode;
-          result = true;
+          result = (rc == EobrReader.ERR_SUCCESS);
         }
         catch (Exception) { }
       }

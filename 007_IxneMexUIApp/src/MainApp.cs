@@ -2,14 +2,12 @@ using System;
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.Threading;
-using QUADETOR.Core;
 using IxneMex.UI.App.Share;
 using IxneMex.UI.App.controls;
 using QUADETOR.UI.Controller;
 using Alert=System.Windows.Forms.MessageBox;
 using System.IO;
 using QUADETOR.UI.Controller.Utility;
-using QUADETOR.UI.Controller.Protocol;
 using QUADETOR.UI.Controller.Configuration;
 
 using System.Data.SqlServerCe;

@@ -2464,7 +2464,7 @@ namespace QUADETOR.UI.Controller.EOBR
             bool success = false;
             try
             {
-                String historyReaderPath = Path.Combine(QUADETOR.UI.Controller.Configuration.Globals.ApplicationLocation, "..\\Garviza Mobile History Reader\\QUADETORHistoryReader.exe");
+                String historyReaderPath = Path.Combine(QUADETOR.UI.Controller.Configuration.Globals.ApplicationLocation, "..", "Garviza Mobile History Reader", "QUADETORHistoryReader.exe");
 
                 if (File.Exists(historyReaderPath))
                 {                    

@@ -106,7 +106,7 @@ namespace IxneMex.UI.App.Share
             base.Visible = true;
 
             // Dock full screen if not on the desktop (CE Devices)
-            if (Globals.HardwarePlatform == HardwarePlatformId.HardwareWindowsCe)
+            if (Globals.HardwarePlatform == HardwarePlatformId.PocketPC)
             {
                 this.Dock = System.Windows.Forms.DockStyle.Fill;
 
@@ -325,9 +325,9 @@ namespace IxneMex.UI.App.Share
 
                         Button btn = new Button();
                         btn.Location = loc;
-                        // The button height is fixed at 20 pixels inside the 25 pixel panel. Only
-                        // the width comes from the action item.
-                        btn.Size = new System.Drawing.Size(actionItem.Width, 20);
+                        // The button height is fixed at 22 pixels inside the 25 pixel panel (Mono
+                        // draws no caption in a lower button). Only the width comes from the action item.
+                        btn.Size = new System.Drawing.Size(actionItem.Width, 22);
                         btn.Text = actionItem.Text;
                         btn.Click += new System.EventHandler(actionItem.Handler);
                         btn.Enabled = actionItem.Enabled;
@@ -349,7 +349,7 @@ namespace IxneMex.UI.App.Share
         {
             // On PocketPc the actions live in the form's menu. Elsewhere they are buttons, matched
             // by their text, and every button with that text is changed.
-            if (Globals.HardwarePlatform == HardwarePlatformId.HardwarePocketPc)
+            if (Globals.HardwarePlatform == HardwarePlatformId.PocketPC)
             {
                 foreach (MenuItem item in this.ContainingForm.Menu.MenuItems)
                 {
@@ -446,7 +446,7 @@ namespace IxneMex.UI.App.Share
             int height = newSizeOfContainer.Height;
             int width = newSizeOfContainer.Width;
 
-            if (Globals.HardwarePlatform != HardwarePlatformId.HardwarePocketPc)
+            if (Globals.HardwarePlatform != HardwarePlatformId.PocketPC)
             {
                 // Off PocketPc, the height becomes the top of the button panel. Unless the control
                 // is anchored to its actions, the panel is pushed to 5 pixels below the lowest
@@ -477,6 +477,8 @@ namespace IxneMex.UI.App.Share
                 }
 
                 this.pnlButtonActions.Location = new Point(this.pnlButtonActions.Location.X, height);
+                // The control reaches down to the bottom of the panel, so the buttons show.
+                height = height + this.pnlButtonActions.Height;
             }
             else
             {
@@ -535,7 +537,7 @@ namespace IxneMex.UI.App.Share
             // the message.
             QUADETOR.EOBR.EobrReturnCode eobrRc = (QUADETOR.EOBR.EobrReturnCode)rc;
 
-            if (eobrRc != QUADETOR.EOBR.EobrReturnCode.Success)
+            if (eobrRc != QUADETOR.EOBR.EobrReturnCode.S_SUCCESS)
             {
                 // The message is prefixed with the current time of day, so repeated codes can be
                 // told apart.

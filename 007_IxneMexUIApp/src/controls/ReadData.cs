@@ -105,7 +105,7 @@ namespace IxneMex.UI.App.controls
             {
                 // Both values are fetched before the list is cleared, so if either call throws,
                 // the previous readings stay on screen. Passing false reads without resetting.
-                QUADETOR.EOBR.StatusRecord sr = MyController.GetCurrentEOBRData(false);
+                QUADETOR.EOBR.StatusRecord sr = MyController.GetCurrentEOBRData(false, false);
                 DateTime reftime = MyController.GetEobrReferenceTimestamp();
 
                 lstData.Items.Clear();
@@ -173,10 +173,10 @@ namespace IxneMex.UI.App.controls
             {
                 using (CursorManager.ShowWaitCursor())
                 {
-                    // The reset goes through the status call with resetData true. Its returned
+                    // The reset goes through the status call with updateRefTimestamp true. Its returned
                     // record is discarded, and ReadEOBRData then reads again without reset to show
                     // the state afterwards.
-                    MyController.GetCurrentEOBRData(resetData: true);
+                    MyController.GetCurrentEOBRData(true, false);
                     ReadEOBRData();
                 }
             }

@@ -159,7 +159,7 @@ namespace IxneMex.UI.App.controls
             {
                 using (CursorManager.ShowWaitCursor())
                 {
-                    MyController.GetCurrentEOBRData(resetData: true);
+                    MyController.GetCurrentEOBRData(true, false);
                     ReadEOBRData();
                 }
             }
