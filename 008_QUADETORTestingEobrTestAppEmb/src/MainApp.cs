@@ -106,7 +106,7 @@ namespace QUADETOR.Testing.EobrTestAppEmb
             // Shares the "Startup" key with MainApp_Load, so the menu reopens the same startup
             // screen made at load.
             var ctrl = FindControl("Startup")
-                       ?? (BaseUserControl)new Startup();
+                       ?? (BaseUserControl)new controls.Startup();
             ShowControl(ctrl, "Startup");
         }
 

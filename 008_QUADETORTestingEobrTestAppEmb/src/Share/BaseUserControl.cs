@@ -543,7 +543,7 @@ namespace QUADETOR.Testing.EobrTestAppEmb.Share
             // Any integer is cast to the enum; a value with no name shows as a number in the
             // message.
             QUADETOR.EOBR.EobrReturnCode code = (QUADETOR.EOBR.EobrReturnCode)rc;
-            if (code != QUADETOR.EOBR.EobrReturnCode.Success)
+            if (code != QUADETOR.EOBR.EobrReturnCode.S_SUCCESS)
             {
                 // The time of day is put in front of the message so repeated failures can be told
                 // apart.

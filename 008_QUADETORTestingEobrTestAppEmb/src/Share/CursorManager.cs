@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
 
-using QUADETOR.Utility;
-
 namespace QUADETOR.Testing.EobrTestAppEmb.Share
 {
     /// <summary>

@@ -20,7 +20,7 @@ namespace QUADETOR.Testing.EobrTestAppEmb.Share
         private static string _deviceTypeName = "NORMETOR.EOBR";
         private static string _deviceAssemblyName;
         private static QUADETOR.EOBR.IEobrDevice _eobrDevice = null;
-        private static QUADETOR.EOBR.CommunicationsMode _communicationMode = QUADETOR.EOBR.CommunicationsMode.Active;
+        private static QUADETOR.EOBR.CommunicationsMode _communicationMode = QUADETOR.EOBR.CommunicationsMode.USB;
         /// <summary>
         /// Starts as the discovery pass key until a company key is assigned through CompanyPassKey.
         /// </summary>
@@ -92,14 +92,14 @@ namespace QUADETOR.Testing.EobrTestAppEmb.Share
             {
                 // Isn't this an ugly format?
                 System.Reflection.Assembly assy = System.Reflection.Assembly.GetExecutingAssembly();
-                // CodeBase is a URI-style path. On the desktop the directory keeps a "file:\"
-                // prefix that has to be removed before it is used as a file path.
+                // CodeBase is a URI ("file:///..."). Off Windows CE it is turned into a local path
+                // first, so the folder is a plain path on Windows and on Mono alike.
                 string assyLocation = Path.GetDirectoryName(assy.GetName().CodeBase);
 
-                // On Windows CE the prefix is left as returned. Only the non-CE path is trimmed.
+                // On Windows CE the CodeBase folder is used as returned.
                 if (System.Environment.OSVersion.Platform != PlatformID.WinCE)
                 {
-                    assyLocation = assyLocation.Replace("file:\\", "");
+                    assyLocation = Path.GetDirectoryName(new Uri(assy.GetName().CodeBase).LocalPath);
                 }
 
                 return assyLocation;

@@ -118,6 +118,8 @@ namespace QUADETOR.Testing.EobrTestAppEmb.controls
             // cboDeviceError
             // 
             this.cboDeviceError.DisplayMember = "Key";
+            // A list, as on the Compact Framework, so the selected error stays selected.
+            this.cboDeviceError.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.cboDeviceError.Font = new System.Drawing.Font("Tahoma", 8F, System.Drawing.FontStyle.Regular);
             this.cboDeviceError.Location = new System.Drawing.Point(3, 186);
             this.cboDeviceError.Name = "cboDeviceError";

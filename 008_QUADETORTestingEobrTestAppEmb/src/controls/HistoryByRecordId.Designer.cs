@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using QUADETOR.EOBR;
 using QUADETOR.Testing.EobrTestAppEmb.Share;
-using QUADETOR.Testing.EobrTestAppEmb.Share.Logging;
 
 
 namespace QUADETOR.Testing.EobrTestAppEmb.controls

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using QUADETOR.EOBR.Device;
 using QUADETOR.Testing.EobrTestAppEmb.Share;
 using QUADETOR.EOBR;
 
@@ -55,15 +54,15 @@ namespace QUADETOR.Testing.EobrTestAppEmb.controls
         private void btnSetSystemMode_Click(object sender, EventArgs e)
         {
             SystemMode mode = default(SystemMode);
-            // SelectedItem is null when nothing is selected, and ToString would then throw outside
-            // the try. An item matching neither case leaves mode at its enum default.
+            // The list always has an item selected (LoadControls sets it). An item matching neither
+            // case leaves mode at its enum default.
             switch (cboCommsMode.SelectedItem.ToString())
             {
                 case "USB":
                     mode = SystemMode.USB;
                     break;
                 case "USB/Bluetooth":
-                    mode = SystemMode.Bluetooth;
+                    mode = SystemMode.Usb_and_Bluetooth;
                     break;
             }
     
@@ -116,12 +115,12 @@ namespace QUADETOR.Testing.EobrTestAppEmb.controls
         {
             ActiveBusType busType = default(ActiveBusType);
 
-            // As with the comms mode, no selection throws here. These strings must match the items
-            // added in InitializeComponent exactly, or busType stays at its enum default.
+            // These strings must match the items added in InitializeComponent exactly, or busType
+            // stays at its enum default.
             switch (cboActiveBusType.SelectedItem.ToString())
             {
                 case "JI708 - 1":
-                    busType = ActiveBusType.CBC_BUS;
+                    busType = ActiveBusType.J1708;
                     break;
                 case "JI939 - 2":
                     busType = ActiveBusType.J1939;
@@ -445,6 +444,8 @@ namespace QUADETOR.Testing.EobrTestAppEmb.controls
             // 
             // cboCommsMode
             // 
+            // A list, as on the Compact Framework, so the handlers always find a selected item.
+            this.cboCommsMode.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.cboCommsMode.Font = new System.Drawing.Font("Tahoma", 8F, System.Drawing.FontStyle.Regular);
             this.cboCommsMode.Items.Add("USB");
             this.cboCommsMode.Items.Add("USB/Bluetooth");
@@ -593,6 +594,8 @@ namespace QUADETOR.Testing.EobrTestAppEmb.controls
             // 
             // cboActiveBusType
             // 
+            // A list, as on the Compact Framework, so the handlers always find a selected item.
+            this.cboActiveBusType.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.cboActiveBusType.Font = new System.Drawing.Font("Tahoma", 8F, System.Drawing.FontStyle.Regular);
             this.cboActiveBusType.Items.Add("JI708 - 1");
             this.cboActiveBusType.Items.Add("JI939 - 2");
