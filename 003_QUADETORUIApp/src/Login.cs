@@ -57,12 +57,11 @@ namespace QUADETOR.UI.App
 
         private void Login_Activated(object sender, EventArgs e)
         {
-            // The first activation hides the form. It stays hidden until startup sets Visible to
-            // true and shows the login control.
+            // The form stays visible on the first activation: hiding a modal dialog ends its
+            // ShowDialog with Cancel under Mono. Startup then shows the login control in it.
             if (!this.IsActivated)
             {
                 this.IsActivated = true;
-                this.Visible = false;
             }
         }
 

@@ -780,7 +780,7 @@ namespace QUADETOR.UI.App
 				{
                     control = new VehicleInspectionCreate();
 				}
-                ((VehicleInspectionCreate)control).Initialize(InspectionTypeEnum.Preshift, true);
+                ((VehicleInspectionCreate)control).Initialize(InspectionTypeEnum.PreTrip, true);
                 this.ShowControl(control, key);
 			}
 		}
@@ -795,7 +795,7 @@ namespace QUADETOR.UI.App
                 {
                     control = new VehicleInspectionCreate();
                 }
-                ((VehicleInspectionCreate)control).Initialize(InspectionTypeEnum.Postshift, true);
+                ((VehicleInspectionCreate)control).Initialize(InspectionTypeEnum.PostTrip, true);
                 this.ShowControl(control, key);
             }
         }
@@ -810,7 +810,7 @@ namespace QUADETOR.UI.App
                 {
                     control = new VehicleInspectionCreate();
                 }
-                ((VehicleInspectionCreate)control).Initialize(InspectionTypeEnum.Postshift, false);
+                ((VehicleInspectionCreate)control).Initialize(InspectionTypeEnum.PostTrip, false);
                 this.ShowControl(control, key);
             }
         }

@@ -8,15 +8,16 @@ using System.Drawing;
 namespace QUADETOR.UI.App
 {
     /// <summary>
-    /// Splash form run on its own thread. It counts timer ticks to know how long it has been shown
-    /// and takes progress text from startup events.
+    /// Splash form shown modeless on the main UI thread (a second UI thread is unstable under
+    /// Mono). It counts timer ticks to know how long it has been shown and takes progress text
+    /// from startup events.
     /// </summary>
     public class SplashScreen : Form
     {
         #region Fields
         /// <summary>
-        /// Static so that startup code on other threads can reach the live splash; null before it
-        /// is shown and after shutdown.
+        /// Static so that startup code can reach the live splash; null before it is shown and
+        /// after shutdown.
         /// </summary>
         private static SplashScreen _current;
         private System.Threading.Timer splashTimer;
@@ -55,22 +56,20 @@ namespace QUADETOR.UI.App
         #region methods
         public static void ShowSplashScreen()
         {
-            Thread splashThread = new Thread(new ThreadStart(DisplaySplashScreen));
-            splashThread.Name = "Splash screen";
-            splashThread.Start();
+            DisplaySplashScreen();
         }
 
         private static void DisplaySplashScreen()
         {
             // Timer period of 1000 ms, so GetUpMilliseconds steps in whole seconds.
             Current = new SplashScreen(1000);
-            Application.Run(Current);
+            Current.Show();
             Application.DoEvents();
         }
 
         /// <summary>
         /// Blocks the caller until the splash has been up at least 2000 ms, polling every 500 ms.
-        /// It then closes the form on its own thread through Invoke and clears Current.
+        /// It then closes the form through Invoke and clears Current. Call it on the UI thread.
         /// </summary>
         public static void ShutdownSplashScreen()
         {
@@ -84,8 +83,8 @@ namespace QUADETOR.UI.App
                 {
                     Thread.Sleep(minimumDisplay_ms / 4);
                 }
-                // Close must run on the splash thread; Invoke marshals KillMe there and waits for
-                // it.
+                // Close must run on the splash's (UI) thread; Invoke runs KillMe there and waits
+                // for it.
                 splash.Invoke(new EventHandler(splash.KillMe));
                 splash.Dispose();
                 Current = null;
@@ -161,8 +160,8 @@ namespace QUADETOR.UI.App
         }
 
         /// <summary>
-        /// May be raised from any thread; the update is marshalled to the splash thread before the
-        /// label changes.
+        /// May be raised from any thread; the update is marshalled to the UI thread before the
+        /// label changes. The label is repainted at once, since start-up keeps the UI thread busy.
         /// </summary>
         public void SplashScreen_OnSystemStartupProgress(object sender, SystemStartupProgressEventArgs e)
         {
@@ -193,6 +192,7 @@ namespace QUADETOR.UI.App
 
                 // Now you can update any GUI control as normal.
                 this.lblProgress.Text = e.Message;
+                this.lblProgress.Refresh();
             }
         }
 

@@ -30,7 +30,7 @@ namespace QUADETOR.UI.App
         public static extern bool ReleaseMutexMobile(IntPtr hMutex);
 
 		/// <summary>
-		/// MTA thread; the splash and message boxes start their own threads and loops.
+		/// MTA thread; the splash and message boxes are shown on this thread's message loop.
 		/// </summary>
 		[MTAThread]
 		static void Main() 

@@ -41,15 +41,13 @@ namespace QUADETOR.UI.App
         }
 
         /// <summary>
-        /// Runs the box on its own thread with its own message loop, so this returns at once and
-        /// the callback runs on that new thread, not the caller's.
+        /// Shows the box modeless on the caller's (UI) thread, so this returns at once and the
+        /// callback runs on the UI thread when Yes is clicked.
         /// </summary>
         public static void ShowMessage(string message, string caption, UserConfirmationCallback callback, object callbackState)
         {
             UserConfirmationBoxLauncher mb = new UserConfirmationBoxLauncher(message, caption, MessageBoxIcon.Asterisk, callback, callbackState);
-            System.Threading.Thread t = new System.Threading.Thread(new System.Threading.ThreadStart(mb.Display));
-            t.Name = "QUADETOR MessageBox";
-            t.Start();
+            mb.Display();
         }
 
         private void LoadControls()
@@ -110,7 +108,9 @@ namespace QUADETOR.UI.App
 
         private void lnkNo_Click(object sender, EventArgs e)
         {
-            KillMe(null, null);
+            // Closed once the click is done: Mono's LinkLabel repaints itself after Click, which
+            // fails on a form already closed.
+            BeginInvoke(new EventHandler(KillMe));
         }
 
         /// <summary>
@@ -133,7 +133,7 @@ namespace QUADETOR.UI.App
                     _callback(_callbackState);
                 }
             }
-            KillMe(null, null);
+            BeginInvoke(new EventHandler(KillMe));
         }
 
         private void lnkYes_LostFocus(object sender, EventArgs e)
@@ -254,7 +254,7 @@ namespace QUADETOR.UI.App
     }
 
     /// <summary>
-    /// Carries the box arguments to the new thread so the form is created and run there.
+    /// Carries the box arguments to Display, where the form is created and shown.
     /// </summary>
     internal class UserConfirmationBoxLauncher
     {
@@ -276,8 +276,8 @@ namespace QUADETOR.UI.App
         public void Display()
         {
             UserConfirmationBox mb = new UserConfirmationBox(_message, _caption, _icon, _callback, _callbackState);
-            // Blocks this thread until the box closes, then the thread ends.
-            Application.Run(mb);
+            // Shown modeless on the calling (UI) thread; a second UI thread is unstable under Mono.
+            mb.Show();
         }
     }
 }

@@ -50,15 +50,13 @@ namespace QUADETOR.UI.App
         #region Methods
 
         /// <summary>
-        /// Returns at once; the box runs its own message loop on a new thread, so the caller gets
-        /// no result and is not blocked.
+        /// Returns at once; the box is shown modeless on the caller's (UI) thread, so the caller
+        /// gets no result and is not blocked.
         /// </summary>
         public static void ShowMessage(string message, string caption)
         {
             UserMessageBoxLauncher boxer = new UserMessageBoxLauncher(message, caption, MessageBoxIcon.Information);
-            Thread boxerThread = new Thread(new ThreadStart(boxer.Display));
-            boxerThread.Name = "QUADETOR MessageBox";
-            boxerThread.Start();
+            boxer.Display();
         }
 
         /// <summary>
@@ -68,9 +66,7 @@ namespace QUADETOR.UI.App
         public static void ShowError(string message, string caption)
         {
             UserMessageBoxLauncher boxer = new UserMessageBoxLauncher(message, caption, MessageBoxIcon.Exclamation);
-            Thread boxerThread = new Thread(new ThreadStart(boxer.Display));
-            boxerThread.Name = "QUADETOR MessageBox";
-            boxerThread.Start();
+            boxer.Display();
         }
 
         protected override void Dispose(bool disposing)
@@ -196,7 +192,9 @@ namespace QUADETOR.UI.App
 
         private void lnkClose_Click(object sender, EventArgs e)
         {
-            this.KillMe(null, null);
+            // Closed once the click is done: Mono's LinkLabel repaints itself after Click, which
+            // fails on a form already closed.
+            this.BeginInvoke(new EventHandler(this.KillMe));
         }
 
         /// <summary>

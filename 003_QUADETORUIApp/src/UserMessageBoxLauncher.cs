@@ -3,7 +3,7 @@ using System.Windows.Forms;
 namespace QUADETOR.UI.App
 {
     /// <summary>
-    /// Carries the message arguments to the new thread, where the form is built and run.
+    /// Carries the message arguments to Display, where the form is built and shown.
     /// </summary>
     internal class UserMessageBoxLauncher
     {
@@ -22,10 +22,10 @@ namespace QUADETOR.UI.App
 
         public void Display()
         {
-            // Created on the thread that runs it, so the form belongs to this thread's message
-            // loop.
+            // Shown modeless on the calling (UI) thread, so the form belongs to the main message
+            // loop; a second UI thread is unstable under Mono.
             UserMessageBox ums = new UserMessageBox(this._message, this._caption, this._icon);
-            Application.Run(ums);
+            ums.Show();
         }
 
     }

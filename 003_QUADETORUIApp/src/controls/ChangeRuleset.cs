@@ -62,30 +62,28 @@ namespace QUADETOR.UI.App.controls
                     string key = null;
                     switch (r)
                     {
-                        case RuleSetTypeEnum.US60HoursIn7:
+                        case RuleSetTypeEnum.US60Hour:
                             key = "US 60 Hour";
                             break;
-                        case RuleSetTypeEnum.US70HoursIn8:
+                        case RuleSetTypeEnum.US70Hour:
                             key = "US 70 Hour";
                             break;
-                        case RuleSetTypeEnum.Alberta1979:
+                        case RuleSetTypeEnum.Canadian_Cycle1:
                             key = "Cycle 1";
                             break;
-                        case RuleSetTypeEnum.Alberta2000:
+                        case RuleSetTypeEnum.Canadian_Cycle2:
                             key = "Cycle 2";
                             break;
-                        case RuleSetTypeEnum.Florida70HoursIn7:
+                        case RuleSetTypeEnum.Florida_7Day:
                             key = "Florida 7 Day";
                             break;
-                        case RuleSetTypeEnum.Florida80HoursIn8:
+                        case RuleSetTypeEnum.Florida_8Day:
                             key = "Florida 8 Day";
                             break;
-                        // Unknown keeps a null key, so it is left out of the list.
-                        case RuleSetTypeEnum.Unknown:
+                        // Null keeps a null key, so it is left out of the list.
+                        case RuleSetTypeEnum.Null:
                             break;
-                        // Canada70HoursIn7 and any value not listed above are shown by their enum
-                        // name.
-                        case RuleSetTypeEnum.Canada70HoursIn7:
+                        // Any value not listed above is shown by its enum name.
                         default:
                             key = r.ToString();
                             break;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using QUADETOR.EOBR;
-using QUADETOR.Shared.ProxyDataCF;
 using QUADETOR.UI.Controller;
 using System.Collections.Generic;
 using QUADETOR.UI.App.Share;

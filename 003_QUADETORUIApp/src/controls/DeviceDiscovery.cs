@@ -277,7 +277,7 @@ namespace QUADETOR.UI.App.controls
                     // The screen to return to depends on the form hosting this control. An
                     // existing instance found by name is reused, and a new one is created only
                     // when none is found.
-                    if (this.ContainingForm is Login)
+                    if (this.ContainingForm is QUADETOR.UI.App.Login)
                     {
                         string logincontrolname = "ucLogin";
 

@@ -4,13 +4,11 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.Drawing;
 
-using QUADETOR.EOBR.DriverLog;
 using QUADETOR.UI.App;
 using QUADETOR.UI.App.Share;
 using QUADETOR.UI.Controller;
 using QUADETOR.UI.Controller.Configuration;
 using QUADETOR.UI.Controller.Share;
-using Microsoft.WindowsCE.Forms;
 
 namespace QUADETOR.UI.App.controls
 {
@@ -111,7 +109,7 @@ namespace QUADETOR.UI.App.controls
             // the panel by the button panel height on every reload.
             if (!HasAlreadyBeenLoaded)
             {
-                if (Globals.HardwarePlatform != HardwarePlatformId.HardwareIconBased)
+                if (Globals.HardwarePlatform != HardwarePlatformId.PocketPC)
                 {
                     Size size = new System.Drawing.Size(this.pnlControls.Width, this.pnlControls.Height - this.ButtonPanel.Height);
                     this.pnlControls.Size = size;

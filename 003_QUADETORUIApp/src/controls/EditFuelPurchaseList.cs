@@ -70,11 +70,11 @@ namespace QUADETOR.UI.App.controls
                     string amtClassification = fuelPurchase.FuelAmount.ToString("#");
                     switch (fuelPurchase.FuelClassification)
                     {
-                        case FuelClassificationEnum.NonTract: amtClassification += "N"; break;
-                        case FuelClassificationEnum.Retail: amtClassification += "R"; break;
-                        case FuelClassificationEnum.Fleet: amtClassification += "F"; break;
-                        case FuelClassificationEnum.Transport: amtClassification += "T"; break;
-                        case FuelClassificationEnum.Private: amtClassification += "P"; break;
+                        case FuelClassificationEnum.Reefer: amtClassification += "N"; break;
+                        case FuelClassificationEnum.Receipted: amtClassification += "R"; break;
+                        case FuelClassificationEnum.TaxPaidBulk: amtClassification += "F"; break;
+                        case FuelClassificationEnum.TaxNotPaidBulk: amtClassification += "T"; break;
+                        case FuelClassificationEnum.NonReceipted: amtClassification += "P"; break;
                     }
 
                     switch (fuelPurchase.FuelUnit)
@@ -118,7 +118,7 @@ namespace QUADETOR.UI.App.controls
                 // the button panel height off again every time.
                 if (!this.HasAlreadyBeenLoaded)
                 {
-                    if (Configuration.Globals.HardwarePlatform != HardwarePlatformId.MC70)
+                    if (UI.Controller.Configuration.Globals.HardwarePlatform != HardwarePlatformId.PocketPC)
                     {
                         // This is to try to compensate forthe WM5 Toolbar that's on the bottom of the
                         // form.  The bottom of the form isn't visible.  But .NET seems to be aware of that.

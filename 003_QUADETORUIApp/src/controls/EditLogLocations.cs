@@ -74,16 +74,16 @@ namespace QUADETOR.UI.App.controls
                     
                     switch (evt.DutyStatusEnum)
                     {
-                        case DutyStatusEnum.Off:
+                        case DutyStatusEnum.OffDuty:
                             status = "OFF";
                             break;
-                        case DutyStatusEnum.Sleep:
+                        case DutyStatusEnum.Sleeper:
                             status = "SLP";
                             break;
                         case DutyStatusEnum.Driving:
 						    status = "DRV";
                             break;
-                        case DutyStatusEnum.On:
+                        case DutyStatusEnum.OnDuty:
 						    status = "ON";
                             break;
                     }
@@ -117,7 +117,7 @@ namespace QUADETOR.UI.App.controls
                 HandleException(ex);
             }
             //only do this the first time we load
-            if (!HasAlreadyBeenLoaded && Configuration.Globals.HardwarePlatform != HardwarePlatformId.RuggedPc)
+            if (!HasAlreadyBeenLoaded && UI.Controller.Configuration.Globals.HardwarePlatform != HardwarePlatformId.Win32)
             { pnlControls.Size = new Size(pnlControls.Width, pnlControls.Height - ButtonPanel.Height); }
 
             if (!HasAlreadyBeenLoaded)

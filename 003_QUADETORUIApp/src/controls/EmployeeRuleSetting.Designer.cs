@@ -62,22 +62,22 @@ namespace QUADETOR.UI.App.controls {
             try {
                 QUADETOR.UI.Controller.Share.User currentUser =  this.MyController.CurrentUser;
                 switch (currentUser.HomeTerminalTimeZone) {
-                    case (QUADETOR.Shared.ProxyData.TimeZoneEnum.ALASKA):
+                    case (QUADETOR.Shared.ProxyData.TimeZoneEnum.AlaskaStandardTime):
                         this.lblHomeTerminalTimeZone.Text = "Alaska";
                         break;
-                    case (QUADETOR.Shared.ProxyData.TimeZoneEnum.ATLANTIC):
+                    case (QUADETOR.Shared.ProxyData.TimeZoneEnum.AtlanticStandardTime):
                         this.lblHomeTerminalTimeZone.Text = "Atlantic";
                         break;
-                    case (QUADETOR.Shared.ProxyData.TimeZoneEnum.CENTRAL):
+                    case (QUADETOR.Shared.ProxyData.TimeZoneEnum.CentralStandardTime):
                         this.lblHomeTerminalTimeZone.Text = "Central";
                         break;
-                    case (QUADETOR.Shared.ProxyData.TimeZoneEnum.EASTERN):
+                    case (QUADETOR.Shared.ProxyData.TimeZoneEnum.EasternStandardTime):
                         this.lblHomeTerminalTimeZone.Text = "Eastern";
                         break;
-                    case (QUADETOR.Shared.ProxyData.TimeZoneEnum.MOUNTAIN):
+                    case (QUADETOR.Shared.ProxyData.TimeZoneEnum.MountainStandardTime):
                         this.lblHomeTerminalTimeZone.Text = "Mountain";
                         break;
-                    case (QUADETOR.Shared.ProxyData.TimeZoneEnum.PACIFIC):
+                    case (QUADETOR.Shared.ProxyData.TimeZoneEnum.PacificStandardTime):
                         this.lblHomeTerminalTimeZone.Text = "Pacific";
                         break;
                     default:
@@ -85,25 +85,25 @@ namespace QUADETOR.UI.App.controls {
                         break;
                 }
                 switch (currentUser.RulesetTypeEnum) {
-                    case (QUADETOR.Shared.ProxyData.RuleSetTypeEnum.USA7):
+                    case (QUADETOR.Shared.ProxyData.RuleSetTypeEnum.US60Hour):
                         this.lblRuleset.Text = "7 day/60 Hour";
                         break;
-                    case (QUADETOR.Shared.ProxyData.RuleSetTypeEnum.USA8):
+                    case (QUADETOR.Shared.ProxyData.RuleSetTypeEnum.US70Hour):
                         this.lblRuleset.Text = "8 day/70 Hour";
                         break;
-                    case (QUADETOR.Shared.ProxyData.RuleSetTypeEnum.CAN1):
+                    case (QUADETOR.Shared.ProxyData.RuleSetTypeEnum.Canadian_Cycle1):
                         this.lblRuleset.Text = "Cycle 1";
                         break;
-                    case (QUADETOR.Shared.ProxyData.RuleSetTypeEnum.CAN2):
+                    case (QUADETOR.Shared.ProxyData.RuleSetTypeEnum.Canadian_Cycle2):
                         this.lblRuleset.Text = "Cycle 2";
                         break;
-                    case (QUADETOR.Shared.ProxyData.RuleSetTypeEnum.PROV7):
+                    case (QUADETOR.Shared.ProxyData.RuleSetTypeEnum.Florida_7Day):
                         this.lblRuleset.Text = "Florida 7 Day";
                         break;
-                    case (QUADETOR.Shared.ProxyData.RuleSetTypeEnum.PROV8):
+                    case (QUADETOR.Shared.ProxyData.RuleSetTypeEnum.Florida_8Day):
                         this.lblRuleset.Text = "Florida 8 Day";
                         break;
-                    case (QUADETOR.Shared.ProxyData.RuleSetTypeEnum.TXOFF):
+                    case (QUADETOR.Shared.ProxyData.RuleSetTypeEnum.Texas):
                         this.lblRuleset.Text = "Texas";
                         break;
                     default:
@@ -111,10 +111,10 @@ namespace QUADETOR.UI.App.controls {
                         break;
                 }
                 switch (currentUser.DriverType) {
-                    case (QUADETOR.Shared.ProxyData.DriverTypeEnum.PASSENGER):
+                    case (QUADETOR.Shared.ProxyData.DriverTypeEnum.PassengerCarrying):
                         this.lblDriverType.Text = "Passenger";
                         break;
-                    case (QUADETOR.Shared.ProxyData.DriverTypeEnum.PROPERTY):
+                    case (QUADETOR.Shared.ProxyData.DriverTypeEnum.PropertyCarrying):
                         this.lblDriverType.Text = "Property";
                         break;
                     default:

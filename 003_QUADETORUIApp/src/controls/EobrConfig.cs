@@ -52,8 +52,8 @@ namespace QUADETOR.UI.App.controls
                 // which would otherwise duplicate entries.
                 cboBusType.Items.Clear();
                 // Display text is the Key (DisplayMember) and the bus enum as int is the Value
-                // (ValueMember); Auto-Detect maps to ActiveBusType.None.
-                cboBusType.Items.Add(new KeyValuePair<string, int>("Auto-Detect", (int)QUADETOR.EOBR.ActiveBusType.None));
+                // (ValueMember); Auto-Detect maps to ActiveBusType.Unknown.
+                cboBusType.Items.Add(new KeyValuePair<string, int>("Auto-Detect", (int)QUADETOR.EOBR.ActiveBusType.Unknown));
                 cboBusType.Items.Add(new KeyValuePair<string, int>("J-1708", (int)QUADETOR.EOBR.ActiveBusType.J1708));
                 cboBusType.Items.Add(new KeyValuePair<string, int>("J-1939", (int)QUADETOR.EOBR.ActiveBusType.J1939));
                 // Auto-Detect is the default, so SelectedItem is non-null unless the list failed
@@ -157,7 +157,7 @@ namespace QUADETOR.UI.App.controls
                         {
                             // Auto-Detect calls the overload without a bus type, letting the
                             // controller find the bus itself.
-                            case (int)QUADETOR.EOBR.ActiveBusType.None:
+                            case (int)QUADETOR.EOBR.ActiveBusType.Unknown:
                                 retVal = MyController.PerformEobrConfiguration(tractorNumber);
                                 break;
                             case (int)QUADETOR.EOBR.ActiveBusType.J1708:
@@ -172,7 +172,7 @@ namespace QUADETOR.UI.App.controls
                             lblMessage.Text = "Error occurred during configuration.";
                             // The engine-running hint is added only for Auto-Detect, since the
                             // fixed-bus choices have nothing to detect.
-                            if (busItem.Value == (int)QUADETOR.EOBR.ActiveBusType.None)
+                            if (busItem.Value == (int)QUADETOR.EOBR.ActiveBusType.Unknown)
                             {
                                 lblMessage.Text += "\nAuto-Detect requires the engine to be running.";
                             }

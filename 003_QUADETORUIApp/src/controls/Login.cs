@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using QUADETOR.UI.App.Share;
 using QUADETOR.UI.Controller.Share;
 using QUADETOR.UI.Controller;
-using QUADETOR.UI.App.tasks;
 using Microsoft.WindowsMobile.Status;
 
 namespace QUADETOR.UI.App.controls
@@ -137,7 +136,7 @@ namespace QUADETOR.UI.App.controls
             if (isDatabaseOk)
             {
                 // radio can be on w/o an active network connection       
-                if ((UI.Controller.Configuration.Globals.HardwarePlatform != HardwarePlatformId.ZebraDS4800) &&     
+                if ((UI.Controller.Configuration.Globals.HardwarePlatform != HardwarePlatformId.PocketPC) &&     
                     SystemState.PhoneRadioOff && (SystemState.ConnectionsDesktopCount == 0) && !SystemState.WiFiStateConnected)
                 {
                     const string radioStatus = "The phone's radio is currently off.  The phone's radio needs to be turned on to properly submit data.";

@@ -48,29 +48,29 @@ namespace QUADETOR.UI.App.controls
             cboOnDuty.DisplayMember = "Key";
             cboOnDuty.ValueMember = "Value";
             cboOnDuty.Items.Add(new KeyValuePair<string, TimeOffsetKind>("Now", TimeOffsetKind.Now));
-            cboOnDuty.Items.Add(new KeyValuePair<string, TimeOffsetKind>("15 Minutes", TimeOffsetKind.AddFifteenMinutes));
-            cboOnDuty.Items.Add(new KeyValuePair<string, TimeOffsetKind>("30 Minutes", TimeOffsetKind.AddThirtyMinutes));
-            cboOnDuty.Items.Add(new KeyValuePair<string, TimeOffsetKind>("1 Hours", TimeOffsetKind.AddHour));
-            cboOnDuty.Items.Add(new KeyValuePair<string, TimeOffsetKind>("Exact time", TimeOffsetKind.SpecifyTime));
+            cboOnDuty.Items.Add(new KeyValuePair<string, TimeOffsetKind>("15 Minutes", TimeOffsetKind.FifeteenMinutes));
+            cboOnDuty.Items.Add(new KeyValuePair<string, TimeOffsetKind>("30 Minutes", TimeOffsetKind.ThiryMinutes));
+            cboOnDuty.Items.Add(new KeyValuePair<string, TimeOffsetKind>("1 Hours", TimeOffsetKind.OneHour));
+            cboOnDuty.Items.Add(new KeyValuePair<string, TimeOffsetKind>("Exact time", TimeOffsetKind.ExactTime));
             cboOnDuty.Focus();
 
             // The indexes must match the order of the items added above; a changed item order
             // makes the saved preference select the wrong entry. Unknown values fall back to Now.
-            switch (Configuration.Globals.UserPreference.OffDutyOffset)
+            switch (UI.Controller.Configuration.Globals.UserPreference.OffDutyOffset)
             {
                 case TimeOffsetKind.Now:
                     cboOnDuty.SelectedIndex = 0;
                     break;
-                case TimeOffsetKind.AddFifteenMinutes:
+                case TimeOffsetKind.FifeteenMinutes:
                     cboOnDuty.SelectedIndex = 1;
                     break;
-                case TimeOffsetKind.AddThirtyMinutes:
+                case TimeOffsetKind.ThiryMinutes:
                     cboOnDuty.SelectedIndex = 2;
                     break;
-                case TimeOffsetKind.AddHour:
+                case TimeOffsetKind.OneHour:
                     cboOnDuty.SelectedIndex = 3;
                     break;
-                case TimeOffsetKind.SpecifyTime:
+                case TimeOffsetKind.ExactTime:
                     cboOnDuty.SelectedIndex = 4;
                     break;
                 default:
@@ -139,7 +139,7 @@ namespace QUADETOR.UI.App.controls
             TimeOffsetKind timeOffsetKind = selected.Value;
             // Only an exact time is checked, and only while the picker is enabled; the fixed
             // offsets are always accepted.
-            if (timeOffsetKind == TimeOffsetKind.SpecifyTime && dteOffDuty.Enabled)
+            if (timeOffsetKind == TimeOffsetKind.ExactTime && dteOffDuty.Enabled)
             {
                 DateTime time = dteOffDuty.Value;
                 DateTime now = MyController.CurrentClockHomeTerminalTime;
@@ -179,7 +179,7 @@ namespace QUADETOR.UI.App.controls
 
                     // The enabled check mirrors Validate, so a picker value is only used after it
                     // was checked to be in the future.
-                    if (timeOffsetKind == TimeOffsetKind.SpecifyTime && dteOffDuty.Enabled)
+                    if (timeOffsetKind == TimeOffsetKind.ExactTime && dteOffDuty.Enabled)
                     {
                         newOffDuty = dteOffDuty.Value;
                     }
@@ -262,7 +262,7 @@ namespace QUADETOR.UI.App.controls
 
             TimeOffsetKind timeOffsetKind = selected.Value;
 
-            dteOffDuty.Enabled = (timeOffsetKind == TimeOffsetKind.SpecifyTime);
+            dteOffDuty.Enabled = (timeOffsetKind == TimeOffsetKind.ExactTime);
         }
 
         private void btnSubmit_Click(object sender, EventArgs e)

@@ -61,17 +61,17 @@ namespace QUADETOR.UI.App.controls
 
                 switch (newMode)
                 {
-                    case RuleSetTypeEnum.US_Property_Carrying_7_Day:
+                    case RuleSetTypeEnum.US60Hour:
                         this.lblCurrent.Text = "US 7 day/60 Hour";
                         break;
                     
-                    case RuleSetTypeEnum.US_Property_Carrying_8_Day:
+                    case RuleSetTypeEnum.US70Hour:
                         this.lblCurrent.Text = "US 8 day/70 Hour";
                         break;
-                    case RuleSetTypeEnum.CD_Cycle_1:
+                    case RuleSetTypeEnum.Canadian_Cycle1:
                         this.lblCurrent.Text = "CD Cycle 1";
                         break;
-                    case RuleSetTypeEnum.CD_Cycle_2:
+                    case RuleSetTypeEnum.Canadian_Cycle2:
                         this.lblCurrent.Text = "CD Cycle 2";
                         break;
                     default:
@@ -81,19 +81,19 @@ namespace QUADETOR.UI.App.controls
 				
                 switch (oldMode)
                 {
-                    case RuleSetTypeEnum.US_Property_Carrying_7_Day:
+                    case RuleSetTypeEnum.US60Hour:
                         this.lblNewRule.Text = "US 7 day/60 Hour";
                         break;
                     
-                    case RuleSetTypeEnum.US_Property_Carrying_8_Day:
+                    case RuleSetTypeEnum.US70Hour:
                         this.lblNewRule.Text = "US 8 day/70 Hour";
                         break;
 					
-                    case RuleSetTypeEnum.CD_Cycle_1:
+                    case RuleSetTypeEnum.Canadian_Cycle1:
                         this.lblNewRule.Text = "CD Cycle 1";
                         break;
 					
-                    case RuleSetTypeEnum.CD_Cycle_2:
+                    case RuleSetTypeEnum.Canadian_Cycle2:
                         this.lblNewRule.Text = "CD Cycle 2";
                         break;
 					

@@ -35,7 +35,7 @@ namespace QUADETOR.UI.App.controls {
 
                 // Any other status value leaves the label showing the text it already had.
                 switch (le.DutyStatusEnum) {
-                    case DutyStatusEnum.Off:
+                    case DutyStatusEnum.OffDuty:
                         lblStatus.Text = "Off Duty";
                         break;
                     case DutyStatusEnum.Sleeper:
@@ -44,7 +44,7 @@ namespace QUADETOR.UI.App.controls {
                     case DutyStatusEnum.Driving:
                         lblStatus.Text = "Driving";
                         break;
-                    case DutyStatusEnum.On:
+                    case DutyStatusEnum.OnDuty:
                         lblStatus.Text = "On Duty";
                         break;
                 }

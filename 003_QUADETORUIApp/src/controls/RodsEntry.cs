@@ -157,7 +157,7 @@ namespace QUADETOR.UI.App.controls {
             // The panels shrink by the button panel height only once, on the first load. Shrinking
             // on every load would make them smaller each time the screen is shown.
             if (!HasAlreadyBeenLoaded) {
-                if (Globals.HardwarePlatform != HardwarePlatformId.Desktop) {
+                if (Globals.HardwarePlatform != HardwarePlatformId.Win32) {
                     // To save the size for the browse window on the TS/Laptop resize the browse window
                     // after the "HasAlreadyBeenLoaded" is checked. This allows this code to be called
                     // ONLY if the program is being executed on the device.
@@ -267,15 +267,15 @@ namespace QUADETOR.UI.App.controls {
                 }
                 string rulesetDescr = null;
                 switch (ruleset) {
-                    case RuleSetTypeEnum.US60: rulesetDescr = "US60"; break;
-                    case RuleSetTypeEnum.US70: rulesetDescr = "US70"; break;
-                    case RuleSetTypeEnum.C1: rulesetDescr = "C1"; break;
-                    case RuleSetTypeEnum.C2: rulesetDescr = "C2"; break;
+                    case RuleSetTypeEnum.US60Hour: rulesetDescr = "US60"; break;
+                    case RuleSetTypeEnum.US70Hour: rulesetDescr = "US70"; break;
+                    case RuleSetTypeEnum.Canadian_Cycle1: rulesetDescr = "C1"; break;
+                    case RuleSetTypeEnum.Canadian_Cycle2: rulesetDescr = "C2"; break;
                     // The Alaska rule sets show the short codes FL7 and FL8. Any value not listed
                     // falls back to its enum name, so a new rule set still shows something.
-                    case RuleSetTypeEnum.US7Alaska: rulesetDescr = "FL7"; break;
-                    case RuleSetTypeEnum.US8Alaska: rulesetDescr = "FL8"; break;
-                    case RuleSetTypeEnum.TEXAS: rulesetDescr = "TX"; break;
+                    case RuleSetTypeEnum.Florida_7Day: rulesetDescr = "FL7"; break;
+                    case RuleSetTypeEnum.Florida_8Day: rulesetDescr = "FL8"; break;
+                    case RuleSetTypeEnum.Texas: rulesetDescr = "TX"; break;
                     default: rulesetDescr = ruleset.ToString(); break;
                 }
 

@@ -99,32 +99,32 @@ namespace QUADETOR.UI.App.controls
         {
             switch (dutyStatus)
             {
-                case DutyStatusEnum.OFF_DUTY:
+                case DutyStatusEnum.OffDuty:
                     cboStatus.Items.Clear();
-                    cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Sleeper", DutyStatusEnum.SLEEPER));
-                    cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("On Duty", DutyStatusEnum.ON_DUTY));
+                    cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Sleeper", DutyStatusEnum.Sleeper));
+                    cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("On Duty", DutyStatusEnum.OnDuty));
                     break;
-                case DutyStatusEnum.SLEEPER:
+                case DutyStatusEnum.Sleeper:
                     cboStatus.Items.Clear();
-                    cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Off Duty", DutyStatusEnum.OFF_DUTY));
-                    cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("On Duty", DutyStatusEnum.ON_DUTY));
+                    cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Off Duty", DutyStatusEnum.OffDuty));
+                    cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("On Duty", DutyStatusEnum.OnDuty));
                     break;
-                case DutyStatusEnum.DRIVING:
+                case DutyStatusEnum.Driving:
                     cboStatus.Items.Clear();
-                    cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Off Duty", DutyStatusEnum.OFF_DUTY));
-                    cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Sleeper", DutyStatusEnum.SLEEPER));
-                    cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("On Duty", DutyStatusEnum.ON_DUTY));
+                    cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Off Duty", DutyStatusEnum.OffDuty));
+                    cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Sleeper", DutyStatusEnum.Sleeper));
+                    cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("On Duty", DutyStatusEnum.OnDuty));
                     break;
-                case DutyStatusEnum.ON_DUTY:
+                case DutyStatusEnum.OnDuty:
                     cboStatus.Items.Clear();
-                    cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Off Duty", DutyStatusEnum.OFF_DUTY));
-                    cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Sleeper", DutyStatusEnum.SLEEPER));
+                    cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Off Duty", DutyStatusEnum.OffDuty));
+                    cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Sleeper", DutyStatusEnum.Sleeper));
                     break;
                 default:
                     cboStatus.Items.Clear();
-                    cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Off Duty", DutyStatusEnum.OFF_DUTY));
-                    cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Sleeper", DutyStatusEnum.SLEEPER));
-                    cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("On Duty", DutyStatusEnum.ON_DUTY));
+                    cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Off Duty", DutyStatusEnum.OffDuty));
+                    cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Sleeper", DutyStatusEnum.Sleeper));
+                    cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("On Duty", DutyStatusEnum.OnDuty));
                     break;
             }
             cboStatus.SelectedIndex = 0;
@@ -172,7 +172,7 @@ namespace QUADETOR.UI.App.controls
                     // because the vehicle may have begun moving or the status may have changed
                     // while the screen was open. While driving and in motion no change is made and
                     // the user is sent back to the entry screen.
-                    if (dutyStatus == DutyStatusEnum.DRIVING && MyController.IsVehicleInMotion())
+                    if (dutyStatus == DutyStatusEnum.Driving && MyController.IsVehicleInMotion())
                     {
                         ShowMessage("Current status is driving.  Cannot add new status when driving.");
                         Return();

@@ -136,36 +136,36 @@ namespace QUADETOR.UI.App.controls
         {
             switch (dutyStatus)
             {
-                case DutyStatusEnum.OFF_DUTY:
+                case DutyStatusEnum.OffDuty:
                     this.cboStatus.Items.Clear();
-                    this.cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Sleeper", DutyStatusEnum.SLEEPER));
-                    this.cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("On Duty", DutyStatusEnum.ON_DUTY));
+                    this.cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Sleeper", DutyStatusEnum.Sleeper));
+                    this.cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("On Duty", DutyStatusEnum.OnDuty));
                     break;
 
-                case DutyStatusEnum.SLEEPER:
+                case DutyStatusEnum.Sleeper:
                     this.cboStatus.Items.Clear();
-                    this.cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Off Duty", DutyStatusEnum.OFF_DUTY));
-                    this.cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("On Duty", DutyStatusEnum.ON_DUTY));
+                    this.cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Off Duty", DutyStatusEnum.OffDuty));
+                    this.cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("On Duty", DutyStatusEnum.OnDuty));
                     break;
 
-                case DutyStatusEnum.DRIVING:
+                case DutyStatusEnum.Driving:
                     this.cboStatus.Items.Clear();
-                    this.cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Off Duty", DutyStatusEnum.OFF_DUTY));
-                    this.cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Sleeper", DutyStatusEnum.SLEEPER));
-                    this.cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("On Duty", DutyStatusEnum.ON_DUTY));
+                    this.cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Off Duty", DutyStatusEnum.OffDuty));
+                    this.cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Sleeper", DutyStatusEnum.Sleeper));
+                    this.cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("On Duty", DutyStatusEnum.OnDuty));
                     break;
 
-                case DutyStatusEnum.ON_DUTY:
+                case DutyStatusEnum.OnDuty:
                     this.cboStatus.Items.Clear();
-                    this.cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Off Duty", DutyStatusEnum.OFF_DUTY));
-                    this.cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Sleeper", DutyStatusEnum.SLEEPER));
+                    this.cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Off Duty", DutyStatusEnum.OffDuty));
+                    this.cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Sleeper", DutyStatusEnum.Sleeper));
                     break;
 
                 default:
                     this.cboStatus.Items.Clear();
-                    this.cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Off Duty", DutyStatusEnum.OFF_DUTY));
-                    this.cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Sleeper", DutyStatusEnum.SLEEPER));
-                    this.cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("On Duty", DutyStatusEnum.ON_DUTY));
+                    this.cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Off Duty", DutyStatusEnum.OffDuty));
+                    this.cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("Sleeper", DutyStatusEnum.Sleeper));
+                    this.cboStatus.Items.Add(new KeyValuePair<string, DutyStatusEnum>("On Duty", DutyStatusEnum.OnDuty));
                     break;
             }
 
@@ -204,7 +204,7 @@ namespace QUADETOR.UI.App.controls
                     MyController.GetCurrentEventValues(out eventTime, out originalStatusStartTime, out originalDutyStatus, out fixedLocationInfo, out ruleSetType);
 
                     //Verify you can't add if driving
-                    if (originalDutyStatus == DutyStatusEnum.DRIVING && MyController.IsVehicleInMotion())
+                    if (originalDutyStatus == DutyStatusEnum.Driving && MyController.IsVehicleInMotion())
                     {
                         ShowMessage("Current status is driving.  Cannot add new status when driving.");
                         Return();

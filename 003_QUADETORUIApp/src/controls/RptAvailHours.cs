@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.Drawing;
-using QUADETOR.EOBR.DriverLog;
 using QUADETOR.UI.App;
 using QUADETOR.UI.App.Share;
 using QUADETOR.UI.App.controls;
 using QUADETOR.UI.Controller;
 using QUADETOR.UI.Controller.Configuration;
 using QUADETOR.UI.Controller.Share;
-using Microsoft.WindowsCE.Forms;
 
 namespace QUADETOR.UI.App.controls
 {
@@ -198,7 +196,7 @@ namespace QUADETOR.UI.App.controls
 			// time.
 			if (!HasAlreadyBeenLoaded)
 			{
-				if (Globals.HardwarePlatform != HardwarePlatformId.HardwareIconBased)
+				if (Globals.HardwarePlatform != HardwarePlatformId.PocketPC)
 				{
 					Size size = new System.Drawing.Size(this.pnlControls.Width, this.pnlControls.Height - this.ButtonPanel.Height);
 					this.pnlControls.Size = size;

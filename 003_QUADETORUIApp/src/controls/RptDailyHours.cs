@@ -112,7 +112,7 @@ namespace QUADETOR.UI.App.controls
             // correctly in the simulator.  We don't want to do this on the
             // device.
             if (!this.HasAlreadyBeenLoaded &&
-                Globals.HardwarePlatform != HardwarePlatformId.WindowsMobile)
+                Globals.HardwarePlatform != HardwarePlatformId.PocketPC)
             {
                 // Runs on the first load, and only when the platform is not Windows Mobile, so the
                 // device layout is never changed.

@@ -92,7 +92,7 @@ namespace QUADETOR.UI.App.controls
 			// been added, so it needs to be taken into account when setting the size/location of Panel
 			if (!this.HasAlreadyBeenLoaded
 				&& QUADETOR.UI.Controller.Configuration.Globals.HardwarePlatform !=
-				QUADETOR.UI.Controller.Share.HardwarePlatformId.POCKETPC)
+				QUADETOR.UI.Controller.Share.HardwarePlatformId.PocketPC)
 			{
 				// Taken off only on the first load and not on Pocket PC, so that backing into this
 				// screen does not shrink the panel a second time.
@@ -167,10 +167,10 @@ namespace QUADETOR.UI.App.controls
 					// Categories other than Time and EOBR keep the "-" placeholder.
 					switch (failure.Category)
 					{
-						case FailureCategory.Time:
+						case FailureCategory.ClockSynchronization:
 							type = "Time";
 							break;
-						case FailureCategory.EOBR:
+						case FailureCategory.EobrDevice:
 							type = "EOBR";
 							break;
 					}

@@ -95,9 +95,9 @@ namespace QUADETOR.UI.App.controls
             }
 
             // Runs only on first load because the shrink is relative to the current height;
-            // repeating it would lose another button-panel height on every reload. BSI hardware
+            // repeating it would lose another button-panel height on every reload. PocketPC hardware
             // keeps the full panel height.
-            if (!HasAlreadyBeenLoaded && Globals.HardwarePlatform != HardwarePlatformId.BSI)
+            if (!HasAlreadyBeenLoaded && Globals.HardwarePlatform != HardwarePlatformId.PocketPC)
             {
                 Size size = new Size(pnlControls.Width, pnlControls.Height - ButtonPanel.Height);
                 pnlControls.Size = size;
@@ -179,16 +179,16 @@ namespace QUADETOR.UI.App.controls
                     // A status outside these four leaves statusStr null and the Sts cell blank.
                     switch (evt.DutyStatus)
                     {
-                        case DutyStatusEnum.OFF:
+                        case DutyStatusEnum.OffDuty:
                             statusStr = "OFF";
                             break;
-                        case DutyStatusEnum.SLP:
+                        case DutyStatusEnum.Sleeper:
                             statusStr = "SLP";
                             break;
-                        case DutyStatusEnum.DRV:
+                        case DutyStatusEnum.Driving:
                             statusStr = "DRV";
                             break;
-                        case DutyStatusEnum.ON:
+                        case DutyStatusEnum.OnDuty:
                             statusStr = "ON";
                             break;
                     }
@@ -196,22 +196,22 @@ namespace QUADETOR.UI.App.controls
                     string ruleSet = null;
                     switch (evt.Ruleset)
                     {
-                        case RuleSetTypeEnum.USA60Hour:
+                        case RuleSetTypeEnum.US60Hour:
                             ruleSet = "US 60 Hour";
                             break;
-                        case RuleSetTypeEnum.USA70Hour:
+                        case RuleSetTypeEnum.US70Hour:
                             ruleSet = "US 70 Hour";
                             break;
-                        case RuleSetTypeEnum.CanadaNorthOf60:
+                        case RuleSetTypeEnum.Canadian_Cycle1:
                             ruleSet = "Cycle 1";
                             break;
-                        case RuleSetTypeEnum.Canada70:
+                        case RuleSetTypeEnum.Canadian_Cycle2:
                             ruleSet = "Cycle 2";
                             break;
-                        case RuleSetTypeEnum.Florida7:
+                        case RuleSetTypeEnum.Florida_7Day:
                             ruleSet = "Florida 7 Day";
                             break;
-                        case RuleSetTypeEnum.Florida8:
+                        case RuleSetTypeEnum.Florida_8Day:
                             ruleSet = "Florida 8 Day";
                             break;
                         default:

@@ -96,7 +96,7 @@ namespace QUADETOR.UI.App.controls
 			// been added, so it needs to be taken into account when setting the size/location of Panel
 			if (!this.HasAlreadyBeenLoaded
 				&& QUADETOR.UI.Controller.Configuration.Globals.HardwarePlatform !=
-				QUADETOR.UI.Controller.Share.HardwarePlatformId.POCKETPC)
+				QUADETOR.UI.Controller.Share.HardwarePlatformId.PocketPC)
 			{
 				Size panelSize = new Size(this.pnlControls.Width, this.pnlControls.Height -
 					this.ButtonPanel.Height);

@@ -67,54 +67,54 @@ namespace QUADETOR.UI.App.controls
                 // deferral switches below work the same way.
                 switch (eLog.DriverType)
                 {
-                    case DriverTypeEnum.Passenger:
+                    case DriverTypeEnum.PassengerCarrying:
                         this.lblDriverType.Text = "Passenger";
                         break;
-                    case DriverTypeEnum.Property:
+                    case DriverTypeEnum.PropertyCarrying:
                         this.lblDriverType.Text = "Property";
                         break;
                 }
 
                 switch(eLog.Timezone)
                 {
-                    case TimeZoneEnum.Alaska:
+                    case TimeZoneEnum.AlaskaStandardTime:
                         this.lblTimezone.Text = "Alaska";
                         break;
-                    case TimeZoneEnum.Atlantic:
+                    case TimeZoneEnum.AtlanticStandardTime:
                         this.lblTimezone.Text = "Atlantic";
                         break;
-                    case TimeZoneEnum.Central:
+                    case TimeZoneEnum.CentralStandardTime:
                         this.lblTimezone.Text = "Central";
                         break;
-                    case TimeZoneEnum.Eastern:
+                    case TimeZoneEnum.EasternStandardTime:
                         this.lblTimezone.Text = "Eastern";
                         break;
-                    case TimeZoneEnum.Mountain:
+                    case TimeZoneEnum.MountainStandardTime:
                         this.lblTimezone.Text = "Mountain";
                         break;
-                    case TimeZoneEnum.Pacific:
+                    case TimeZoneEnum.PacificStandardTime:
                         this.lblTimezone.Text = "Pacific";
                         break;
                 }
 
                 switch (eLog.Ruleset)
                 {
-                    case RuleSetTypeEnum.Canada7Day:
+                    case RuleSetTypeEnum.US60Hour:
                         this.lblRuleset.Text = "7 day/60 hour";
                         break;
-                    case RuleSetTypeEnum.Canada8Day:
+                    case RuleSetTypeEnum.US70Hour:
                         this.lblRuleset.Text = "8 day/70 hour";
                         break;
-                    case RuleSetTypeEnum.Cycle1:
+                    case RuleSetTypeEnum.Canadian_Cycle1:
                         this.lblRuleset.Text = "Cycle 1";
                         break;
-                    case RuleSetTypeEnum.Cycle2:
+                    case RuleSetTypeEnum.Canadian_Cycle2:
                         this.lblRuleset.Text = "Cycle 2";
                         break;
-                    case RuleSetTypeEnum.Florida7Day:
+                    case RuleSetTypeEnum.Florida_7Day:
                         this.lblRuleset.Text = "Florida 7 Day";
                         break;
-                    case RuleSetTypeEnum.Florida8Day:
+                    case RuleSetTypeEnum.Florida_8Day:
                         this.lblRuleset.Text = "Florida 8 Day";
                         break;
                     default:
@@ -140,7 +140,7 @@ namespace QUADETOR.UI.App.controls
                 // The three reset caption labels and the three value labels are shown or hidden
                 // together. The lists below are laid out assuming all six occupy their designer
                 // rows.
-                if (dateController.IsLogCheckerComplianceDateActive(LogCheckerComplianceDatesTypeEnum.NewWeeklyReset))
+                if (dateController.IsLogCheckerComplianceDateActive(LogCheckerComplianceDatesTypeEnum.July2013_34HourReset))
                 {
                     this.lblResetDateLabel.Visible = true;
                     this.lblResetTimeLabel.Visible = true;
@@ -199,10 +199,10 @@ namespace QUADETOR.UI.App.controls
                 this.HandleException(exc);
             }
 
-            if (HasAlreadyBeenLoaded == false && QUADETOR.UI.Controller.Configuration.Globals.HardwarePlatform != HardwarePlatformId.Android)
+            if (HasAlreadyBeenLoaded == false && QUADETOR.UI.Controller.Configuration.Globals.HardwarePlatform != HardwarePlatformId.SmartPhone)
             {
                 // The panel loses the button panel's height once, on first load only. Without the
-                // HasAlreadyBeenLoaded check it would shrink again on every reload. Android is
+                // HasAlreadyBeenLoaded check it would shrink again on every reload. SmartPhone is
                 // left out of the resize.
                 System.Drawing.Size s = new System.Drawing.Size(this.pnlDetail.Width, this.pnlDetail.Height - this.ButtonPanel.Height);
                 this.pnlDetail.Size = s;
@@ -311,10 +311,10 @@ namespace QUADETOR.UI.App.controls
                     // Any category other than Time or Eobr keeps the "-" set above.
                     switch (rep.Category)
                     {
-                        case FailureCategory.Time:
+                        case FailureCategory.ClockSynchronization:
                             strType = "Time";
                             break;
-                        case FailureCategory.Eobr:
+                        case FailureCategory.EobrDevice:
                             strType = "EOBR";
                             break;
                     }

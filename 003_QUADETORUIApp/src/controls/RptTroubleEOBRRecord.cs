@@ -87,7 +87,7 @@ namespace QUADETOR.UI.App.controls
                 // so repeating it on every reload would shrink the panel by the button panel
                 // height each time. For example, 497 minus a 40 pixel button panel gives 457 on
                 // the first load, and 417 if it ran again.
-                if (!HasAlreadyBeenLoaded && Globals.HardwarePlatform != QUADETOR.UI.Controller.Share.HardwarePlatformId.PC) // ignore for windows desktop
+                if (!HasAlreadyBeenLoaded && Globals.HardwarePlatform != QUADETOR.UI.Controller.Share.HardwarePlatformId.Win32) // ignore for windows desktop
                 {
                     // Set the size of the panel containing the textboxes so that only the info panel scrolls
                     System.Drawing.Size pnlDataSize = new System.Drawing.Size(pnlControls.Width, pnlControls.Height - ButtonPanel.Height);

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using QUADETOR.UI.App.Share;
-using QUADETOR.UI.App.Share.Control;
 using QUADETOR.Shared.ProxyData;
 using QUADETOR.UI.Controller;
 

@@ -57,8 +57,8 @@ namespace QUADETOR.UI.App.controls
 
                 // Canadian rulesets show only the deferral panel, which shares y=136 with the
                 // return-to-work checkbox; the checkboxes must stay hidden or they overlap it.
-                if (MyController.CurrentUser.RulesetTypeEnum == QUADETOR.Shared.ProxyData.RuleSetTypeEnum.Canada_southern      ||
-                    MyController.CurrentUser.RulesetTypeEnum == QUADETOR.Shared.ProxyData.RuleSetTypeEnum.Canada_northern)
+                if (MyController.CurrentUser.RulesetTypeEnum == QUADETOR.Shared.ProxyData.RuleSetTypeEnum.Canadian_Cycle1      ||
+                    MyController.CurrentUser.RulesetTypeEnum == QUADETOR.Shared.ProxyData.RuleSetTypeEnum.Canadian_Cycle2)
                 {
                     //
                     // In Canada, the driver always returns to the work locator when 
@@ -72,8 +72,8 @@ namespace QUADETOR.UI.App.controls
                     cboDeferral.Items.Clear();
                     cboDeferral.DisplayMember = "Key";
                     cboDeferral.Items.Add(new KeyValuePair<string, QUADETOR.Shared.ProxyData.CanadaDeferralTypeEnum>("None", QUADETOR.Shared.ProxyData.CanadaDeferralTypeEnum.None));
-                    cboDeferral.Items.Add(new KeyValuePair<string, QUADETOR.Shared.ProxyData.CanadaDeferralTypeEnum>("Day One", QUADETOR.Shared.ProxyData.CanadaDeferralTypeEnum.DayOneOffDuty));
-                    cboDeferral.Items.Add(new KeyValuePair<string, QUADETOR.Shared.ProxyData.CanadaDeferralTypeEnum>("Day Two", QUADETOR.Shared.ProxyData.CanadaDeferralTypeEnum.DayTwoOffDuty));
+                    cboDeferral.Items.Add(new KeyValuePair<string, QUADETOR.Shared.ProxyData.CanadaDeferralTypeEnum>("Day One", QUADETOR.Shared.ProxyData.CanadaDeferralTypeEnum.DayOne));
+                    cboDeferral.Items.Add(new KeyValuePair<string, QUADETOR.Shared.ProxyData.CanadaDeferralTypeEnum>("Day Two", QUADETOR.Shared.ProxyData.CanadaDeferralTypeEnum.DayTwo));
                     // The items were added in enum order (None, DayOne, DayTwo), so the enum's
                     // integer value doubles as the list index; reordering the items or the enum
                     // breaks this mapping. An enum value of 3 or more would throw here and land in

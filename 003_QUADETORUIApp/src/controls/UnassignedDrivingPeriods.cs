@@ -91,8 +91,8 @@ namespace QUADETOR.UI.App.controls
             }
 
             // Done only on the first load because each run shrinks the panel by the button panel
-            // height again; RuggedPc is excluded from this shrink.
-            if (!HasAlreadyBeenLoaded && Configuration.Globals.HardwarePlatform != HardwarePlatformId.RuggedPc)
+            // height again; Win32 is excluded from this shrink.
+            if (!HasAlreadyBeenLoaded && UI.Controller.Configuration.Globals.HardwarePlatform != HardwarePlatformId.Win32)
             { pnlControls.Size = new Size(pnlControls.Width, pnlControls.Height - ButtonPanel.Height); }
 
             if (!HasAlreadyBeenLoaded)

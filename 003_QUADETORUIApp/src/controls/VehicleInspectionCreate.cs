@@ -20,7 +20,7 @@ namespace QUADETOR.UI.App.controls
 		#region Private Data Members
 
 		private bool _isPoweredUnit = true;
-		private InspectionTypeEnum _inspectionType = InspectionTypeEnum.DailyWalkAround;
+		private InspectionTypeEnum _inspectionType = InspectionTypeEnum.Null;
 
 		#endregion
 		#region Window Designer generated code
@@ -682,70 +682,69 @@ namespace QUADETOR.UI.App.controls
 
 			if (_isPoweredUnit)
 			{
-				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.AmberLight));
-				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>((InspectionDefectEnum.BrakeAirLeakage)));
-				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.BrakeAirLowpressure));
-				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.BrakeFmvssLight));
-				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.BrakesAir));
+				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.AirCompressor));
+				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>((InspectionDefectEnum.AirLines)));
+				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.Battery));
+				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.Body));
+				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.BrakeAccessories));
 				// The Name initializers override the camel-case display text that DisplayMember
 				// "Name" shows.
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.BrakesParking) { Name = "Brakes, Parking" });
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.BrakesService) { Name = "Brakes, Service" });
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.Clutch));
-				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.Coupling));
-				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.DefroseHeater) { Name = "Defroster/Heater" });
-				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.DryLinePressure));
+				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.CouplingDevices));
+				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.DefrosterHeater) { Name = "Defroster/Heater" });
+				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.DriveLine));
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>((InspectionDefectEnum.Engine)));
-				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.ExhaustSystem));
+				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.Exhaust));
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.FifthWheel));
-				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.Frame));
+				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.FrameAndAssembly));
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.FrontAxle));
-				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.FuelTanks));
+				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.FuelTank));
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.Horn));
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.LightsHead) { Name = "Lights, Head" });
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.LightsTail) { Name = "Lights, Tail" });
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.LightsStop) { Name = "Lights, Stop" });
-				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.LightDash) { Name = "Lights, Dash" });
-				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.LightsTurnIndicator) { Name = "Lights, Turn Indicators" });
+				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.LightsDash) { Name = "Lights, Dash" });
+				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.LightsTurnIndicators) { Name = "Lights, Turn Indicators" });
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.Mirrors));
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.Muffler));
-				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.Oil));
+				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.OilPressure));
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.Radiator));
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.RearEnd));
-				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.RedLight));
+				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.Reflectors));
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>((InspectionDefectEnum.SafetyFireExtinguisher)) { Name = "Safety, Fire Extinguisher" });
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>((InspectionDefectEnum.SafetyFlags)) { Name = "Safety, Flags" });
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>((InspectionDefectEnum.SafetyFlaresFusees)) { Name = "Safety, Flares/Fusees" });
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>((InspectionDefectEnum.SafetyReflectiveTriangles)) { Name = "Safety, Reflective Triangles" });
-				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>((InspectionDefectEnum.SafetySpareBulbsAndFuses)) { Name = "Safety, Spare Bulbs And Fuses" });
+				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>((InspectionDefectEnum.SafetySpareBulbFuses)) { Name = "Safety, Spare Bulbs And Fuses" });
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>((InspectionDefectEnum.SafetySpareSealBeam)) { Name = "Safety, Spare Seal Beam" });
-				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.SteeringMechanism));
-				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.SteeringWheel));
+				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.Steering));
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.SuspensionSystem));
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.Tachograph));
-				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.Tire));
+				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.Tires));
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.TireChains));
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.Transmission));
-				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.Wheel));
-				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.Windshield));
-				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.Wipers));
+				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.WheelsAndRims));
+				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.Windows));
+				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.WindshieldWipers));
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.Other));
 			}
 			else	//TrailerVehicle
 			{
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.BrakeConnections));
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.Brakes));
-				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.Coupling));
+				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.CouplingDevices));
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.CouplingKingPin));
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>((InspectionDefectEnum.Doors)));
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>((InspectionDefectEnum.Hitch)));
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.LandingGear));
-				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>((InspectionDefectEnum.LightAll)) { Name = "Lights - All" });
-				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.Safety));
+				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>((InspectionDefectEnum.LightsAll)) { Name = "Lights - All" });
+				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.SafetyFireExtinguisher));
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.SuspensionSystem));
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.Tarpaulin));
-				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.Tire));
-				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.Wheel));
+				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.Tires));
+				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.WheelsAndRims));
 				cbo.Items.Add(new CamelCaseDisplayItem<InspectionDefectEnum>(InspectionDefectEnum.Other));
 			}
 		}

@@ -150,7 +150,7 @@ namespace QUADETOR.UI.App.controls
                 // The panel is shortened by the button panel's height only on the first load.
                 // Repeating this on every load would shrink it further each time. Phone platforms
                 // keep the designer height.
-                if (!HasAlreadyBeenLoaded && Globals.HardwarePlatform != QUADETOR.UI.Controller.Share.HardwarePlatformId.Phone)
+                if (!HasAlreadyBeenLoaded && Globals.HardwarePlatform != QUADETOR.UI.Controller.Share.HardwarePlatformId.SmartPhone)
                 {
                     Size size = new Size(pnlControls.Width, pnlControls.Height - ButtonPanel.Height);
                     pnlControls.Size = size;

@@ -13,7 +13,7 @@ namespace QUADETOR.UI.App.controls
     /// Shows the current event's duty status and location and lets the driver change that event's
     /// time. OK and Cancel both return to the ucRodsEntry screen.
     /// </summary>
-    public class RodsSwitchRuleset : BaseUserControl
+    public class RodsEditTime : BaseUserControl
     {
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.Label lblTitle;
@@ -24,7 +24,7 @@ namespace QUADETOR.UI.App.controls
         private System.Windows.Forms.Label label5;
         private System.Windows.Forms.DateTimePicker dteStartTime;
 
-        public RodsSwitchRuleset()
+        public RodsEditTime()
         {
             InitializeComponent();
         }
@@ -240,14 +240,14 @@ namespace QUADETOR.UI.App.controls
             this.lblTitle.Location = new System.Drawing.Point(54, 0);
             this.lblTitle.Name = "lblTitle";
             this.lblTitle.Size = new System.Drawing.Size(119, 20);
-            this.lblTitle.Text = "Switch Ruleset";
+            this.lblTitle.Text = "Edit Time";
             // 
             // label2
             // 
             this.label2.Location = new System.Drawing.Point(3, 104);
             this.label2.Name = "label2";
             this.label2.Size = new System.Drawing.Size(77, 20);
-            this.label2.Text = "Ruleset";
+            this.label2.Text = "Location";
             // 
             // lblLocation
             // 
@@ -288,7 +288,7 @@ namespace QUADETOR.UI.App.controls
             this.dteStartTime.Size = new System.Drawing.Size(125, 29);
             this.dteStartTime.TabIndex = 0;
             // 
-            // RodsNewRuleset
+            // RodsEditTime
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(131F, 131F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
@@ -299,7 +299,7 @@ namespace QUADETOR.UI.App.controls
             this.Controls.Add(this.lblStatus);
             this.Controls.Add(this.label5);
             this.Controls.Add(this.lblTitle);
-            this.Name = "RodsNewRuleset";
+            this.Name = "RodsEditTime";
             this.Size = new System.Drawing.Size(206, 153);
             this.ResumeLayout(false);
 
