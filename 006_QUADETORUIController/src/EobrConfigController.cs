@@ -139,14 +139,14 @@ namespace QUADETOR.UI.Controller
                     case ActiveBusType.J1708:
                         if (!is4WireJ1708Bus)
                         {
-                            errorCode = eobrReader.Technician_SetBusType((int)ActiveBusType.J1708);
+                            errorCode = eobrReader.Technician_SetBusType((int)ActiveBusType.J1939);
                             Thread.Sleep(BUS_CONFIG_WAIT_MILLISECONDS);
                         }
                         break;
                     case ActiveBusType.J1939:
                         if (!is6WireJ1939Bus)
                         {
-                            errorCode = eobrReader.Technician_SetBusType((int)ActiveBusType.J1939);
+                            errorCode = eobrReader.Technician_SetBusType((int)ActiveBusType.J1708);
                             Thread.Sleep(BUS_CONFIG_WAIT_MILLISECONDS);
                         }
                         break;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Security;
+using System.Threading;
 using System.Xml;
 using System.Xml.Serialization;
 
@@ -90,6 +91,10 @@ namespace QUADETOR.Services.AuthenticationLibrary
       // One channel per call keeps concurrent callers (timers) apart.
       IRequestChannel channel = Factory.CreateChannel(_remoteAddress);
       Message reply;
+      // Mono's channel completes the request through the caller's synchronization context; on a UI thread,
+      // which is blocked here until the reply arrives, that never runs, so the call is made without it.
+      SynchronizationContext context = SynchronizationContext.Current;
+      SynchronizationContext.SetSynchronizationContext(null);
       try
       {
         channel.Open(_binding.OpenTimeout);
@@ -100,6 +105,10 @@ namespace QUADETOR.Services.AuthenticationLibrary
       {
         channel.Abort();
         throw;
+      }
+      finally
+      {
+        SynchronizationContext.SetSynchronizationContext(context);
       }
 
       using (reply)
