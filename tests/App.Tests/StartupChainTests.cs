@@ -1,10 +1,4 @@
 using System;
-using System.Diagnostics;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Text.RegularExpressions;
-using System.Threading;
 using QUADETOR.Shared.ProxyData;
 using QUADETOR.UI.Controller;
 using QUADETOR.UI.Controller.Configuration;
@@ -17,41 +11,12 @@ namespace App.Tests
     /// screen join it: activation, system start-up (database, recorder stand-in), login, trip information, then
     /// the current log.
     /// </summary>
-    public class StartupChainTests : IDisposable
+    [Collection("1 StartupChain")]
+    public class StartupChainTests
     {
-        private readonly Process _services;
-
         public StartupChainTests()
         {
-            string home = AppDomain.CurrentDomain.BaseDirectory;
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-
-            // A first start: no database yet; the service addresses at this test's stand-in.
-            File.Delete(Path.Combine(home, "DataFiles/QUADETOR.sdf"));
-            string settings = Path.Combine(home, "ConfigFiles/AppSettings.config");
-            File.WriteAllText(settings, Regex.Replace(File.ReadAllText(settings), @"127\.0\.0\.1:\d+/", "127.0.0.1:" + port + "/"));
-            string state = Path.Combine(Path.GetTempPath(), "app-tests-services-" + port);
-            _services = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" {1} \"{2}\"", Path.Combine(home, "QUADETORServiceStub.exe"), port, state)) { UseShellExecute = false });
-            for (int i = 0; i < 100; i++)
-            {
-                try
-                {
-                    new TcpClient("127.0.0.1", port).Close();
-                    break;
-                }
-                catch (SocketException)
-                {
-                    Thread.Sleep(100);
-                }
-            }
-        }
-
-        public void Dispose()
-        {
-            _services.Kill();
+            Services.Start();
         }
 
         [Fact]
