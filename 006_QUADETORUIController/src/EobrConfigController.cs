@@ -274,7 +274,7 @@ namespace QUADETOR.UI.Controller
 
                     // A reading outside the valid range leaves currentOdometer at -1, which stops
                     // the calibration below and logs the bad reading instead.
-                    if (reader.OdometerInValidRange(record.TimeStampUtc, record.OdometerReading, out lastDashBoardOdometer, out lastEobrOdometer))
+                    if (reader.OdometerInValidRange(record.TimeStampUtc, reader.Technician_ConvertToDashboardOdometer(record.OdometerReading), out lastDashBoardOdometer, out lastEobrOdometer))
                     {
                         currentOdometer = record.OdometerReading;
                     }
@@ -416,7 +416,7 @@ namespace QUADETOR.UI.Controller
 
                     decimal currentOdometer = -1;
 
-                    if (reader.OdometerInValidRange(record.TimeStampUtc, record.OdometerReading, out lastDashBoardOdometer, out lastEobrOdometer))
+                    if (reader.OdometerInValidRange(record.TimeStampUtc, reader.Technician_ConvertToDashboardOdometer(record.OdometerReading), out lastDashBoardOdometer, out lastEobrOdometer))
                     {
                         currentOdometer = record.OdometerReading;
                     }
@@ -610,7 +610,7 @@ namespace QUADETOR.UI.Controller
                 // A device reading outside the valid range leaves currentEobrOdometer at -1, which
                 // skips the drift check, so result stays true while eobrOdometerValid becomes
                 // false.
-                if (reader.OdometerInValidRange(record.TimeStampUtc, record.OdometerReading, out lastDashOdom, out lastEobrOdom))
+                if (reader.OdometerInValidRange(record.TimeStampUtc, reader.Technician_ConvertToDashboardOdometer(record.OdometerReading), out lastDashOdom, out lastEobrOdom))
                 {
                     currentEobrOdometer = record.OdometerReading;
                 }

@@ -185,7 +185,7 @@ namespace QUADETOR.UI.Controller
                     // start back to cover it.
                     if (unclaimedDrivingPeriod.UnassignedDrivingPeriod.StartTime.CompareTo(empLog.MobileStartTimestamp) < 0)
                     {
-                        empLog.MobileStartTimestamp = period.StartTime;
+                        empLog.MobileStartTimestamp = ClockUtilities.ConvertToPreviousLogEventTime(period.StartTime);
                     }
 
                     empLog.MobileRecordedDistance += period.Distance;

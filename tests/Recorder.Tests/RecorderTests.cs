@@ -190,6 +190,8 @@ namespace Recorder.Tests
             LogEvent claimed;
             lock (_trip.Gate) claimed = Array.Find(_trip.Events(), ev => ev.DutyStatusEnum == DutyStatusEnum.Driving);
             Assert.InRange((claimed.StartTime - _trip.Start.AddSeconds(60).AddHours(-6)).TotalSeconds, -65, 5);
+            // The claimed drive counts in the log's distance: the log's mobile start is the minute the drive starts.
+            lock (_trip.Gate) Assert.True(_trip.Log.CurrentEmployeeLog.MobileDerivedDistance() >= period.Distance);
             Assert.Empty(periods.GetUnclaimedDrivingPeriodsForCurrentLog());
         }
 
