@@ -1356,8 +1356,7 @@ namespace QUADETOR.UI.Controller
                 if (reportFailure)
                 {
                     FailureController failureCtrl = new FailureController();
-                    DateTime localTimestamp = this.CurrentClockHomeTerminalTime;
-                    failureCtrl.ReportEobrFailure(log, localTimestamp, failureMessage);
+                    failureCtrl.ReportEobrFailure(log, DateTime.UtcNow, failureMessage);
                 }
 
                 // device is not connected, no idea whether it is in motion or not at this point!
@@ -1413,7 +1412,7 @@ namespace QUADETOR.UI.Controller
                 if (e.HasFailureOccurred)
                 {
                     FailureController failureCtrl = new FailureController();
-                    failureCtrl.ReportEobrFailure(log, this.CurrentClockHomeTerminalTime, "Failed to read historical driving records.");
+                    failureCtrl.ReportEobrFailure(log, DateTime.UtcNow, "Failed to read historical driving records.");
                 }
             }
             else

@@ -19,7 +19,7 @@ namespace Recorder.Tests
     /// <summary>
     /// The app's start-up with the recorder stand-in driving a trip: service stand-in, company config,
     /// system start-up (database, recorder ONLINE), login of jsmith (Central time), his rule's motion
-    /// thresholds set to 0.1 mile / 1 minute, yesterday's log with 10.5 hours of driving, then the
+    /// thresholds set to 0.1 mile / 1 minute, 10.5 hours of driving ending 2.5 hours ago, then the
     /// duty-log screen's registration for recorder events as RodsEntry does: each event handled under one
     /// lock (its Invoke onto the UI thread), and the alert message read on each duty-status change.
     /// Trip (s from the recorder's start, 600 s before now): moving 60 mph from 60 to 180 s (2 miles,
@@ -79,12 +79,20 @@ namespace Recorder.Tests
                 rule.DrivingStopTimeMinutes = 1;
                 rules.ApplyEmployeeRule(rule);
 
-                // Yesterday: on duty 12:30, driving 13:00 to 23:30, so half an hour of the 11 driving hours is left.
-                DateTime yesterday = Log.CurrentClockHomeTerminalTime.Date.AddDays(-1);
+                // On duty 13.5 hours ago, driving from 13 to 2.5 hours ago (on yesterday's log and today's as the clock
+                // falls), so half an hour of the 11 driving hours and of the 14-hour window is left at any time of day.
+                DateTime now = Log.CurrentClockHomeTerminalTime;
+                now = now.Date.AddHours(now.Hour).AddMinutes(now.Minute);
+                DateTime today = now.Date, yesterday = today.AddDays(-1);
+                List<LogEvent> before = new List<LogEvent> { Event(yesterday, DutyStatusEnum.OffDuty) }, after = new List<LogEvent>();
+                foreach (LogEvent ev in new[] { Event(now.AddHours(-13.5), DutyStatusEnum.OnDuty), Event(now.AddHours(-13), DutyStatusEnum.Driving), Event(now.AddHours(-2.5), DutyStatusEnum.OffDuty) })
+                    (ev.StartTime < today ? before : after).Add(ev);
+                after.Insert(0, Event(today, before[before.Count - 1].DutyStatusEnum));
                 EmployeeLog old = new EmployeeLog { EmployeeId = login.CurrentUser.Credentials.EmployeeId, LogDate = yesterday, Ruleset = RuleSetTypeEnum.US70Hour };
-                old.LogEventList.LogEvents = new[] { Event(yesterday, DutyStatusEnum.OffDuty), Event(yesterday.AddHours(12.5), DutyStatusEnum.OnDuty),
-                    Event(yesterday.AddHours(13), DutyStatusEnum.Driving), Event(yesterday.AddHours(23.5), DutyStatusEnum.OffDuty) };
+                old.LogEventList.LogEvents = before.ToArray();
                 new EmployeeLogController().SaveLocalEmployeeLog(login.CurrentUser, old);
+                Log.CurrentEmployeeLog.LogEventList.LogEvents = after.ToArray();
+                new EmployeeLogController().SaveLocalEmployeeLog(login.CurrentUser, Log.CurrentEmployeeLog);
 
                 Log.RegisterForUpdates((s, e) => { lock (Gate) Log.ProcessEobrReaderEvent(e); },
                     (s, e) => { bool driving, invalid; lock (Gate) { Log.ProcessEobrReaderHistoryEvent(e, out driving, out invalid); UnassignedDrivingShown |= driving || invalid; } },
@@ -187,9 +195,8 @@ namespace Recorder.Tests
 
             unclaimed[0].IsClaimed = true;
             lock (_trip.Gate) periods.ProcessClaimedDrivingPeriods(unclaimed);
-            LogEvent claimed;
-            lock (_trip.Gate) claimed = Array.Find(_trip.Events(), ev => ev.DutyStatusEnum == DutyStatusEnum.Driving);
-            Assert.InRange((claimed.StartTime - _trip.Start.AddSeconds(60).AddHours(-6)).TotalSeconds, -65, 5);
+            DateTime expected = _trip.Start.AddSeconds(60).AddHours(-6);
+            lock (_trip.Gate) Assert.Contains(_trip.Events(), ev => ev.DutyStatusEnum == DutyStatusEnum.Driving && (ev.StartTime - expected).TotalSeconds > -65 && (ev.StartTime - expected).TotalSeconds <= 5);
             // The claimed drive counts in the log's distance: the log's mobile start is the minute the drive starts.
             lock (_trip.Gate) Assert.True(_trip.Log.CurrentEmployeeLog.MobileDerivedDistance() >= period.Distance);
             Assert.Empty(periods.GetUnclaimedDrivingPeriodsForCurrentLog());
@@ -208,6 +215,7 @@ namespace Recorder.Tests
             Assert.Equal(0, dashboard.SendCode(0x80000010));
             Assert.True(_trip.WaitFor(30, () => failure().StopTime != DateTime.MinValue));
             Assert.Equal("Device failed with status of '0x80'", failure().Message);
+            Assert.InRange((failure().StartTime - _trip.Log.CurrentClockHomeTerminalTime).TotalMinutes, -2, 0);
             Assert.Contains(_trip.Alerts, a => a.StartsWith("Device failed with status of '0x80' Paper logs required from"));
         }
 
