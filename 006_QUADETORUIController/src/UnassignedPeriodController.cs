@@ -92,9 +92,11 @@ namespace QUADETOR.UI.Controller
 
             LogEntryController ctl = new LogEntryController();
             EmployeeLog empLog = ctl.CurrentEmployeeLog;
-            // Only periods from the current log's start time onward are loaded, and that start
-            // time is compared in UTC.
-            DateTime logStartTime = empLog.MobileStartTimestamp.ToUniversalTime();
+            // Only periods from the start of the current log's day onward are listed, driving before
+            // the first login included, as AnyUnassignedDrivingPeriodsPriorToLogin counts them. Home
+            // terminal time runs behind UTC, so loading from the same clock reading in UTC takes in
+            // every such period; each is then compared in home terminal time.
+            DateTime logStartTime = EmployeeLogUtilities.CalculateLogStartTime(empLog.LogDate);
 
             List<UnassignedDrivingPeriod> periodList = LoadUnassignedDrivingPeriods(logStartTime);
             if (periodList != null && periodList.Count > 0)
@@ -105,6 +107,10 @@ namespace QUADETOR.UI.Controller
                     unclaimedDrivingPeriod.UnassignedDrivingPeriod = period;
                     //4179 - Need conversion for the StartTime and StopTime
                     DateTime newStartTime = ClockUtilities.ToHomeTerminalTime(CurrentUser, period.StartTime);
+                    if (newStartTime.CompareTo(logStartTime) < 0)
+                    {
+                        continue;
+                    }
                     // The start and stop times are overwritten in place on the loaded objects, so
                     // the returned periods carry home-terminal times, not UTC.
                     // ProcessClaimedDrivingPeriods relies on these times when it writes log

@@ -64,7 +64,7 @@ namespace Controller.Tests
             Assert.True(currentLog.IsWeeklyResetUsedOverridden);
         }
 
-        static User NewUser()
+        internal static User NewUser()
         {
             string id = Guid.NewGuid().ToString("N").Substring(0, 10);
             User usr = new User();
@@ -75,7 +75,7 @@ namespace Controller.Tests
             return usr;
         }
 
-        static PD.EmployeeLog NewLog(User usr, DateTime logDate)
+        internal static PD.EmployeeLog NewLog(User usr, DateTime logDate)
         {
             PD.EmployeeLog log = new PD.EmployeeLog { EmployeeId = usr.Credentials.EmployeeId, LogDate = logDate, Ruleset = usr.RulesetTypeEnum };
             log.LogEventList.LogEvents = new[] { new PD.LogEvent { StartTime = logDate, DutyStatusEnum = PD.DutyStatusEnum.OffDuty, RulesetType = usr.RulesetTypeEnum } };
