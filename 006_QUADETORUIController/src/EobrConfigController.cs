@@ -199,7 +199,9 @@ namespace QUADETOR.UI.Controller
                 }
                 finally
                 {
-                    eobrReader.ResumeReading();
+                    // Resumes only an existing timer. At the first login the duty-log screen starts
+                    // periodic reading once its handlers are attached, so they get the history.
+                    if (eobrReader.ReadTimer != null) eobrReader.ResumeReading();
                 }
             }
 
@@ -322,6 +324,10 @@ namespace QUADETOR.UI.Controller
 
                         if (success)
                         {
+                            // The reader's odometer reference moves to the new calibration, so the
+                            // next records are checked in its units.
+                            new LogEntryController().SetLastEobrOdometer();
+
                             // The clock is synced only after the configuration has been submitted
                             // successfully, which means the network is reachable.
                             bool synced = SubmitEobrConfigurationsToDMO();
@@ -449,6 +455,8 @@ namespace QUADETOR.UI.Controller
                         success = SaveConfig(config);
                         if (success)
                         {
+                            new LogEntryController().SetLastEobrOdometer();
+
                             // The submit result is ignored, so success reflects only the local
                             // save.
                             SubmitEobrConfigurationsToDMO();

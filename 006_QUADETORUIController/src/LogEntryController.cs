@@ -1076,24 +1076,14 @@ namespace QUADETOR.UI.Controller
 
             if (eobrConfig != null && eobrConfig.EobrOdometer > 0.0m && engineRecord != null && engineRecord.Odometer > 0.0m)
             {
-                // The allowed drift is the time between the last engine record and the calibration
-                // date, at 2040 per day. Example: calibration odometer 100000 and a record 2 days
-                // later gives an allowed range of 100000 to 104080. The range runs backward
-                // instead when the record is earlier than calibration.
+                // The odometer is given in dashboard units, as the reader's records are. The allowed
+                // drift is the time between the calibration date and the last engine record, at 2040
+                // per day. Example: calibration dashboard odometer 100000 and a record 2 days later
+                // gives an allowed range of 100000 to 104080. A record from before the calibration
+                // holds the odometer of the calibration before, so the calibration is used then.
                 double days = engineRecord.EobrTimestamp.Subtract(eobrConfig.OdometerCalibrationDate.ToUniversalTime()).TotalDays;
-                decimal minDrift = -0.1m;
-                decimal maxDrift = -0.1m;
-
-                if (days < 0) // time is earlier than the odometer calibration date in UTC
-                {
-                    minDrift = eobrConfig.EobrOdometer + Convert.ToDecimal(days) * 2040;
-                    maxDrift = eobrConfig.EobrOdometer;
-                }
-                else
-                {
-                    minDrift = eobrConfig.EobrOdometer;
-                    maxDrift = eobrConfig.EobrOdometer + Convert.ToDecimal(days) * 2040; 
-                }
+                decimal minDrift = eobrConfig.DashboardOdometer;
+                decimal maxDrift = eobrConfig.DashboardOdometer + Convert.ToDecimal(days) * 2040;
 
                 // This handles the corner case that no drift is possible like potentially with a brand new unit.
                 if (maxDrift - minDrift < 0.1m)
@@ -1105,20 +1095,20 @@ namespace QUADETOR.UI.Controller
 
                 // A reading outside the range is treated as not plausible, so the calibration
                 // odometer and its date are used in its place.
-                if (engineRecord.Odometer >= minDrift && engineRecord.Odometer <= maxDrift)
+                if (days >= 0 && engineRecord.Odometer >= minDrift && engineRecord.Odometer <= maxDrift)
                 {
                     lastEobrOdometer = engineRecord.Odometer;
                     lastEobrOdometerDateTime = engineRecord.EobrTimestamp;
                 }
                 else
                 {
-                    lastEobrOdometer = eobrConfig.EobrOdometer;
+                    lastEobrOdometer = eobrConfig.DashboardOdometer;
                     lastEobrOdometerDateTime = eobrConfig.OdometerCalibrationDate.ToUniversalTime();
                 }
             }
             else if (eobrConfig != null && eobrConfig.EobrOdometer > 0.0m)
             {
-                lastEobrOdometer = eobrConfig.EobrOdometer;
+                lastEobrOdometer = eobrConfig.DashboardOdometer;
                 lastEobrOdometerDateTime = eobrConfig.OdometerCalibrationDate.ToUniversalTime();
             }
         }

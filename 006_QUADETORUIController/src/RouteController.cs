@@ -424,7 +424,7 @@ namespace QUADETOR.UI.Controller
                 StatusRecord current = new StatusRecord();
                 // Any non-zero return code ends the search for this sample, on the assumption that
                 // later data is invalid too.
-                int retCode = reader.Technician_GetHistoricalData(current, windowStart, false);
+                int retCode = reader.Technician_GetHistoricalData(current, windowStart, true);
                 if (retCode == 0)
                 {
                     /* Process record only if:
@@ -562,7 +562,7 @@ namespace QUADETOR.UI.Controller
             while (!isValidOdometerFound)
             {
                 odometerRecord = new StatusRecord();
-                int retCode = reader.Technician_GetHistoricalData(odometerRecord, searchStart, false);
+                int retCode = reader.Technician_GetHistoricalData(odometerRecord, searchStart, true);
 
                 /* Check for valid result, a status record, never empty,
                 * with no significant hardware errors, with GPS, valid odometer, and engine telemetry

@@ -15,6 +15,15 @@ namespace Admin.Tests
     {
         static readonly string BaseDir = AppDomain.CurrentDomain.BaseDirectory;
         readonly string root = Path.Combine(Path.GetTempPath(), "history-reader-" + Guid.NewGuid().ToString("N"));
+        readonly string recorder;
+
+        /// <summary>The recorder stand-in with the sample trip, driven from an hour ago and not yet claimed.</summary>
+        public HistoryReaderTests()
+        {
+            recorder = Path.Combine(root, "recorder");
+            Directory.CreateDirectory(recorder);
+            File.Copy(Path.Combine(BaseDir, "eobr_trip.csv"), Path.Combine(recorder, "eobr_trip.csv"));
+        }
 
         public void Dispose()
         {
@@ -31,11 +40,6 @@ namespace Admin.Tests
                 Directory.CreateDirectory(Path.GetDirectoryName(copy));
                 File.Copy(file, copy);
             }
-            // The recorder stand-in with the sample trip, driven two hours ago and not yet claimed.
-            string recorder = Path.Combine(root, "recorder");
-            Directory.CreateDirectory(recorder);
-            File.Copy(Path.Combine(BaseDir, "eobr_trip.csv"), Path.Combine(recorder, "eobr_trip.csv"));
-
             ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(folder, "QUADETORHistoryReader.exe") + "\"");
             start.UseShellExecute = false;
             start.WorkingDirectory = folder;
@@ -49,8 +53,7 @@ namespace Admin.Tests
             }
         }
 
-        [Fact]
-        public void StoresUnassignedPeriodsOfRecorderHistory()
+        void CreateMainAppDatabase()
         {
             string data = Path.Combine(root, "Keller Mobile", "DataFiles");
             Directory.CreateDirectory(data);
@@ -61,9 +64,34 @@ namespace Admin.Tests
             settings.EobrDiscoveryPasskey = "All Devices";
             settings.EobrCommunicationMode = EobrCommunicationModeEnum.USB;
             new CompanyFacade().Save(settings);
+        }
 
+        [Fact]
+        public void StoresUnassignedPeriodsOfRecorderHistory()
+        {
+            CreateMainAppDatabase();
             Assert.Equal(0, RunHistoryReader());
             Assert.NotEmpty(new UnassignedDrivingPeriodFacade(null).Fetch());
+        }
+
+        [Fact]
+        public void StoresTheDriveStillOpenWithItsDistanceAfterAnOdometerCalibration()
+        {
+            // The main app's calibration: the dashboard reads 12.5 miles more than the recorder.
+            CreateMainAppDatabase();
+            Environment.SetEnvironmentVariable("EOBR_STUB_DIR", recorder);
+            NORMETOR.EOBR.EobrDevice device = new NORMETOR.EOBR.EobrDevice();
+            string[] names;
+            Assert.Equal(0, device.SearchForEOBRDevices(QUADETOR.EOBR.CommunicationsMode.USB, "All Devices", out names));
+            Assert.Equal(0, device.Initialize(names[0]));
+            Assert.Equal(0, device.TechnicianIF_SetOdometerCalibration(12.5, 0));
+            device.Shutdown();
+
+            // The trip's second drive, from 3420 s at 55 mph, goes on as the history is read.
+            Assert.Equal(0, RunHistoryReader());
+            UnassignedDrivingPeriod open = new UnassignedDrivingPeriodFacade(null).Fetch().Find(p => p.StartTime > DateTime.UtcNow.AddMinutes(-10));
+            Assert.InRange(open.Distance, 2m, 4m);
+            Assert.Contains(new RoutePositionFacade(null).FetchAllUnsubmitted(), r => r.GpsTimestamp > open.StartTime);
         }
 
         [Fact]

@@ -19,9 +19,10 @@ namespace Recorder.Tests
     /// <summary>
     /// The app's start-up with the recorder stand-in driving a trip: service stand-in, company config,
     /// system start-up (database, recorder ONLINE), login of jsmith (Central time), his rule's motion
-    /// thresholds set to 0.1 mile / 1 minute, 10.5 hours of driving ending 2.5 hours ago, then the
-    /// duty-log screen's registration for recorder events as RodsEntry does: each event handled under one
-    /// lock (its Invoke onto the UI thread), and the alert message read on each duty-status change.
+    /// thresholds set to 0.1 mile / 1 minute, the first login's EOBR Configuration and Odometer
+    /// Calibration, 10.5 hours of driving ending 2.5 hours ago, then the duty-log screen's registration
+    /// for recorder events as RodsEntry does: each event handled under one lock (its Invoke onto the UI
+    /// thread), and the alert message read on each duty-status change.
     /// Trip (s from the recorder's start, 600 s before now): moving 60 mph from 60 to 180 s (2 miles,
     /// nobody logged in), idle, moving again from 620 s to 700 s, idle from 700 s.
     /// </summary>
@@ -34,6 +35,7 @@ namespace Recorder.Tests
         public readonly DateTime Start;
         public readonly string DeviceName;
         public bool UnassignedDrivingShown;
+        public StatusRecord LastRecord = new StatusRecord();
         readonly Process _services;
 
         public Trip()
@@ -79,6 +81,16 @@ namespace Recorder.Tests
                 rule.DrivingStopTimeMinutes = 1;
                 rules.ApplyEmployeeRule(rule);
 
+                // The first login's EOBR Configuration with the bus chosen, then its Odometer Calibration: the dashboard
+                // reads 12.5 miles more than the recorder.
+                EobrConfigController config = new EobrConfigController();
+                Assert.True(config.PerformEobrConfiguration("TRK-1", ActiveBusType.J1939));
+                // The driver takes a few seconds over Trip Information.
+                Thread.Sleep(3000);
+                bool recorderOdometerValid;
+                config.IsOdometerOffSetValid(1014.5m, out recorderOdometerValid);
+                Assert.True(config.PerformOdometerCalibrationOffset(new AdminController().GetCurrentEOBRData(false, false).OdometerReading + 12.5m));
+
                 // On duty 13.5 hours ago, driving from 13 to 2.5 hours ago (on yesterday's log and today's as the clock
                 // falls), so half an hour of the 11 driving hours and of the 14-hour window is left at any time of day.
                 DateTime now = Log.CurrentClockHomeTerminalTime;
@@ -94,7 +106,7 @@ namespace Recorder.Tests
                 Log.CurrentEmployeeLog.LogEventList.LogEvents = after.ToArray();
                 new EmployeeLogController().SaveLocalEmployeeLog(login.CurrentUser, Log.CurrentEmployeeLog);
 
-                Log.RegisterForUpdates((s, e) => { lock (Gate) Log.ProcessEobrReaderEvent(e); },
+                Log.RegisterForUpdates((s, e) => { lock (Gate) { Log.ProcessEobrReaderEvent(e); LastRecord = e.StatusRecord; } },
                     (s, e) => { bool driving, invalid; lock (Gate) { Log.ProcessEobrReaderHistoryEvent(e, out driving, out invalid); UnassignedDrivingShown |= driving || invalid; } },
                     (s, e) => { string alert = Log.AlertMessage; if (!string.IsNullOrEmpty(alert)) Alerts.Add(alert); });
             }
@@ -182,11 +194,17 @@ namespace Recorder.Tests
         }
 
         [Fact]
+        public void DrivingBeforeLoginIsShownAtLoginAfterTheBusWasChosenAtEobrConfiguration()
+        {
+            // The first history read goes to the duty log's handlers, not to a read started by the configuration.
+            Assert.True(_trip.WaitFor(60, () => _trip.UnassignedDrivingShown));
+        }
+
+        [Fact]
         public void DrivingBeforeLoginShowsAsUnassignedAndIsClaimedOntoTheLog()
         {
-            // Shown at login (the first history read); claimed once the live drive is over, so that drive starts off duty.
+            // Claimed once the live drive is over, so that drive starts off duty.
             Assert.True(_trip.WaitFor(180, _trip.Stopped));
-            Assert.True(_trip.UnassignedDrivingShown);
             UnassignedPeriodController periods = new UnassignedPeriodController();
             List<UnclaimedDrivingPeriod> unclaimed = periods.GetUnclaimedDrivingPeriodsForCurrentLog();
             Assert.Single(unclaimed);
@@ -220,6 +238,21 @@ namespace Recorder.Tests
         }
 
         [Fact]
+        public void RecordsAreTakenAtOnceAfterAnOdometerCalibrationFromDiagnostics()
+        {
+            // Diagnostics > Odometer Calibration while the duty log reads the recorder: 25 miles more, then back.
+            Assert.True(_trip.WaitFor(180, _trip.Stopped));
+            EobrConfigController config = new EobrConfigController();
+            decimal recorder = new AdminController().GetCurrentEOBRData(false, false).OdometerReading;
+            foreach (decimal more in new[] { 25m, 12.5m })
+            {
+                lock (_trip.Gate) Assert.True(config.PerformOdometerCalibrationOffset(recorder + more));
+                DateTime calibrated = DateTime.UtcNow;
+                Assert.True(_trip.WaitFor(10, () => _trip.LastRecord.TimeStampUtc > calibrated && _trip.LastRecord.OdometerReading == recorder + more));
+            }
+        }
+
+        [Fact]
         public void EngineRecordsAndRoutePositionsReachTheServerOnSubmit()
         {
             Assert.True(_trip.WaitFor(180, _trip.Stopped));
@@ -229,7 +262,7 @@ namespace Recorder.Tests
             // The position and odometer where the second drive stopped are on the server.
             Func<string, string> sent = kind => string.Concat(Array.ConvertAll(Directory.GetFiles(Path.Combine(_trip.StateDir, kind)), File.ReadAllText));
             Assert.Contains("<GpsLatitude xmlns=\"http://schemas.datacontract.org/2004/07/QUADETOR.Shared.ProxyData\">41.85<", sent("routepositions"));
-            Assert.Contains(">1003.3", sent("enginerecords"));
+            Assert.Contains(">1015.8", sent("enginerecords"));
         }
 
         [Fact]
@@ -251,7 +284,7 @@ namespace Recorder.Tests
             SystemStartupController startup = new SystemStartupController();
             string[] devices;
             lock (_trip.Gate) devices = startup.PerformFullDeviceDiscovery();
-            Assert.Equal(new[] { _trip.DeviceName }, devices);
+            Assert.Equal(new[] { "TRK-1" }, devices);
             lock (_trip.Gate) Assert.True(startup.ActivateEobrDevice(devices[0]));
             Assert.True(startup.IsEobrDeviceOnline());
 

@@ -143,7 +143,7 @@ namespace QUADETOR.UI.Controller.EOBR
         /// ReadTimer - the static handle to the ReadTimer used to instantiate the initial periodic Eobr reading via
         /// the ProcessTimerPop, which wraps the call to ReadAndPublishEobrStatusChangeEvent.
         /// </summary>
-        private System.Threading.Timer ReadTimer
+        internal System.Threading.Timer ReadTimer
         {
             get
             {
@@ -730,6 +730,7 @@ namespace QUADETOR.UI.Controller.EOBR
                     // not skip ahead.
                     if ((newRecord.OdometerReading > 0) && !newRecord.IsFailureDetected(QUADETOR.EOBR.DeviceErrorFlags.Odometer))
                     {
+                        newRecord.OdometerReading = ConvertToDashboardOdometer(newRecord.OdometerReading);
                         //Check if odometer is valid
                         if ((newRecord.OdometerReading >= startOdometerRange) && (newRecord.OdometerReading <= endOdometerRange))
                         {
@@ -801,6 +802,7 @@ namespace QUADETOR.UI.Controller.EOBR
 
                     if (newRecord.OdometerReading > 0)
                     {
+                        newRecord.OdometerReading = ConvertToDashboardOdometer(newRecord.OdometerReading);
                         //Check if odometer is valid
                         if (OdometerInValidRange(newRecord.TimeStampUtc, newRecord.OdometerReading, out startOdometerRange, out endOdometerRange))
                         {
@@ -838,6 +840,10 @@ namespace QUADETOR.UI.Controller.EOBR
                     rc = EobrDevice.GetCurrentData(newRecord, true);
                     if (rc == 0)
                     {
+                        if (newRecord.OdometerReading > 0)
+                        {
+                            newRecord.OdometerReading = ConvertToDashboardOdometer(newRecord.OdometerReading);
+                        }
                         if (OdometerInValidRange(newRecord.TimeStampUtc, newRecord.OdometerReading, out startOdometerRange, out endOdometerRange))
                         {
                             return newRecord;
@@ -1561,6 +1567,8 @@ namespace QUADETOR.UI.Controller.EOBR
         private void ReadAndPublishCurrentStatusRecord(QUADETOR.EOBR.StatusRecord currentStatus)
         {
             int rc = ERR_SUCCESS;
+            // A record passed in comes from the history read, which has converted its odometer.
+            bool isDeviceRead = (currentStatus == null);
 
             if (currentStatus == null)
             {
@@ -1588,8 +1596,10 @@ namespace QUADETOR.UI.Controller.EOBR
                     // Always convert this to Driver Dashboard odometer reading.  That is, apply the offset and multiplier factors
                     // to raw Eobr. Some people have tried to do this in config, while others have been forced to do it
                     // in code to support a certain source vehicle.
-
-                    currentStatus.OdometerReading = ConvertToDashboardOdometer(currentStatus.OdometerReading);
+                    if (isDeviceRead)
+                    {
+                        currentStatus.OdometerReading = ConvertToDashboardOdometer(currentStatus.OdometerReading);
+                    }
 
                     //If the speedometer is exactly this value at this time, then we should stop accruing time.
                     if (currentStatus.SpeedometerReading == 127.5m)
@@ -1762,6 +1772,7 @@ namespace QUADETOR.UI.Controller.EOBR
                         // Make sure we have a valid odometer.  If the first record had a bad odometer, find the closest record
                         if (currentRecord.OdometerReading > 0)
                         {
+                            currentRecord.OdometerReading = ConvertToDashboardOdometer(currentRecord.OdometerReading);
                             if (!OdometerInValidRange(currentRecord.TimeStampUtc, currentRecord.OdometerReading, out startOdometerRange, out endOdometerRange))
                             {
                                 QUADETOR.EOBR.StatusRecord newRecord = SearchForValidOdometer(currentRecord.TimeStampUtc, currentRecord.SpeedometerReading, currentRecord.OverallStatus, startOdometerRange, endOdometerRange);
@@ -1825,13 +1836,10 @@ namespace QUADETOR.UI.Controller.EOBR
                                 }
                             }
 
-                            // Only records reaching this point are converted to dashboard units.
                             // The new reference timestamp is the start point for the motion-change
                             // walk.
                             if (!firstReadEncountered)
                             {
-                                currentRecord.OdometerReading = ConvertToDashboardOdometer(currentRecord.OdometerReading);
-
                                 readList.Add(currentRecord);
                                 referenceTimestamp = currentRecord.TimeStampUtc;
                             }
@@ -1884,6 +1892,11 @@ namespace QUADETOR.UI.Controller.EOBR
 
                                 if (rc == ERR_SUCCESS)
                                 {
+                                    if (currentRecord.OdometerReading > 0)
+                                    {
+                                        currentRecord.OdometerReading = ConvertToDashboardOdometer(currentRecord.OdometerReading);
+                                    }
+
                                     //need to make sure the odometer is still valid on the last record.
                                     if ((currentRecord.OdometerReading > 0) && !OdometerInValidRange(currentRecord.TimeStampUtc, currentRecord.OdometerReading, out startOdometerRange, out endOdometerRange))
                                     {
@@ -1920,6 +1933,7 @@ namespace QUADETOR.UI.Controller.EOBR
                             {
                                 if (currentRecord.OdometerReading > 0)
                                 {
+                                    currentRecord.OdometerReading = ConvertToDashboardOdometer(currentRecord.OdometerReading);
                                     //Check if odometer is still valid
                                     if (!OdometerInValidRange(currentRecord.TimeStampUtc, currentRecord.OdometerReading, out startOdometerRange, out endOdometerRange))
                                     {
@@ -1955,7 +1969,6 @@ namespace QUADETOR.UI.Controller.EOBR
                                     return null;
                                 }
 
-                                currentRecord.OdometerReading = ConvertToDashboardOdometer(currentRecord.OdometerReading);
                                 // Otherwise, add this record to the list and bump our reference timestamp.
                                 // It could also be that we have seen that the same engine state flag from NextComm()
                                 // could be the same, when the speedometer drops from a non-positive to a positive 
