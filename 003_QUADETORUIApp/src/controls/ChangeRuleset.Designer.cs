@@ -48,6 +48,7 @@ namespace QUADETOR.UI.App.controls
             // 
             // cboRuleset
             // 
+            this.cboRuleset.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.cboRuleset.Location = new System.Drawing.Point(3, 52);
             this.cboRuleset.Name = "cboRuleset";
             this.cboRuleset.Size = new System.Drawing.Size(201, 22);

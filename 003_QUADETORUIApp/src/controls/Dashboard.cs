@@ -461,6 +461,7 @@ namespace QUADETOR.UI.App.controls
             // cboDeviceError
             // 
             this.cboDeviceError.DisplayMember = "Key";
+            this.cboDeviceError.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.cboDeviceError.Font = new System.Drawing.Font("Tahoma", 8F, System.Drawing.FontStyle.Regular);
             this.cboDeviceError.Location = new System.Drawing.Point(3, 134);
             this.cboDeviceError.Name = "cboDeviceError";

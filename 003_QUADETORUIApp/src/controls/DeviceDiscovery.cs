@@ -355,6 +355,7 @@ namespace QUADETOR.UI.App.controls
             // 
             // cboDeviceList
             // 
+            this.cboDeviceList.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.cboDeviceList.Location = new System.Drawing.Point(3, 108);
             this.cboDeviceList.Name = "cboDeviceList";
             this.cboDeviceList.Size = new System.Drawing.Size(170, 22);

@@ -281,6 +281,7 @@ namespace QUADETOR.UI.App.controls
             // cboBusType
             // 
             this.cboBusType.DisplayMember = "Key";
+            this.cboBusType.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.cboBusType.Location = new System.Drawing.Point(4, 106);
             this.cboBusType.Name = "cboBusType";
             this.cboBusType.Size = new System.Drawing.Size(168, 30);

@@ -403,6 +403,7 @@ namespace QUADETOR.UI.App.controls
             this.label1.Name = "label1";
             this.label1.Size = new Size(191, 20);
             this.label1.Text = "Actual Time Off-Duty:";
+            this.cboOnDuty.DropDownStyle = ComboBoxStyle.DropDownList;
             this.cboOnDuty.Location = new Point(3, 32);
             this.cboOnDuty.Name = "cboOnDuty";
             this.cboOnDuty.Size = new Size(147, 22);

@@ -252,6 +252,7 @@ namespace QUADETOR.UI.App.controls
             // cboStatus
             // 
             this.cboStatus.DisplayMember = "Key";
+            this.cboStatus.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.cboStatus.Location = new System.Drawing.Point(3, 52);
             this.cboStatus.Name = "cboStatus";
             this.cboStatus.Size = new System.Drawing.Size(170, 22);

@@ -327,6 +327,7 @@ namespace QUADETOR.UI.App.controls
             // cboStatus
             // 
             this.cboStatus.DisplayMember = "Key";
+            this.cboStatus.DropDownStyle = ComboBoxStyle.DropDownList;
             this.cboStatus.Location = new Point(3, 54);
             this.cboStatus.Name = "cboStatus";
             this.cboStatus.Size = new Size(170, 22);

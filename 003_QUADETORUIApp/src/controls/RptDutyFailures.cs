@@ -314,6 +314,7 @@ namespace QUADETOR.UI.App.controls
 			// 
 			// cboLogs
 			// 
+			this.cboLogs.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
 			this.cboLogs.Location = new System.Drawing.Point(85, 4);
 			this.cboLogs.Name = "cboLogs";
 			this.cboLogs.Size = new System.Drawing.Size(123, 22);

@@ -415,6 +415,7 @@ namespace QUADETOR.UI.App.controls
             // 
             // cboLogs
             // 
+            cboLogs.DropDownStyle = ComboBoxStyle.DropDownList;
             cboLogs.Location = new Point(88, 4);
             cboLogs.Name = "cboLogs";
             cboLogs.Size = new Size(123, 22);

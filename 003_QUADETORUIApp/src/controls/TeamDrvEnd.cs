@@ -223,6 +223,7 @@ namespace QUADETOR.UI.App.controls
             // cboDriver
             // 
             this.cboDriver.DisplayMember = "DisplayName";
+            this.cboDriver.DropDownStyle = ComboBoxStyle.DropDownList;
             this.cboDriver.Location = new Point(4, 47);
             this.cboDriver.Name = "cboDriver";
             this.cboDriver.Size = new Size(160, 22);

@@ -97,6 +97,7 @@ namespace QUADETOR.UI.App.controls
             // 
             // cboDeferral
             // 
+            this.cboDeferral.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.cboDeferral.Location = new System.Drawing.Point(3, 28);
             this.cboDeferral.Name = "cboDeferral";
             this.cboDeferral.Size = new System.Drawing.Size(170, 22);

@@ -142,6 +142,7 @@ namespace QUADETOR.UI.App.controls
             this.cboDefect.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
                                                                            | System.Windows.Forms.AnchorStyles.Right)));
             this.cboDefect.DisplayMember = "Name";
+            this.cboDefect.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.cboDefect.Location = new System.Drawing.Point(66, 3);
             this.cboDefect.Name = "cboDefect";
             this.cboDefect.Size = new System.Drawing.Size(164, 30);
@@ -214,6 +215,7 @@ namespace QUADETOR.UI.App.controls
             // cboUnitNbr
             // 
             this.cboUnitNbr.DisplayMember = "TractorNumber";
+            this.cboUnitNbr.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.cboUnitNbr.Location = new System.Drawing.Point(99, 2);
             this.cboUnitNbr.Name = "cboUnitNbr";
             this.cboUnitNbr.Size = new System.Drawing.Size(124, 30);

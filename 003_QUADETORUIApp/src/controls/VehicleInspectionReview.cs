@@ -543,6 +543,7 @@ namespace QUADETOR.UI.App.controls
             // cboUnitNbr
             // 
             this.cboUnitNbr.DisplayMember = "TractorNumber";
+            this.cboUnitNbr.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.cboUnitNbr.Location = new System.Drawing.Point(104, 1);
             this.cboUnitNbr.Name = "cboUnitNbr";
             this.cboUnitNbr.Size = new System.Drawing.Size(124, 30);
