@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using QUADETOR.Shared.ProxyData;
@@ -36,6 +37,23 @@ namespace App.Tests
                 Assert.Empty(_logs.EmployeeLogsToSubmit(_logs.CurrentUser, true));
                 form.Tap("Done");
                 Assert.Equal("ucRodsEntry", form.Current);
+            }
+        }
+
+        [Fact]
+        public void ListsTheDistanceOfAClaimedDriveInTheLogsToSubmit()
+        {
+            // A recorded 42-mile drive claimed onto today's log, as the Unassigned Driving Periods screen's Claim hands it
+            // over, counts in the log's distance on Certify and Submit, as in the reports.
+            DateTime now = new LogEntryController().CurrentClockHomeTerminalTime;
+            UnassignedDrivingPeriod drive = new UnassignedDrivingPeriod { StartTime = now.AddMinutes(-10), StopTime = now.AddMinutes(-5), StartOdometer = 1000, StopOdometer = 1042, Distance = 42,
+                StartLocation = new GpsLocation(DateTime.UtcNow.AddMinutes(-10), 41.8m, -87.6m), StopLocation = new GpsLocation(DateTime.UtcNow.AddMinutes(-5), 42.2m, -88.3m) };
+            new UnassignedPeriodController().ProcessClaimedDrivingPeriods(new List<UnclaimedDrivingPeriod> { new UnclaimedDrivingPeriod { IsClaimed = true, UnassignedDrivingPeriod = drive } });
+            using (Host form = new Host())
+            {
+                SubmitLogs screen = form.Open(new SubmitLogs(), "ucSubmitRecords", "ucRodsEntry");
+                ListViewItem today = Host.Field<ListView>(screen, "lstLogs").Items.Cast<ListViewItem>().Last();
+                Assert.Equal("42", today.SubItems[1].Text);
             }
         }
 

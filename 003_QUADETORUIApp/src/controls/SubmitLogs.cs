@@ -86,7 +86,7 @@ namespace QUADETOR.UI.App.controls
                 List<EmployeeLog> logs = MyController.EmployeeLogsToSubmit(MyController.CurrentUser, false);
                 foreach (EmployeeLog log in logs)
                 {
-                    lstLogs.Items.Add(new ListViewItem(new string[] { log.LogDate.ToShortDateString(), log.TotalLogDistance.ToString("0") }));
+                    lstLogs.Items.Add(new ListViewItem(new string[] { log.LogDate.ToShortDateString(), (log.TotalLogDistance + log.MobileDerivedDistance()).ToString("0") }));
                 }
 
                 lblMessage.Text = (logs.Count > 0) ? "Submitting logs certifies them as correct." : "No logs to submit.";
