@@ -244,6 +244,9 @@ namespace QUADETOR.UI.App.controls
             else
             {
                 ShowMessage("Additional Team Drivers remain logged in.");
+                // Mono activates a dialog's owner once the dialog closes, which would raise the main
+                // window over the message; without an owner the message stays on top.
+                ContainingForm.Owner = null;
                 ContainingForm.DialogResult = DialogResult.Cancel;
             }
             using (CursorManager cm = CursorManager.ShowWaitCursor())
