@@ -1593,7 +1593,7 @@ namespace QUADETOR.UI.Controller.EOBR
                     // as soon as possible.
                     VerifyClockConsistency(currentStatus.TimeStampUtc);
 
-                    // Always convert this to Driver Dashboard odometer reading.  That is, apply the offset and multiplier factors
+                    // Convert a record read here to Driver Dashboard odometer reading.  That is, apply the offset and multiplier factors
                     // to raw Eobr. Some people have tried to do this in config, while others have been forced to do it
                     // in code to support a certain source vehicle.
                     if (isDeviceRead)
