@@ -74,6 +74,11 @@ namespace GARTEDOR.LogChecker.CalcEngine
 
         public void ProcessOffDutyTime(TimeSpan length)
         {
+            if (this.LengthCombinablePeriod.TotalMinutes <= 0)
+            {
+                return;
+            }
+
             // CASE #1: A short OFF Duty period is interrupted
             if (length.TotalHours < this.Parent.MIN_OFFDUTY_COMBINABLE_PERIOD_HOURS
                 && this.Parent.CONVERT_SHORT_OFFDUTY_TO_DUTY)
