@@ -713,9 +713,11 @@ namespace QUADETOR.UI.App.Share
                 HandleAutoScroll(e.KeyCode, this.AutoScrollPanel);
             }
 
-            // Every key is marked handled, not only the arrow keys, for as long as this handler is
-            // attached.
-            e.Handled = true;
+            // Only the arrow keys are marked handled, for as long as this handler is attached.
+            if (e.KeyCode == Keys.Up || e.KeyCode == Keys.Down || e.KeyCode == Keys.Left || e.KeyCode == Keys.Right)
+            {
+                e.Handled = true;
+            }
         }
 
         protected void HandleAutoScroll(Keys keyCode, Panel pnlControls)
