@@ -182,9 +182,15 @@ namespace QUADETOR.UI.App.controls {
             // typed location. The check also needs Visible, because the box keeps its Checked
             // state if the feature turns off while it is hidden.
             if (chkMaintainDriving.Visible && chkMaintainDriving.Checked) {
-                using (CursorManager.ShowWaitCursor()) {
-                    MyController.ManuallyExtendDrivingSegment();
-                    Return();
+                try {
+                    using (CursorManager.ShowWaitCursor()) {
+                        MyController.ManuallyExtendDrivingSegment();
+                        Return();
+                    }
+                } catch (ApplicationException exception) {
+                    HandleException(exception);
+                } catch (Exception exception) {
+                    HandleException(exception);
                 }
             } else {
                 // An empty location is rejected before any update. This also covers a code lookup
