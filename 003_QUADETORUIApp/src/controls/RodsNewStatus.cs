@@ -150,11 +150,16 @@ namespace QUADETOR.UI.App.controls
             // is not the driver or when extending is turned off.
             if (chkMaintainDriving.Visible && chkMaintainDriving.Checked)
             {
-                using (CursorManager.ShowWaitCursor())
+                try
                 {
-                    MyController.ManuallyExtendDrivingSegment();
-                    Return();
+                    using (CursorManager.ShowWaitCursor())
+                    {
+                        MyController.ManuallyExtendDrivingSegment();
+                        Return();
+                    }
                 }
+                catch (ApplicationException asx) { HandleException(asx); }
+                catch (Exception ex) { HandleException(ex); }
             }
             else
             {
