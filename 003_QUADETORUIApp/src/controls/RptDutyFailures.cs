@@ -140,7 +140,7 @@ namespace QUADETOR.UI.App.controls
 
 		/// <summary>
 		/// Rebuilds the event list for one log. A null list from the controller would throw here,
-		/// and the exception reaches the caller unhandled.
+		/// and the exception is left to the caller to handle.
 		/// </summary>
 		private void ShowLog(EmployeeLog empLog)
 		{
@@ -214,13 +214,24 @@ namespace QUADETOR.UI.App.controls
 		{
 			using (CursorManager cursorManager = CursorManager.ShowWaitCursor())
 			{
-				// SelectedIndex is -1 when the selection is cleared, and casting a null
-				// SelectedItem to the KeyValuePair struct would throw.
-				if (cboLogs.SelectedIndex >= 0)
+				try
 				{
-					var element = (KeyValuePair<String, EmployeeLog>)this.cboLogs.SelectedItem;
-					var empLog = element.Value;
-					ShowLog(empLog);
+					// SelectedIndex is -1 when the selection is cleared, and casting a null
+					// SelectedItem to the KeyValuePair struct would throw.
+					if (cboLogs.SelectedIndex >= 0)
+					{
+						var element = (KeyValuePair<String, EmployeeLog>)this.cboLogs.SelectedItem;
+						var empLog = element.Value;
+						ShowLog(empLog);
+					}
+				}
+				catch (System.ApplicationException exception)
+				{
+					this.HandleException(exception);
+				}
+				catch (System.Exception exception)
+				{
+					this.HandleException(exception);
 				}
 			}
 		}
