@@ -16,6 +16,8 @@ namespace QUADETOR.UI.App.controls
         /// </summary>
         private EmployeeLogController MyController { get { return (EmployeeLogController) Controller; } }
 
+        private bool isMovedUpForReset = false;
+
         public RptLogDetail()
         {
             InitializeComponent();
@@ -148,6 +150,15 @@ namespace QUADETOR.UI.App.controls
                     this.lblWeeklyResetStartDate.Visible = true;
                     this.lblWeeklyResetStartTime.Visible = true;
                     this.lblWeeklyResetUsed.Visible = true;
+
+                    if (isMovedUpForReset)
+                    {
+                        lblTeamDrivers.Location = new System.Drawing.Point(this.lblTeamDrivers.Location.X, this.lblTeamDrivers.Location.Y + 60);
+                        lstTeamDrivers.Location = new System.Drawing.Point(this.lstTeamDrivers.Location.X, this.lstTeamDrivers.Location.Y + 60);
+                        lblFailures.Location = new System.Drawing.Point(this.lblFailures.Location.X, this.lblFailures.Location.Y + 60);
+                        lstFailures.Location = new System.Drawing.Point(this.lstFailures.Location.X, this.lstFailures.Location.Y + 60);
+                        isMovedUpForReset = false;
+                    }
                 }
                 else
                 {
@@ -159,18 +170,21 @@ namespace QUADETOR.UI.App.controls
                     this.lblWeeklyResetUsed.Visible = false;
 
                     //move things up if not displaying weekly reset
-                    //team driver
-                    lblTeamDrivers.Location = new System.Drawing.Point(this.lblTeamDrivers.Location.X, this.lblTeamDrivers.Location.Y - 60);
-                    lstTeamDrivers.Location = new System.Drawing.Point(this.lstTeamDrivers.Location.X, this.lstTeamDrivers.Location.Y -60);
+                    if (!isMovedUpForReset)
+                    {
+                        //team driver
+                        lblTeamDrivers.Location = new System.Drawing.Point(this.lblTeamDrivers.Location.X, this.lblTeamDrivers.Location.Y - 60);
+                        lstTeamDrivers.Location = new System.Drawing.Point(this.lstTeamDrivers.Location.X, this.lstTeamDrivers.Location.Y -60);
 
-                    //failures
-                    lblFailures.Location = new System.Drawing.Point(this.lblFailures.Location.X, this.lblFailures.Location.Y - 60);
-                    // Both lists and their captions move up 60 pixels, the height of the three
-                    // hidden reset rows (199, 219 and 239, each 20 tall). The move is relative to
-                    // the current Location and this branch runs on every LoadControls, with no
-                    // HasAlreadyBeenLoaded guard. Each further load with the reset date inactive
-                    // moves them up another 60.
-                    lstFailures.Location = new System.Drawing.Point(this.lstFailures.Location.X, this.lstFailures.Location.Y - 60);
+                        //failures
+                        lblFailures.Location = new System.Drawing.Point(this.lblFailures.Location.X, this.lblFailures.Location.Y - 60);
+                        // Both lists and their captions move up 60 pixels, the height of the three
+                        // hidden reset rows (199, 219 and 239, each 20 tall). The move is relative to
+                        // the current Location, so it is made only once while the reset rows stay
+                        // hidden, and undone when they are shown again.
+                        lstFailures.Location = new System.Drawing.Point(this.lstFailures.Location.X, this.lstFailures.Location.Y - 60);
+                        isMovedUpForReset = true;
+                    }
 
                 }
                 //if there is a timestamp, then put it on screen
