@@ -168,6 +168,7 @@ namespace QUADETOR.UI.App.controls
                     if (!bValue)
                     {
 						lblMessage.Text = "Error occurred downloading the update.";
+                        EnableActionItem("Done", true);
                     }
                 }
             }
@@ -191,8 +192,7 @@ namespace QUADETOR.UI.App.controls
         {
             try
             {
-				ShowModalMessage("The application must be closed in order to continue.\n\nIs it OK to shutdown?");
-                bool isInstall = true;
+				bool isInstall = ShowConfirmationMessage("The application must be closed in order to continue.\n\nIs it OK to shutdown?");
                 if (isInstall)
                 {
                     bool bValue = false;
@@ -208,6 +208,10 @@ namespace QUADETOR.UI.App.controls
                         ContainingForm.DialogResult = DialogResult.Cancel;
                         ContainingForm.Close();
                     }
+                }
+                else
+                {
+                    EnableActionItem("Done", true);
                 }
             }
             catch (ApplicationException aex)
