@@ -665,6 +665,7 @@ namespace QUADETOR.UI.App.controls
 			// can carry IsConditionSatisfactory true alongside that one defect.
 			MyController.CurrentVehicleInspection.IsConditionSatisfactory = chkNoDefects.Checked;
 			MyController.CurrentVehicleInspection.Notes = txtRemarks.Text;
+			MyController.CurrentVehicleInspection.InspectionTimestamp = dteDate.Value;
 
 			//check for any new defects
 			if (cboDefect.SelectedItem != null)
