@@ -70,6 +70,7 @@ namespace QUADETOR.UI.App.controls
             pnlTrailerNbr.Visible = false;
             pnlInspection.Visible = false;
             cboUnitNbr.Items.Clear();
+            cboUnitNbr.Enabled = true;
             
             List<EobrConfiguration> devices = MyController.AllEobrDevices();
             if(devices.Count > 0)
@@ -355,6 +356,7 @@ namespace QUADETOR.UI.App.controls
             VehicleInspection inspection = MyController.CurrentVehicleInspection;
             if (inspection == null)
             {
+                pnlInspection.Visible = false;
                 this.ShowMessage("No inspection found");
                 return;
             }
