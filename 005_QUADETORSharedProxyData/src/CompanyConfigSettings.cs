@@ -79,8 +79,12 @@ namespace QUADETOR.Shared.ProxyData
             set
             {
                 string dailyLogStartTimeXS = value;
+                if (dailyLogStartTimeXS == TimeSpan.MinValue.ToString())
+                {
+                    _dailyLogStartTime = TimeSpan.MinValue;
+                }
                 // Null or empty text leaves the current start time untouched.
-                if (dailyLogStartTimeXS != null && dailyLogStartTimeXS.Length > 0)
+                else if (dailyLogStartTimeXS != null && dailyLogStartTimeXS.Length > 0)
                 {
                     // Parsed as a date-time and only the time of day kept, so "06:30:00" gives
                     // 6h30m; unparsable text throws.
