@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Xml.Serialization;
@@ -183,19 +184,19 @@ namespace QUADETOR.Shared.ProxyData
 							bw.Write(er.EobrOverallStatus);
 							bw.Write((Int32)er.RecordType);
 							bw.Write(er.EobrTimestamp.Ticks);
-							// decimal.ToString and decimal.Parse follow the current culture, so
-							// both ends need matching decimal separators. For example, 12.5
-							// written as "12,5" will not parse back under an invariant culture.
-							bw.Write(er.Speedometer.ToString());
-							bw.Write(er.Odometer.ToString());
-							bw.Write(er.Tachometer.ToString());
+							// decimal.ToString and decimal.Parse use the invariant culture, so
+							// the decimal separator is always a period whatever the machine's
+							// culture. For example, 12.5 is always written as "12.5".
+							bw.Write(er.Speedometer.ToString(CultureInfo.InvariantCulture));
+							bw.Write(er.Odometer.ToString(CultureInfo.InvariantCulture));
+							bw.Write(er.Tachometer.ToString(CultureInfo.InvariantCulture));
 							bw.Write(er.GpsTimestamp.Ticks);
-							bw.Write(er.GpsLatitude.ToString());
-							bw.Write(er.GpsLongitude.ToString());
-							bw.Write(er.FuelEconomyAverage.ToString());
-							bw.Write(er.FuelEconomyInstant.ToString());
-							bw.Write(er.FuelUseTotal.ToString());
-							bw.Write(er.BrakePressure.ToString());
+							bw.Write(er.GpsLatitude.ToString(CultureInfo.InvariantCulture));
+							bw.Write(er.GpsLongitude.ToString(CultureInfo.InvariantCulture));
+							bw.Write(er.FuelEconomyAverage.ToString(CultureInfo.InvariantCulture));
+							bw.Write(er.FuelEconomyInstant.ToString(CultureInfo.InvariantCulture));
+							bw.Write(er.FuelUseTotal.ToString(CultureInfo.InvariantCulture));
+							bw.Write(er.BrakePressure.ToString(CultureInfo.InvariantCulture));
 							bw.Write(er.CruiseControlSet);
 							bw.Write(er.TransmissionSelected != null ? er.TransmissionSelected : String.Empty);
 							bw.Write(er.TransmissionAttained != null ? er.TransmissionAttained : String.Empty);
@@ -224,20 +225,20 @@ namespace QUADETOR.Shared.ProxyData
 
 							Int64 ticks = br.ReadInt64();
 							r.EobrTimestamp = new DateTime(ticks, DateTimeKind.Utc);
-							r.Speedometer = decimal.Parse(br.ReadString());
-							r.Odometer = decimal.Parse(br.ReadString());
-							r.Tachometer = decimal.Parse(br.ReadString());
+							r.Speedometer = decimal.Parse(br.ReadString(), CultureInfo.InvariantCulture);
+							r.Odometer = decimal.Parse(br.ReadString(), CultureInfo.InvariantCulture);
+							r.Tachometer = decimal.Parse(br.ReadString(), CultureInfo.InvariantCulture);
 							ticks = br.ReadInt64();
 							r.GpsTimestamp = new DateTime(ticks, DateTimeKind.Utc);
-							r.GpsLatitude = decimal.Parse(br.ReadString());
-							r.GpsLongitude = decimal.Parse(br.ReadString());
+							r.GpsLatitude = decimal.Parse(br.ReadString(), CultureInfo.InvariantCulture);
+							r.GpsLongitude = decimal.Parse(br.ReadString(), CultureInfo.InvariantCulture);
 
 							if (version.Build > 3176)
 							{
-								r.FuelEconomyAverage = decimal.Parse(br.ReadString());
-								r.FuelEconomyInstant = decimal.Parse(br.ReadString());
-								r.FuelUseTotal = decimal.Parse(br.ReadString());
-								r.BrakePressure = decimal.Parse(br.ReadString());
+								r.FuelEconomyAverage = decimal.Parse(br.ReadString(), CultureInfo.InvariantCulture);
+								r.FuelEconomyInstant = decimal.Parse(br.ReadString(), CultureInfo.InvariantCulture);
+								r.FuelUseTotal = decimal.Parse(br.ReadString(), CultureInfo.InvariantCulture);
+								r.BrakePressure = decimal.Parse(br.ReadString(), CultureInfo.InvariantCulture);
 								r.CruiseControlSet = br.ReadBoolean();
 								r.TransmissionSelected = br.ReadString();
 								r.TransmissionAttained = br.ReadString();
