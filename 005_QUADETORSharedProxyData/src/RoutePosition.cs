@@ -190,14 +190,14 @@ namespace QUADETOR.Shared.ProxyData
             int minutes = 0;
             int seconds = 0;
  
-            // Negative values skip this block, so minutes and seconds stay 0 and only the signed
-            // degrees are shown; -45.5 gives "-45:00:00".
-            if (decimalDegreeValue > 0.0M)
+            // Negative values use the size of the fraction, so minutes and seconds stay positive
+            // and only the degrees carry the sign; -45.5 gives "-45:30:00".
+            if (decimalDegreeValue != 0.0M)
             {
                 //
                 // Find the fractional part of the degrees value
                 //
-                decimal diffValue = decimalDegreeValue - deg;
+                decimal diffValue = Math.Abs(decimalDegreeValue - deg);
  
                 // The fraction is turned into whole seconds, truncated. For 45.5125 the fraction
                 // 0.5125 gives 1845 s, which is 30 min 45 s, so the result is "45:30:45".
