@@ -55,13 +55,10 @@ namespace QUADETOR.Shared.ProxyData
         [global::System.Xml.Serialization.XmlElementAttribute(ElementName = "EndTime")]
         public string EndTimeXS
         {
-            // Unlike StartTimeXS, this does not use DateTimeSerializer. It uses the device
-            // culture's default format, and an unset time is written as the MinValue text instead
-            // of being left out.
-            get { return this._endTime.ToString(); }
-            // DateTime.Parse throws on a null or empty string and follows the current culture, so
-            // both ends of the exchange must share a date format.
-            set { this._endTime = DateTime.Parse(value); }
+            // Like StartTimeXS, this uses DateTimeSerializer.
+            get { return QUADETOR.Shared.ProxyData.Utility.DateTimeSerializer.ToString(this._endTime); }
+            // Reads the same format that StartTimeXS reads.
+            set { this._endTime = QUADETOR.Shared.ProxyData.Utility.DateTimeSerializer.FromString(value); }
         }
 
         /// <summary>
