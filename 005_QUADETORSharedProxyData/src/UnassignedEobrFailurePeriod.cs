@@ -1,6 +1,7 @@
 namespace QUADETOR.Shared.ProxyData
 {
     using System;
+    using System.Globalization;
     /// <summary>
     /// A period when the recording unit failed, with its failure message.
     /// </summary>
@@ -72,17 +73,16 @@ namespace QUADETOR.Shared.ProxyData
         {
             get
             {
-                // Uses DateTime.ToString in the current culture, not DateTimeSerializer, so this
-                // element's format differs from the other classes, and MinValue is written out as
-                // a date.
-                return this._startTime.ToString();
+                // Uses the en-US general date text under the invariant culture rather than
+                // DateTimeSerializer, so it reads the same on every device, and MinValue is
+                // written out as a date.
+                return this._startTime.ToString("M/d/yyyy h:mm:ss tt", CultureInfo.InvariantCulture);
             }
             set
             {
-                // DateTime.Parse throws on a null or empty value and follows the current culture
-                // when reading, so a missing element or a string in another culture's format fails
-                // to deserialize.
-                this._startTime = DateTime.Parse(value);
+                // DateTime.Parse throws on a null or empty value, so a missing element fails to
+                // deserialize.
+                this._startTime = DateTime.Parse(value, CultureInfo.InvariantCulture);
             }
         }
 
@@ -110,14 +110,14 @@ namespace QUADETOR.Shared.ProxyData
         {
             get
             {
-                // Uses the same culture-dependent format as StartTimeXS.
-                return this._stopTime.ToString();
+                // Uses the same format as StartTimeXS.
+                return this._stopTime.ToString("M/d/yyyy h:mm:ss tt", CultureInfo.InvariantCulture);
             }
             set
             {
                 // Like StartTimeXS, this throws on an empty value instead of mapping it to
                 // MinValue.
-                this._stopTime = DateTime.Parse(value);
+                this._stopTime = DateTime.Parse(value, CultureInfo.InvariantCulture);
             }
         }
 
