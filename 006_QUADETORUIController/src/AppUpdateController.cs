@@ -213,7 +213,25 @@ namespace QUADETOR.UI.Controller
 
     private void OnDataRead(IAsyncResult res)
     {
-      int bytesRead = _response.GetResponseStream().EndRead(res);
+      int bytesRead;
+      try
+      {
+        bytesRead = _response.GetResponseStream().EndRead(res);
+      }
+      catch (WebException)
+      {
+        _isDownloadComplete = true;
+        _isSuccessfullyDownloaded = false;
+        PublishUpdateEvent();
+        return;
+      }
+      catch (IOException)
+      {
+        _isDownloadComplete = true;
+        _isSuccessfullyDownloaded = false;
+        PublishUpdateEvent();
+        return;
+      }
 
       _totalReceived += bytesRead;
       _fs.Write(_dataBuffer, 0, bytesRead);
