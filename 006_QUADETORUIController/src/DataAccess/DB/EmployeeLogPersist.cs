@@ -165,7 +165,7 @@ namespace QUADETOR.UI.Controller.DataAccess.DB
         /// considered. GetScalar takes the first returned row, and when none match the result is
         /// DateTime.MinValue.
         /// </summary>
-        private const string SQL_SELECT_PREVIOUSWEEKLYRESET_COMMAND = "select WeeklyResetStartTimestamp from EmployeeLog where [UserKey]=@userKey" +
+        private const string SQL_SELECT_PREVIOUSWEEKLYRESET_COMMAND = "select MAX(WeeklyResetStartTimestamp) from EmployeeLog where [UserKey]=@userKey" +
                                                                       " AND LogSourceStatusEnum in (1,3)" +
                                                                       " AND LogDate < @logDate AND WeeklyResetStartTimestamp IS NOT NULL AND IsWeeklyResetUsed=1";
 
