@@ -37,7 +37,7 @@ namespace QUADETOR.UI.Controller.DataAccess.DB
         /// nothing is returned.
         /// </summary>
         private const string SQL_SELECT_MOSTRECENT = "SELECT TOP(1) * FROM LogCheckerComplianceDates ORDER BY ComplianceDate DESC";
-        private const string SQL_SELECT_BYENUM = "SELECT ComplianceDate FROM LogCheckerComplianceDates WHERE ItemEnum=@itemEnum";
+        private const string SQL_SELECT_BYENUM = "SELECT * FROM LogCheckerComplianceDates WHERE ItemEnum=@itemEnum";
 
         public LogCheckerComplianceDatesPersist(User user)
             : base(user)
@@ -128,7 +128,7 @@ namespace QUADETOR.UI.Controller.DataAccess.DB
             {
                 command = CreateCommand();
 
-                command.CommandText = SQL_SELECT_MOSTRECENT;
+                command.CommandText = SQL_SELECT_BYENUM;
                 AddSelectParms(command);
 
                 AddParm(command, "@itemEnum", DbType.Int32, complianceDateType);
