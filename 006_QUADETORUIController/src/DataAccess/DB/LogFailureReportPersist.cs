@@ -65,10 +65,10 @@ namespace QUADETOR.UI.Controller.DataAccess.DB
         #region Construction
 
         /// <summary>
-        /// This constructor does not chain to base(user), so CurrentUser is not set from its
+        /// This constructor chains to base(user), so CurrentUser is set from its
         /// argument; only the public constructor is reachable from outside.
         /// </summary>
-        private LogFailureReportPersist(User user)
+        private LogFailureReportPersist(User user) : base(user)
         {
         }
 
