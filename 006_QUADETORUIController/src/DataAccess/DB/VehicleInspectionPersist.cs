@@ -235,8 +235,8 @@ namespace QUADETOR.UI.Controller.DataAccess.DB
             AddParm(command, "@ReviewedByEmployeeId", DbType.String, reader);
             AddParm(command, "@TrailerNumber", DbType.String, reader);
             AddParm(command, "@SubmitTimestamp", DbType.DateTime, reader);
-            // IsSubmitted is bound here as a DateTime although the column holds a flag.
-            AddParm(command, "@IsSubmitted", DbType.DateTime, reader);
+            // IsSubmitted is bound here as a flag, matching the column.
+            AddParm(command, "@IsSubmitted", DbType.Boolean, reader);
         }
 
         /// <summary>
