@@ -119,13 +119,12 @@ namespace QUADETOR.UI.Controller.DataAccess
                 today = Utility.ClockUtilities.CurrentHomeTerminalTime(CurrentUser);
                 today = today.Date;
 
-                foreach (EmployeeLog log in returnObjs)
+                foreach (EmployeeLog log in new List<EmployeeLog>(returnObjs))
                 {
                     //removed this log from the return List<>
                     if (today.CompareTo(log.LogDate) == 0)
                     {
                         returnObjs.Remove(log);
-                        break;
                     }
                 }
             }
