@@ -608,7 +608,10 @@ namespace QUADETOR.UI.Controller.EOBR
         {
             // With no timer, this starts periodic reading, which also probes the device.
             if (ReadTimer != null)
+            {
+                ClockCheckTimestamp = DateTime.UtcNow;
                 ReadTimer.Change(TIMERINTERVAL_MS, Timeout.Infinite);
+            }
             else
                 InitiatePeriodicReading();
         }
@@ -2322,10 +2325,11 @@ namespace QUADETOR.UI.Controller.EOBR
 
                             if (rc == ERR_SUCCESS)
                             {
-                                // Full Shutdown clears the timer, the status handler and the
-                                // device handle. The device is rebuilt through the EobrDevice
+                                // The device is shut down and its handle cleared; the timer and
+                                // listeners are kept. The device is rebuilt through the EobrDevice
                                 // getter when WaitForEobrDiscovery initializes it.
-                                Shutdown();
+                                ShutdownEobrDevice();
+                                EobrDevice = null;
 
                                 success = WaitForEobrDiscovery(existingEobrId, new TimeSpan(0, 10, 0));
                                 if (!success)
