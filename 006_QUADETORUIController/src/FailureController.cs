@@ -19,7 +19,7 @@ namespace QUADETOR.UI.Controller
     {
 		/// <summary>
 		/// Holds a failure stop that arrived while no current log existed; only its category and
-		/// StopTime are used, by ApplyDelayedFailures.
+		/// StopTime (UTC) are used, once, by ApplyDelayedFailures.
 		/// </summary>
 		public FailureReport DelayedFailureReport
 		{
@@ -273,9 +273,10 @@ namespace QUADETOR.UI.Controller
             FailureReport delayedFailure = DelayedFailureReport;
             if (delayedFailure != null)
             {
-                DateTime timestamp = delayedFailure.StopTime;
+                DateTime timestamp = ClockUtilities.ToHomeTerminalTime(CurrentUser, delayedFailure.StopTime);
                 FailureCategory category = delayedFailure.Category;
                 EmployeeLogUtilities.StopPendingFailure(empLog, category, timestamp);
+                DelayedFailureReport = null;
             }
         }
 
@@ -484,6 +485,7 @@ namespace QUADETOR.UI.Controller
                 // With no current log the stop is kept as DelayedFailureReport in UTC, with a null
                 // message, for ApplyDelayedFailures to apply later.
                 FailureReport report = CreateFailure(category, stopTimestampUtc, null);
+                report.StopTime = stopTimestampUtc;
                 DelayedFailureReport = report;
                 dataUpdated = true;
             }
