@@ -614,9 +614,12 @@ namespace QUADETOR.UI.Controller
         {
             UserFacade uf = new UserFacade(newUser);
             LoginCredentials lc = uf.IsAuthenticated(username, password);
-            CurrentUser = newUser;
+            if (lc != null)
+            {
+                CurrentUser = newUser;
            
-            UpdateLogCheckerWebServiceCredentials(lc);
+                UpdateLogCheckerWebServiceCredentials(lc);
+            }
             return lc;
         }
 
