@@ -32,8 +32,7 @@ namespace QUADETOR.UI.Controller
             {
                 this.IsEnabled = false;
                 // TimeSpan.MinValue is only a marker here. It is never added to a time, because
-                // ProcessNewLocation checks IsEnabled first, while ReadHistoricalRoutePositions
-                // adds the interval without checking.
+                // ProcessNewLocation and ReadHistoricalRoutePositions check IsEnabled first.
                 this.RecordingInterval = TimeSpan.MinValue;
             }
             else
@@ -254,11 +253,10 @@ namespace QUADETOR.UI.Controller
                         // Remove the processed route positions from list
                         allPositions.RemoveRange(0, maxNbr);
                         // If none left ready a successful submit
-                        if (allPositions.Count == 0)
+                        if (allPositions.Count == 0 && exitLoop)
                         {
-                            // This sets success to true once the list is empty, even when the
-                            // final batch failed, because the catch blocks set false before this
-                            // line runs.
+                            // This sets success to true once the list is empty and the final
+                            // batch was sent.
                             success = true;
                         }
 
@@ -287,6 +285,10 @@ namespace QUADETOR.UI.Controller
         /// <param name="startOdometer">The odometer reading at the start of the log entries on the device</param>
         public void ReadHistoricalRoutePositions(string eobrSerialNbr, string eobrTractorNbr, DateTime startTimestamp, DateTime stopTimestamp, decimal startOdometer)
         {
+            if (!this.IsEnabled)
+            {
+                return;
+            }
             bool done = false;
 
             /* Data is reader by reading each GetStatus record from the start timestamp to the stopTimeStamp.
@@ -325,7 +327,7 @@ namespace QUADETOR.UI.Controller
                     // Increment the current record time by the recording interval
                     currentRecord = currentRecord.Add(this.RecordingInterval);
                     // Protect against going beyond the parsed record
-                    if (currentRecord.CompareTo(stopTimestamp) > 0)
+                    if (currentRecord.CompareTo(stopTimestamp) > 0 || this.RecordingInterval == TimeSpan.Zero)
                     {
                         // Re-align the current record to the parsed record
                         currentRecord = stopTimestamp;
