@@ -500,7 +500,8 @@ namespace QUADETOR.UI.Controller
                     else if (tm.EmployeeCode == employeeCode)
                     {
                         isFound = true;
-                        tm.EndTime = teamDriverEndTime;
+                        TeamDriver target = empLog.TeamDriverList.TeamDrivers.FirstOrDefault(t => t.EmployeeCode == employeeCode && t.IsActiveAtEndOfDay) ?? tm;
+                        target.EndTime = teamDriverEndTime;
                         break;
                     }
                 }
