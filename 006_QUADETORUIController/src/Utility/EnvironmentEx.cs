@@ -452,9 +452,9 @@ namespace QUADETOR.UI.Controller.Utility
                     ulong dummy1 = 0;
                     UInt64 numTotalBytes = 0;
                     UInt64 numFreeBytes = 0;
-                    // Queries the C:\ volume. The out arguments are bound in the order the import
+                    // Queries the root volume. The out arguments are bound in the order the import
                     // declares them.
-                    result = GetDiskFreeSpaceEx("C:\\", out numTotalBytes, out dummy1, out numFreeBytes );
+                    result = GetDiskFreeSpaceEx("\\", out numTotalBytes, out dummy1, out numFreeBytes );
                     if (result)
                     {
                         bytesAvailable = (ulong)numTotalBytes;
