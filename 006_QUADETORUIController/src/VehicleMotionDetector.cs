@@ -79,9 +79,13 @@ namespace QUADETOR.UI.Controller
                 {
                     //Mark the end of the driving period when a failure occurs.
                     ConfirmEndOfDrivingPeriod(false);
+                    if(_potentialStopTimestamp == DateTime.MinValue)
+                    {
+                        _potentialStopTimestamp = _currentStatus.TimeStampUtc;
+                    }
                     // On a device failure the period is closed at once, with no wait for the stop
-                    // time. This happens even when stop confirmation was disabled. The call just
-                    // before ensures a potential stop timestamp exists, taken from this record if
+                    // time. This happens even when stop confirmation was disabled. The lines just
+                    // before ensure a potential stop timestamp exists, taken from this record if
                     // none was pending.
                     MarkEndOfDrivingPeriod();
                 }
