@@ -181,6 +181,7 @@ namespace QUADETOR.Testing.EobrTestAppEmb.Share
         {
             public uint cbSize;
             public uint fMask;
+            public IntPtr hwnd;
             public IntPtr lpVerb;
             public IntPtr lpFile;
             public IntPtr lpParameters;
@@ -189,6 +190,7 @@ namespace QUADETOR.Testing.EobrTestAppEmb.Share
             public IntPtr hInstApp;
             public IntPtr lpIDList;
             public IntPtr lpClass;
+            public IntPtr hkeyClass;
             public uint dwHotKey;
             public IntPtr hIcon;
             public IntPtr hProcess;
@@ -380,7 +382,7 @@ namespace QUADETOR.Testing.EobrTestAppEmb.Share
                     allocSize - 2);
 
                 SHELLEXECUTEEX shellEx = new SHELLEXECUTEEX();
-                // 60 is 13 fields of 4 bytes each, which matches the 32-bit layout of
+                // 60 is 15 fields of 4 bytes each, which matches the 32-bit layout of
                 // SHELLEXECUTEEX.
                 shellEx.cbSize = 60;
                 shellEx.dwHotKey = 0;
