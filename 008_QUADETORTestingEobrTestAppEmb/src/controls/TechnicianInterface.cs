@@ -88,19 +88,19 @@ namespace QUADETOR.Testing.EobrTestAppEmb.controls
         private void btnChangeCollectionRate_Click(object sender, EventArgs e)
         {
             int iRate = -1;
-            if (txtCollectionRate.TextLength > 0)
-            {
-                iRate = Convert.ToInt32(txtCollectionRate.Text);
-            }
-
             int iRetCode = -1;
             try
             {
+                if (txtCollectionRate.TextLength > 0)
+                {
+                    iRate = Convert.ToInt32(txtCollectionRate.Text);
+                }
+
                 using (CursorManager curHourGlass = CursorManager.ShowWaitCursor())
                 {
                     // An empty box leaves iRate at -1, which the unchecked cast sends as
-                    // 4294967295. Non-numeric text makes Convert.ToInt32 throw before the try, so
-                    // that exception is not routed to HandleException.
+                    // 4294967295. Non-numeric text makes Convert.ToInt32 throw inside the try, so
+                    // that exception is routed to HandleException.
                     iRetCode = Globals.EobrDevice.TechnicianIF_ChangeDataCollectionRate((UInt32)iRate);
                 }
 
@@ -183,15 +183,15 @@ namespace QUADETOR.Testing.EobrTestAppEmb.controls
         private void btnSetEngineTimeout_Click(object sender, EventArgs e)
         {
             UInt32 ui32Mins = 0;
-            if (txtEngineTimeout.TextLength > 0)
-            {
-                // This parse sits outside the try, so text that is not a non-negative whole number
-                // throws straight out of the handler. An empty box sends 0 minutes.
-                ui32Mins = Convert.ToUInt32(txtEngineTimeout.Text);
-            }
             int iRetCode = -1;
             try
             {
+                if (txtEngineTimeout.TextLength > 0)
+                {
+                    // This parse sits inside the try, so text that is not a non-negative whole number
+                    // is routed to HandleException. An empty box sends 0 minutes.
+                    ui32Mins = Convert.ToUInt32(txtEngineTimeout.Text);
+                }
                 using (CursorManager curHourGlass = CursorManager.ShowWaitCursor())
                 {
                     iRetCode = Globals.EobrDevice.TechnicianIF_SetEngineOffCommsTimeoutDuration(ui32Mins);
@@ -244,11 +244,13 @@ namespace QUADETOR.Testing.EobrTestAppEmb.controls
 
                     string password = txtPassword.Text;
                     // Three separate clear calls go out with masks 0x0001, 0x0004 and 0x0008, and
-                    // each result overwrites iRetCode, so only the outcome of the 0x0008 call
+                    // the first failing result is kept in iRetCode, so any failure
                     // reaches HandleReturnCode below.
                     iRetCode = Globals.EobrDevice.TechnicianIF_ClearAllRecordData(password, 0x0001);
-                    iRetCode = Globals.EobrDevice.TechnicianIF_ClearAllRecordData(password, 0x0004);
-                    iRetCode = Globals.EobrDevice.TechnicianIF_ClearAllRecordData(password, 0x0008);
+                    int iClear = Globals.EobrDevice.TechnicianIF_ClearAllRecordData(password, 0x0004);
+                    if (iRetCode == 0) iRetCode = iClear;
+                    iClear = Globals.EobrDevice.TechnicianIF_ClearAllRecordData(password, 0x0008);
+                    if (iRetCode == 0) iRetCode = iClear;
                 }
                 HandleReturnCode(iRetCode);
             }
