@@ -279,7 +279,7 @@ namespace NORMETOR.EOBR
             {
                 // PassiveBluetooth is always set first. Over USB the mode is then switched to
                 // PassiveUSB, but over Bluetooth it is left as is. If the first call returns
-                // false, nothing is logged and no exception is thrown.
+                // false, a failure is logged and an exception is thrown.
                 if (eobrTest.SetSystemMode(SystemMode.Usb_and_Bluetooth))
                 {
                     if (commMode == CommunicationsMode.Bluetooth)
@@ -294,6 +294,11 @@ namespace NORMETOR.EOBR
                         LogFail("System Mode could not be set.");
                         throw new Exception("System Mode could not be set.");
                     }
+                }
+                else
+                {
+                    LogFail("System Mode could not be set.");
+                    throw new Exception("System Mode could not be set.");
                 }
             }
             catch (Exception e)
