@@ -104,6 +104,37 @@ namespace Data.Tests
             Assert.Equal(Day.AddHours(6), evt.StartTime);
             Assert.Null(new EmployeeLogFacade(usr).FetchMostRecentLogEventForUser(Day));
         }
+
+        [Fact]
+        public void ThePreviousWeeklyResetIsTheLatestUsedOneBeforeTheLog()
+        {
+            User usr = LoggedIn("jsmith");
+            foreach (int day in new[] { -14, -7 })
+            {
+                EmployeeLog log = NewLog(Day.AddDays(day));
+                log.WeeklyResetStartTimestamp = Day.AddDays(day - 1);
+                log.IsWeeklyResetUsed = true;
+                new EmployeeLogFacade(usr).Save(log, LogSourceStatusEnum.LocalUnsubmitted);
+            }
+
+            Assert.Equal(Day.AddDays(-8), new EmployeeLogFacade(usr).FetchPreviousWeeklyResetStartTimestamp(Day));
+        }
+
+        [Fact]
+        public void TodaysLogOfEveryUserIsLeftOutOfAllUsersLogs()
+        {
+            // Both users have a log on each day around today, whatever today is in home terminal time.
+            User[] users = { LoggedIn("jsmith"), LoggedIn("mjones") };
+            foreach (User user in users)
+            {
+                for (int day = -1; day <= 1; day++)
+                {
+                    new EmployeeLogFacade(user).Save(NewLog(DateTime.UtcNow.Date.AddDays(day)), LogSourceStatusEnum.LocalUnsubmitted);
+                }
+            }
+
+            Assert.Equal(4, new EmployeeLogFacade(users[0]).GetLocalLogListAllUsers(true).Count);
+        }
     }
 
     public class RecordTests : FreshDB
@@ -120,6 +151,7 @@ namespace Data.Tests
             Assert.Equal(12.5m, engine.FetchMostRecent("S1").Odometer);
             Assert.Null(engine.FetchMostRecent("S2"));
             Assert.Equal(2, new LogCheckerComplianceDatesFacade().FetchMostRecentComplianceDate().ItemEnum);
+            Assert.Equal(Day, new LogCheckerComplianceDatesFacade().FetchLogCheckerComplianceDatesByEnum(1).ComplianceDate);
         }
 
         [Fact]
