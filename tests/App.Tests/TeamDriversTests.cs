@@ -37,6 +37,12 @@ namespace App.Tests
             _team.EndTeamDriver("D200", now);
             Assert.DoesNotContain(_team.TeamDriversAvailableToBeEnded(), t => t.EmployeeCode == "D200");
             Assert.Contains(new EmployeeLogController().TeamDriversOnLog(new LogEntryController().CurrentEmployeeLog), t => t.EmployeeCode == "D200");
+
+            // Started again later the same day and ended again: the new entry is the one ended.
+            _team.StartTeamDriver("D200", "Mary Jones", now.AddMinutes(1));
+            Assert.Contains(_team.TeamDriversAvailableToBeEnded(), t => t.EmployeeCode == "D200");
+            _team.EndTeamDriver("D200", now.AddMinutes(2));
+            Assert.DoesNotContain(_team.TeamDriversAvailableToBeEnded(), t => t.EmployeeCode == "D200");
         }
 
         [Fact]
