@@ -170,6 +170,28 @@ namespace App.Tests
         }
 
         [Fact]
+        public void SubmitsATrailerInspectionOnTheDateChosen()
+        {
+            DateTime yesterday;
+            using (Host form = new Host())
+            {
+                VehicleInspectionCreate screen = form.Open(new VehicleInspectionCreate(), "ucVehicleInspectionCreate", "ucRodsEntry");
+                screen.Initialize(InspectionTypeEnum.PostTrip, false);
+                Host.Field<TextBox>(screen, "txtTrailerNbr").Text = "TR-31";
+                form.Tap("Change Date");
+                DateTimePicker date = Host.Field<DateTimePicker>(screen, "dteDate");
+                yesterday = date.Value.AddDays(-1);
+                date.Value = yesterday;
+                form.Tap("Submit");
+                Assert.Equal("", Host.Messages());
+                Assert.Equal("ucRodsEntry", form.Current);
+            }
+            VehicleInspectionController inspections = new VehicleInspectionController();
+            inspections.ReviewRecentTrailerInspectionFor("TR-31");
+            Assert.Equal(yesterday, inspections.CurrentVehicleInspection.InspectionTimestamp);
+        }
+
+        [Fact]
         public void TurnsRoadsideInspectionOnAndOffWithThePasswordOnly()
         {
             LogEntryController log = new LogEntryController();
