@@ -272,13 +272,24 @@ namespace QUADETOR.UI.App.controls
 
         private void cboLogs_SelectedIndexChanged(object sender, EventArgs e)
         {
-            using (CursorManager.ShowWaitCursor())
+            try
             {
-                if (cboLogs.SelectedIndex >= 0)
+                using (CursorManager.ShowWaitCursor())
                 {
-                    EmployeeLog empLog = SelectedLog();
-                    ShowLog(empLog);
+                    if (cboLogs.SelectedIndex >= 0)
+                    {
+                        EmployeeLog empLog = SelectedLog();
+                        ShowLog(empLog);
+                    }
                 }
+            }
+            catch (ApplicationException ax)
+            {
+                HandleException(ax);
+            }
+            catch (Exception ex)
+            {
+                HandleException(ex);
             }
         }
 
