@@ -859,7 +859,7 @@ namespace QUADETOR.UI.Controller
 
             // Auto-claim runs only when exactly one period was built. With zero or several
             // periods, the driver has to claim them manually.
-            if (DrivingPeriodList.Count == 1)//Defect #3415 We are not worried about driving before 4 am. If everything matches even if its before 4am we should be auto claiming
+            if (DrivingPeriodList.Count == 1)//We are not worried about driving before 4 am. If everything matches even if its before 4am we should be auto claiming
             {
                 if (isVehicleMoving && currentDriver != null && currentDriver.IsAuthenticated && empLog != null)
                 {

@@ -2626,7 +2626,7 @@ namespace QUADETOR.UI.Controller.EOBR
 
                 DateTime drivenClockTimestampUtc = eobrTimestampUtc;
 
-                //Bug 18973 - We don't want to sync to the company setting TMZ, as it screws up the offset and it should all be UTC
+                //We don't want to sync to the company setting TMZ, as it screws up the offset and it should all be UTC
                 FailureController controller = new QUADETOR.UI.Controller.FailureController();
                 controller.PerformEOBRClockSynchronization(drivenClockTimestampUtc, difference);
 
