@@ -1,5 +1,5 @@
 // STAND-IN for Windows Mobile's Microsoft.WindowsMobile.Status.SystemState: only the three
-// members the driver's log app reads (003 controls/Login.cs). A desktop has no phone radio;
+// members the driver's log app reads (QUADETOR.UI.App controls/Login.cs). A desktop has no phone radio;
 // it counts as connected, so the app's "radio is off" warning never shows. Not project code.
 namespace Microsoft.WindowsMobile.Status
 {

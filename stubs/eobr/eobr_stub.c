@@ -1,7 +1,7 @@
 /*
  * STAND-IN, not the vendor's code: a plain simulation of one on-board recorder (EOBR) and of its
  * vendor drivers EobrUsb.dll and BluetoothDev.dll, for running and testing NORMETOR.EOBR
- * (009 EobrDevice) on Linux/Mono. This one source is built with gcc into libEobrUsb.so and
+ * (NORMETOR.EOBR EobrDevice) on Linux/Mono. This one source is built with gcc into libEobrUsb.so and
  * libBluetoothDev.so (stubs/eobr/eobr.targets); both export the entry points EobrDevice imports.
  *
  * What it simulates (see README.md "Programs and stand-ins"):
@@ -988,7 +988,7 @@ EXPORT int GetErrorLog(uint8_t index, uint8_t *errorType, EOBRTIMESTAMP *ts)
     return end(S_SUCCESS);
 }
 
-/* the 008 dashboard's simulation commands (low word 0x0010); any other value is only stored */
+/* the technician tool's dashboard's simulation commands (low word 0x0010); any other value is only stored */
 EXPORT int SetDebugFlags(uint32_t flags)
 {
     begin(); NEED_OPEN();

@@ -9,7 +9,7 @@ using Xunit;
 namespace Admin.Tests
 {
     /// <summary>
-    /// One test per job of the administration tool (007), each through AdminController as its
+    /// One test per job of the administration tool (IxneMex.UI.App), each through AdminController as its
     /// screen calls it, on a fresh recorder stand-in found by the start-up discovery.
     /// </summary>
     public class AdminJobTests : IDisposable

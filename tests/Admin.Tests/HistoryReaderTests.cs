@@ -8,7 +8,7 @@ using Xunit;
 namespace Admin.Tests
 {
     /// <summary>
-    /// The history reader (001) run as a process, as 006 EobrReader.ExecuteHistoryReader runs it,
+    /// The history reader (QUADETORHistoryReader) run as a process, as QUADETOR.UI.Controller EobrReader.ExecuteHistoryReader runs it,
     /// from a "Garviza Mobile History Reader" folder beside a "Keller Mobile" folder.
     /// </summary>
     public class HistoryReaderTests : IDisposable

@@ -10,7 +10,7 @@ using Xunit;
 namespace Device.Tests
 {
     /// <summary>
-    /// Calls NORMETOR.EOBR.EobrDevice as 006's EobrReader and 008 do, on the recorder stand-in
+    /// Calls NORMETOR.EOBR.EobrDevice as QUADETOR.UI.Controller's EobrReader and QUADETOR.Testing.EobrTestAppEmb do, on the recorder stand-in
     /// (stubs/eobr), with a trip that started an hour ago: idle, driving at 50 mph from +600 s,
     /// a stop from +1800 s, driving again from +2400 s (now is +3600 s).
     /// </summary>

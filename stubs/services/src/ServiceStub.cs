@@ -1,5 +1,5 @@
 // STAND-IN, not part of the product: a small working replacement for the company's two SOAP web services
-// (activation service and log service) that the programs call through 006's CFClientBase clients.
+// (activation service and log service) that the programs call through QUADETOR.UI.Controller's CFClientBase clients.
 // HttpListener on 127.0.0.1; reference data from data/ beside the program, submitted records kept as XML files
 // in a state folder. Start: mono QUADETORServiceStub.exe [port] [stateDir]
 // (or env QUADETOR_STUB_PORT / QUADETOR_STUB_STATE; defaults 8731 and state/ beside the program).
@@ -216,7 +216,7 @@ namespace QUADETOR.Stubs.Services
                     Append("fuelpurchases", ((SubmitFuelPurchasesRequest)input).fuelPurchases);
                     return new SubmitFuelPurchasesResponse();
                 case "SubmitEngineRecords":
-                    // Stored decoded: the packed bytes were unpacked by 005 while reading the request.
+                    // Stored decoded: the packed bytes were unpacked by QUADETOR.Shared.ProxyData while reading the request.
                     Append("enginerecords", ((SubmitEngineRecordsRequest)input).engineRecords.EngineRecords);
                     return new SubmitEngineRecordsResponse();
                 case "SubmitDriverHoursAvailableSummaries":

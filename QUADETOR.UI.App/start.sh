@@ -1,9 +1,9 @@
 #!/usr/bin/env bash
-# Starts the driver's log app (003) as a user would: a display (Xvfb, unless DISPLAY is set) with a window
+# Starts the driver's log app (QUADETOR.UI.App) as a user would: a display (Xvfb, unless DISPLAY is set) with a window
 # manager, the web-service stand-in (stubs/services) on 127.0.0.1:8731 unless one already answers there, and the
 # app from "out/Keller Mobile", whose recorder driver talks to the recorder stand-in (libEobrUsb.so beside it; its
 # state and trip files in EOBR_STUB_DIR, default /tmp/eobr, shared with the other programs). Build first:
-#   dotnet build 003_QUADETORUIApp/QUADETOR.UI.App.csproj && dotnet build stubs/services/QUADETORServiceStub.csproj
+#   dotnet build QUADETOR.UI.App/QUADETOR.UI.App.csproj && dotnet build stubs/services/QUADETORServiceStub.csproj
 set -u
 root="$(cd "$(dirname "$0")/.." && pwd)"
 app="$root/out/Keller Mobile"
