@@ -102,12 +102,12 @@ namespace QUADETOR.UI.Controller
 
          // DateTimeKind.Unspecified important for date comparisons.
          DateTime today = ClockUtilities.CurrentHomeTerminalTime(CurrentUser).Date;
-         DateTime start = today.AddDays(-1);
-         DateTime end = today.AddDays(DAYS_BACK * -1);
+         DateTime newestDate = today.AddDays(-1);
+         DateTime oldestDate = today.AddDays(DAYS_BACK * -1);
 
          // The number of logs is likely to match so use that method first.
          EmployeeLogFacade empLogFacade = new EmployeeLogFacade(CurrentUser);
-         int logCount = empLogFacade.FetchLogCount(end, start);
+         int logCount = empLogFacade.FetchLogCount(oldestDate, newestDate);
          // The count query is cheaper than fetching the list, so the per-day scan below only runs
          // when fewer logs exist than days in the range. With DAYS_BACK = 7 and 7 logs found,
          // nothing is scanned.
@@ -115,12 +115,12 @@ namespace QUADETOR.UI.Controller
          if (isLogCountMatching == false)
          {
             // Fetch a list so we can figure out which days are missing.
-            List<DateTime> localLogList = empLogFacade.FetchLogList(end, start);
+            List<DateTime> localLogList = empLogFacade.FetchLogList(oldestDate, newestDate);
             List<DateTime> missingLogList = new List<DateTime>();
-            // The walk goes from the oldest date (end) forward to yesterday (start). Contains
+            // The walk goes from the oldest date forward to yesterday. Contains
             // compares whole DateTime values, so the dates from FetchLogList must be midnight
             // values for a match to be found.
-            for (DateTime dt = end; dt.CompareTo(start) <= 0; dt = dt.AddDays(1))
+            for (DateTime dt = oldestDate; dt.CompareTo(newestDate) <= 0; dt = dt.AddDays(1))
             {
                if (localLogList.Contains(dt) == false)
                {
@@ -1062,8 +1062,8 @@ namespace QUADETOR.UI.Controller
 
          UnassignedDrivingPeriodFacade unassignedDrivingPeriodFacade = new UnassignedDrivingPeriodFacade(CurrentUser);
          unassignedDrivingPeriodFacade.PurgeOldRecords(date);
-         UnassignedEobrFailurePeriodFacade unempFacade = new UnassignedEobrFailurePeriodFacade(CurrentUser);
-         unempFacade.PurgeOldRecords(date);
+         UnassignedEobrFailurePeriodFacade unassignedFailurePeriodFacade = new UnassignedEobrFailurePeriodFacade(CurrentUser);
+         unassignedFailurePeriodFacade.PurgeOldRecords(date);
       }
 
 

@@ -100,14 +100,14 @@ namespace QUADETOR.UI.Controller
                 EmployeeRule empRule = LogCheckerWebService.DownloadEmployeeRuleSettings();
                 ApplyEmployeeRule(empRule);
 
-                EobrConfigController c = new EobrConfigController();
-                c.DowloadConfigFromDMO();
+                EobrConfigController eobrConfigController = new EobrConfigController();
+                eobrConfigController.DowloadConfigFromDMO();
 
-                LoginController c2 = new LoginController();
-                c2.DownloadCompanyConfig(Globals.CompanyConfigSettings.ActivationCode);
+                LoginController loginController = new LoginController();
+                loginController.DownloadCompanyConfig(Globals.CompanyConfigSettings.ActivationCode);
 
-                LogCheckerComplianceDatesController sv = new LogCheckerComplianceDatesController();
-                sv.DownloadLogCheckerComplianceDates();
+                LogCheckerComplianceDatesController complianceDatesController = new LogCheckerComplianceDatesController();
+                complianceDatesController.DownloadLogCheckerComplianceDates();
             }
             catch (QUADETOR.Services.AuthenticationLibrary.CFFaultException ex)
             {

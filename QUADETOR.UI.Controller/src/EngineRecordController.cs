@@ -273,8 +273,8 @@ namespace QUADETOR.UI.Controller
                         // Submit the stored records
                         SubmitEngineRecordsToDMO();
 
-                        EmployeeLogController eobrController = new EmployeeLogController();
-                        eobrController.SaveLocalEmployeeLog(designatedDriver, driversLog);
+                        EmployeeLogController employeeLogController = new EmployeeLogController();
+                        employeeLogController.SaveLocalEmployeeLog(designatedDriver, driversLog);
                     }
                 }
 

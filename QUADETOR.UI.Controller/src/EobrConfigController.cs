@@ -873,9 +873,9 @@ namespace QUADETOR.UI.Controller
                         break;
                 }
 
-                string firmwareRev, deviceID, deviceManufacturer, model, serialNumber;
+                string firmwareRev, usbFirmwareRevision, statusRecordRevision, dllRevision, bootloaderRevision;
                 // Only the firmware revision is kept; the other revision outputs are ignored.
-                eobrReader.Technician_GetEOBRRevisions(out firmwareRev, out deviceID, out deviceManufacturer, out model, out  serialNumber);
+                eobrReader.Technician_GetEOBRRevisions(out firmwareRev, out usbFirmwareRevision, out statusRecordRevision, out dllRevision, out  bootloaderRevision);
 
                 config.FirmwareVersion = firmwareRev;
             }

@@ -220,10 +220,9 @@ namespace QUADETOR.UI.Controller
         /// <param name="description">The description of the file upload</param>
         private void UploadFileToDMO(string uploadToken, string qualifiedDirectory, string fileName, string description)
         {
-            // Works for any file name, not only the database, even though the variable is named
-            // sdfPath.
-            string sdfPath = Path.Combine(qualifiedDirectory, fileName);
-            if (File.Exists(sdfPath))
+            // Works for any file name, not only the database.
+            string filePath = Path.Combine(qualifiedDirectory, fileName);
+            if (File.Exists(filePath))
             {
                 // Make a temporary file
                 string temporaryDirectory = Path.Combine(qualifiedDirectory, "backup");
@@ -233,16 +232,16 @@ namespace QUADETOR.UI.Controller
                 {
                     Directory.CreateDirectory(temporaryDirectory);
                 }
-                string sdfTempPath = Path.Combine(temporaryDirectory, fileName);
+                string tempFilePath = Path.Combine(temporaryDirectory, fileName);
                 // File.Copy without overwrite throws if the target exists, so a copy left over
                 // from an earlier interrupted upload is deleted first.
-                if (File.Exists(sdfTempPath))
+                if (File.Exists(tempFilePath))
                 {
-                    File.Delete(sdfTempPath);
+                    File.Delete(tempFilePath);
                 }
-                File.Copy(sdfPath, sdfTempPath);
+                File.Copy(filePath, tempFilePath);
 
-                using (FileStream stream = new FileStream(sdfTempPath, FileMode.Open))
+                using (FileStream stream = new FileStream(tempFilePath, FileMode.Open))
                 {
                     long fileSize = stream.Length;
                     // An empty file sends no chunks and raises no progress event, but its
@@ -258,26 +257,26 @@ namespace QUADETOR.UI.Controller
                             // read the next data block
                             int bytesToSend = stream.Read(data, 0, data.Length);
                             // check if we are reading less then the set buffer size
-                            byte[] bytesRead;
+                            byte[] chunk;
                             // The last chunk is trimmed to the bytes actually read. For example, a
                             // 70,000-byte file is sent as 32,768, 32,768 and 4,464 bytes.
                             if (bytesToSend < data.Length)
                             {
                                 // if we read less bytes then the buffer size then
                                 // recreate the data array to contain the correct size data.
-                                bytesRead = new byte[bytesToSend];
+                                chunk = new byte[bytesToSend];
                                 // copy the data
-                                Array.Copy(data, bytesRead, bytesToSend);
+                                Array.Copy(data, chunk, bytesToSend);
                             }
                             else
                             {
                                 // A full buffer is sent as is, and the next Read reuses the same
                                 // array, so UploadFile must finish with the bytes before it
                                 // returns.
-                                bytesRead = data;
+                                chunk = data;
                             }
                             // send the data
-                            LogCheckerWebService.UploadFile(uploadToken, fileName, fileSize, bytesRead);
+                            LogCheckerWebService.UploadFile(uploadToken, fileName, fileSize, chunk);
                             // update the total byte count.
                             totalSize += bytesToSend;
                             // Publish the event so that external processes can be updated.
@@ -286,7 +285,7 @@ namespace QUADETOR.UI.Controller
                     }
                 }
                 // delete the temporary file
-                File.Delete(sdfTempPath);
+                File.Delete(tempFilePath);
             }
         }
 

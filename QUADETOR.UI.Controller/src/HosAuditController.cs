@@ -178,12 +178,12 @@ namespace QUADETOR.UI.Controller
             get
             {
                 // None means no further driving alert step is pending.
-                AlertMessageTypeEnum timestamp = AlertMessageTypeEnum.None;
+                AlertMessageTypeEnum messageType = AlertMessageTypeEnum.None;
                 if (this.FetchFromState(StateConsts.NextDrivingAlertMessageType) != null)
                 {
-                    timestamp = (AlertMessageTypeEnum)this.FetchFromState(StateConsts.NextDrivingAlertMessageType);
+                    messageType = (AlertMessageTypeEnum)this.FetchFromState(StateConsts.NextDrivingAlertMessageType);
                 }
-                return timestamp;
+                return messageType;
             }
             set
             {
@@ -195,12 +195,12 @@ namespace QUADETOR.UI.Controller
         {
             get
             {
-                AlertMessageTypeEnum timestamp = AlertMessageTypeEnum.None;
+                AlertMessageTypeEnum messageType = AlertMessageTypeEnum.None;
                 if (this.FetchFromState(StateConsts.NextRestBreakAlertMessageType) != null)
                 {
-                    timestamp = (AlertMessageTypeEnum)this.FetchFromState(StateConsts.NextRestBreakAlertMessageType);
+                    messageType = (AlertMessageTypeEnum)this.FetchFromState(StateConsts.NextRestBreakAlertMessageType);
                 }
-                return timestamp;
+                return messageType;
             }
             set
             {
@@ -939,7 +939,7 @@ namespace QUADETOR.UI.Controller
                     throw new ApplicationException(err_message);
             }
 
-            this.InitialialeCalcEngine(engineForcreate, usr);
+            this.InitializeCalcEngine(engineForcreate, usr);
             return engineForcreate;
         }
 
@@ -947,7 +947,7 @@ namespace QUADETOR.UI.Controller
         /// Load the given calcEngine with all the data for the logs for the 
         /// cycle containing the current day.  
         /// </summary>
-        private void InitialialeCalcEngine(IHosRulesetCalcEngine calcEngine, User usr)
+        private void InitializeCalcEngine(IHosRulesetCalcEngine calcEngine, User usr)
         {
             // This stays null if no log in the cycle has events of non-zero length. Callers then
             // see a null CalcEngineSummary.

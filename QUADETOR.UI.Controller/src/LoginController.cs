@@ -157,8 +157,8 @@ namespace QUADETOR.UI.Controller
                       if (_authInfo != null)
                       {
                          DateTime clockSynchTime = _authInfo.ClockSynchronizationTimestampUtc;
-                         FailureController ec = new FailureController();
-                         ec.PerformDMOClockSynchronization(clockSynchTime);
+                         FailureController failureController = new FailureController();
+                         failureController.PerformDMOClockSynchronization(clockSynchTime);
                       }
                   }
                       // Make sure this continues on if there is a CommunicationException

@@ -502,8 +502,8 @@ namespace QUADETOR.UI.Controller
             double maxOdoSpeed = 2040d;
 
             // Set default max and min odometer for new timestamp
-            decimal maxOdometer = -1;
             decimal minOdometer = -1;
+            decimal maxOdometer = -1;
             
             bool isValid = false;
 
@@ -516,29 +516,29 @@ namespace QUADETOR.UI.Controller
                 // Start odometer boundary window; can NOT be valid if before 0
                 if ((this.LastValidOdometer + Convert.ToDecimal(days * maxOdoSpeed)) < 0)
                 {
-                    maxOdometer = 0;
+                    minOdometer = 0;
                 }
                 else
                 {
-                    maxOdometer = this.LastValidOdometer + Convert.ToDecimal(days * maxOdoSpeed);
+                    minOdometer = this.LastValidOdometer + Convert.ToDecimal(days * maxOdoSpeed);
                 }
-                minOdometer = this.LastValidOdometer;
+                maxOdometer = this.LastValidOdometer;
             }
             // Moving Forward
             else
             {
-                maxOdometer = this.LastValidOdometer;
-                minOdometer = this.LastValidOdometer + Convert.ToDecimal(days * maxOdoSpeed);
+                minOdometer = this.LastValidOdometer;
+                maxOdometer = this.LastValidOdometer + Convert.ToDecimal(days * maxOdoSpeed);
             }
 
             // Check minimum odometer window; allow for 2km of change over window
-            if ((minOdometer - maxOdometer) < 2.0M)
+            if ((maxOdometer - minOdometer) < 2.0M)
             {
-                minOdometer = maxOdometer + 2.0M;
+                maxOdometer = minOdometer + 2.0M;
             }
 
             // check that value falls within odometer boundaries
-            if (odometer >= maxOdometer && odometer <= minOdometer)
+            if (odometer >= minOdometer && odometer <= maxOdometer)
             {
                 isValid = true;
             }

@@ -322,9 +322,9 @@ namespace QUADETOR.UI.Controller
                         var record = new QUADETOR.EOBR.StatusRecord();
                         // A return value of 0 is treated as a good read; the GPS position is
                         // stored only then.
-                        var goodRead = EobrReader.Current.Technician_GetCurrentData(record, false, true);
+                        var returnCode = EobrReader.Current.Technician_GetCurrentData(record, false, true);
                         // If this is the first read of this device out of the box, reset the EOBR's media.
-                        if (goodRead == 0)
+                        if (returnCode == 0)
                         {
                             var logController = new LogEntryController();
                             // The location is stored before login so the app screen has it when it
@@ -345,7 +345,7 @@ namespace QUADETOR.UI.Controller
                             }
 
                             // The media is cleared only when this status value is set and a serial
-                            // number is returned; the clear's result overwrites goodRead, which is
+                            // number is returned; the clear's result overwrites returnCode, which is
                             // not read again.
                             if (record.OverallStatus == 32768)
                             {
@@ -353,7 +353,7 @@ namespace QUADETOR.UI.Controller
                                 var serialNumber = EobrReader.Current.GetSerialNumber();
                                 if (!string.IsNullOrEmpty(serialNumber))
                                 {
-                                    goodRead = EobrReader.Current.Technician_ClearAllRecordData("EOBR" + serialNumber, 8u);
+                                    returnCode = EobrReader.Current.Technician_ClearAllRecordData("EOBR" + serialNumber, 8u);
                                 }  
                             }
 

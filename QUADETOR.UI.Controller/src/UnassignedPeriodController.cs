@@ -409,9 +409,9 @@ namespace QUADETOR.UI.Controller
                          status.GpsTimeStampUtc.ToString()
                          );
 
-            VehicleMotionDetector cd = new VehicleMotionDetector();
-            cd.ProcessStatusRecord(currentDriver, status);
-            if (cd.IsVehicleInMotion)
+            VehicleMotionDetector motionDetector = new VehicleMotionDetector();
+            motionDetector.ProcessStatusRecord(currentDriver, status);
+            if (motionDetector.IsVehicleInMotion)
             {
                 drivingPeriod = new UnassignedDrivingPeriod();
                 drivingPeriod.EobrIdentifier = eobrTractorNumber;
@@ -476,32 +476,32 @@ namespace QUADETOR.UI.Controller
                     {
                         endOdometer = status.OdometerReadingMI;
                     }
-                    cd.ProcessStatusRecord(currentDriver, status);
+                    motionDetector.ProcessStatusRecord(currentDriver, status);
                     // A start is ignored while a period is open, and a stop is ignored when none
                     // is open, so periods never nest.
-                    if (cd.IsConfirmedDrivingPeriodStart && drivingPeriod == null)
+                    if (motionDetector.IsConfirmedDrivingPeriodStart && drivingPeriod == null)
                     {
                         drivingPeriod = new UnassignedDrivingPeriod();
                         drivingPeriod.EobrIdentifier = eobrTractorNumber;
                         drivingPeriod.EobrSerialNumber = eobrSerialNumber;
-                        drivingPeriod.StartTime = cd.ConfirmedDrivingStartTimestamp;
-                        drivingPeriod.StartLocation = cd.DrivingPeriodStartLocation;
-                        startOdometer = cd.DrivingPeriodStartOdometer;
+                        drivingPeriod.StartTime = motionDetector.ConfirmedDrivingStartTimestamp;
+                        drivingPeriod.StartLocation = motionDetector.DrivingPeriodStartLocation;
+                        startOdometer = motionDetector.DrivingPeriodStartOdometer;
 
                         builder.AppendFormat("\tDRV start: {0} od: {1}\n", drivingPeriod.StartTime, startOdometer);
                     }
-                    else if (cd.IsConfirmedDrivingPeriodStop && drivingPeriod != null)
+                    else if (motionDetector.IsConfirmedDrivingPeriodStop && drivingPeriod != null)
                     {
-                        drivingPeriod.StopTime = cd.ConfirmedDrivingStopTimestamp;
-                        drivingPeriod.StopLocation = cd.DrivingPeriodStopLocation;
+                        drivingPeriod.StopTime = motionDetector.ConfirmedDrivingStopTimestamp;
+                        drivingPeriod.StopLocation = motionDetector.DrivingPeriodStopLocation;
 
                         // calculate the distance
                         drivingPeriod.StartOdometer = startOdometer;
                         // A zero stop odometer from the detector falls back to the last positive
                         // odometer seen.
-                        if (cd.DrivingPeriodStopOdometer > 0)
+                        if (motionDetector.DrivingPeriodStopOdometer > 0)
                         {
-                            drivingPeriod.StopOdometer = cd.DrivingPeriodStopOdometer;
+                            drivingPeriod.StopOdometer = motionDetector.DrivingPeriodStopOdometer;
                         }
                         else
                         {
@@ -567,8 +567,8 @@ namespace QUADETOR.UI.Controller
                 // A drive still open at the end of the history is closed at the detector's
                 // potential stop time. If the detector gives no time, the last non-empty record's
                 // time is used.
-                drivingPeriod.StopTime = cd.PotentialDrivingStopTimestamp;
-                drivingPeriod.StopLocation = cd.DrivingPeriodStopLocation;
+                drivingPeriod.StopTime = motionDetector.PotentialDrivingStopTimestamp;
+                drivingPeriod.StopLocation = motionDetector.DrivingPeriodStopLocation;
                 // if PotentialDrivingStopTimestamp had a problem, then the endTime
                 // stored is all we have left.
                 if (drivingPeriod.StopTime == DateTime.MinValue)

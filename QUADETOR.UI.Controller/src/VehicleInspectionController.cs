@@ -110,17 +110,17 @@ namespace QUADETOR.UI.Controller
 
                 // If list does not contain the currently connected eobr's serial number, add it to the end
 
-                bool eobrNotFound = false;
+                bool eobrFound = false;
                 foreach (EobrConfiguration deviceElement in devices)
                 {
                     // The flag is true once a matching serial number is found. That stops the
                     // loop, and the device is not appended.
-                    eobrNotFound = (deviceElement.SerialNumber == serialNumber);
-                    if (eobrNotFound)
+                    eobrFound = (deviceElement.SerialNumber == serialNumber);
+                    if (eobrFound)
                         break;
                 }
 
-                if (!eobrNotFound)
+                if (!eobrFound)
                 {
                     devices.Add(new EobrConfiguration() { SerialNumber = serialNumber, TractorNumber = identifier });
                 }

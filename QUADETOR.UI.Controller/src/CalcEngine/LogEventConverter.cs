@@ -219,9 +219,9 @@ namespace QUADETOR.UI.Controller.CalcEngine
 				LogEvent ev = null;
 				DateTime evStartTime = DateTime.MinValue;
 				TimeSpan durationInMinutes;
-				TimeSpan durationInMinutesA = new TimeSpan(0, 0, 0);
-				TimeSpan durationInMinutesB = new TimeSpan(0, 0, 0);
-				TimeSpan durationInMinutesD = new TimeSpan(0, 0, 0);
+				TimeSpan offDutyDuration = new TimeSpan(0, 0, 0);
+				TimeSpan sleeperDuration = new TimeSpan(0, 0, 0);
+				TimeSpan onDutyDuration = new TimeSpan(0, 0, 0);
 				for ( int i = 0; i < logEvents.Count; i++ )
 				{
 					ev = (LogEvent)logEvents[i];
@@ -248,12 +248,12 @@ namespace QUADETOR.UI.Controller.CalcEngine
 					switch ( ev.DutyStatusEnum )
 					{
 						case DutyStatusEnum.OffDuty:
-							durationInMinutes = durationInMinutes.Add(durationInMinutesA);
-							durationInMinutesA = durationInMinutes;
+							durationInMinutes = durationInMinutes.Add(offDutyDuration);
+							offDutyDuration = durationInMinutes;
 							break;
 						case DutyStatusEnum.Sleeper:
-							durationInMinutes = durationInMinutes.Add(durationInMinutesB);
-							durationInMinutesB = durationInMinutes;
+							durationInMinutes = durationInMinutes.Add(sleeperDuration);
+							sleeperDuration = durationInMinutes;
 							break;
 						case DutyStatusEnum.Driving:
 							_drivingBalance += (int)durationInMinutes.TotalMinutes;
@@ -263,8 +263,8 @@ namespace QUADETOR.UI.Controller.CalcEngine
 							durationInMinutes = new TimeSpan(0, _drivingBalance, 0);
 							break;
 						case DutyStatusEnum.OnDuty:
-							durationInMinutes = durationInMinutes.Add(durationInMinutesD);
-							durationInMinutesD = durationInMinutes;
+							durationInMinutes = durationInMinutes.Add(onDutyDuration);
+							onDutyDuration = durationInMinutes;
 							break;
 						default:
 							break;

@@ -35,10 +35,10 @@ namespace QUADETOR.UI.Controller.DataAccess
         /// Each inspection is updated by its own command, so a failure partway leaves earlier items
         /// already flagged as submitted.
         /// </summary>
-        public void MarkAsSubmitted(List<VehicleInspection> engineRecordList)
+        public void MarkAsSubmitted(List<VehicleInspection> vehicleInspectionList)
         {
             VehicleInspectionPersist persist = new VehicleInspectionPersist(CurrentUser);
-            persist.MarkAsSubmitted(engineRecordList);
+            persist.MarkAsSubmitted(vehicleInspectionList);
         }
 
         /// <summary>

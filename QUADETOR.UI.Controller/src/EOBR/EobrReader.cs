@@ -2296,7 +2296,7 @@ namespace QUADETOR.UI.Controller.EOBR
             {
                 if (firmwareVersion != QUADETOR.UI.Controller.Configuration.Globals.AppSettings.FirmwareUpdate.Version || QUADETOR.UI.Controller.Configuration.Globals.AppSettings.FirmwareUpdate.ForceUpdate == true)
                 {
-                    bool downloadFirmware = false;
+                    bool firmwareUpdated = false;
                     String firmwareUpdateFile = QUADETOR.UI.Controller.Configuration.Globals.AppSettings.FirmwareUpdate.FullyQualifiedFilePath();
 
                     if (File.Exists(firmwareUpdateFile))
@@ -2355,8 +2355,8 @@ namespace QUADETOR.UI.Controller.EOBR
                             {
                                 // Success of the application upgrade means the same id was
                                 // rediscovered and initialized within 10 minutes.
-                                downloadFirmware = WaitForEobrDiscovery(existingEobrId, new TimeSpan(0, 10, 0));
-                                if (!downloadFirmware)
+                                firmwareUpdated = WaitForEobrDiscovery(existingEobrId, new TimeSpan(0, 10, 0));
+                                if (!firmwareUpdated)
                                 {
                                     QUADETOR.UI.Controller.Utility.ErrorLog.RecordMessage("Discovery of EOBR failed after firmware APP update.");
                                 }
@@ -2375,7 +2375,7 @@ namespace QUADETOR.UI.Controller.EOBR
                                 if (updateVersion != firmwareVersion)
                                 {
                                     QUADETOR.UI.Controller.Utility.ErrorLog.RecordMessage("Firmware update version in EOBR '" + firmwareVersion + "' does not match expected version '" + updateVersion + "'");
-                                    downloadFirmware = false;
+                                    firmwareUpdated = false;
                                 }
                                 else
                                 {
@@ -2396,7 +2396,7 @@ namespace QUADETOR.UI.Controller.EOBR
 
                     // A missing file or any unconfirmed step ends in DEVICEFAILURE, which stops
                     // polling.
-                    if (!downloadFirmware)
+                    if (!firmwareUpdated)
                     {
                         TransitionDeviceToNewState(ConnectionState.DEVICEFAILURE, "EOBR Firmware Update failed.");
                     }

@@ -194,8 +194,8 @@ namespace QUADETOR.UI.Controller.Share
         /// </summary>
         public bool AreBothInternationalRulesetsAvailable()
         {
-            bool canadian = false;
             bool us = false;
+            bool canadian = false;
 
             if (AvailableRulesets != null && AvailableRulesets.Count > 0)
             {
@@ -204,18 +204,18 @@ namespace QUADETOR.UI.Controller.Share
                     if ((ruleset == RuleSetTypeEnum.US70Hour
                         || ruleset == RuleSetTypeEnum.US60Hour))
                     {
-                        canadian = true;
+                        us = true;
                     }
 
                     if ((ruleset == RuleSetTypeEnum.Canadian_Cycle1
                         || ruleset == RuleSetTypeEnum.Canadian_Cycle2))
                     {
-                        us = true;
+                        canadian = true;
                     }                  
                 }
             }
 
-            return canadian && us;
+            return us && canadian;
         }
 
         public bool IsCanadianRulesetAvailable()

@@ -449,15 +449,15 @@ namespace QUADETOR.UI.Controller.Utility
             {
                 if (Environment.OSVersion.Platform == PlatformID.WinCE)
                 {
-                    ulong dummy1 = 0;
-                    UInt64 numTotalBytes = 0;
-                    UInt64 numFreeBytes = 0;
+                    ulong totalBytes = 0;
+                    UInt64 freeBytesAvailable = 0;
+                    UInt64 totalFreeBytes = 0;
                     // Queries the root volume. The out arguments are bound in the order the import
                     // declares them.
-                    result = GetDiskFreeSpaceEx("\\", out numTotalBytes, out dummy1, out numFreeBytes );
+                    result = GetDiskFreeSpaceEx("\\", out freeBytesAvailable, out totalBytes, out totalFreeBytes );
                     if (result)
                     {
-                        bytesAvailable = (ulong)numTotalBytes;
+                        bytesAvailable = (ulong)freeBytesAvailable;
                         result = true;
                     }
                 }

@@ -616,7 +616,7 @@ namespace QUADETOR.UI.Controller.DataAccess.DB
 
         public DateTime GetMostRecentWeeklyResetStartTimestamp()
         {
-            DateTime previousWeeklyResetDate = DateTime.MinValue;
+            DateTime mostRecentWeeklyResetDate = DateTime.MinValue;
 
             SqlCeCommand cmd = null;
 
@@ -626,7 +626,7 @@ namespace QUADETOR.UI.Controller.DataAccess.DB
 
                 this.AddSelectParms(cmd);
 
-                this.GetScalar(cmd, SQL_SELECT_MOSTRECENTWEEKLYRESET_COMMAND, out previousWeeklyResetDate);
+                this.GetScalar(cmd, SQL_SELECT_MOSTRECENTWEEKLYRESET_COMMAND, out mostRecentWeeklyResetDate);
             }
             catch (SqlCeException ex)
             {
@@ -641,7 +641,7 @@ namespace QUADETOR.UI.Controller.DataAccess.DB
                 this.CloseCommand(cmd);
             }
 
-            return previousWeeklyResetDate;
+            return mostRecentWeeklyResetDate;
         }
         #endregion
 

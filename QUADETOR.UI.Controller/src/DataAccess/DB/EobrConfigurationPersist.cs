@@ -61,7 +61,7 @@ namespace QUADETOR.UI.Controller.DataAccess.DB
         {
             // If an exception is passed to HandleException and control comes back here, the method
             // returns null, not an empty list.
-            List<EobrConfiguration> eobrConfig = null;
+            List<EobrConfiguration> eobrConfigList = null;
 
             SqlCeCommand command = null;
 
@@ -71,7 +71,7 @@ namespace QUADETOR.UI.Controller.DataAccess.DB
 
                 command.CommandText = SQL_SELECT_UNSUBMITTED_COMMAND;
 
-                eobrConfig = ExecuteFetchList(command);
+                eobrConfigList = ExecuteFetchList(command);
             }
             catch (SqlCeException e)
             {
@@ -86,7 +86,7 @@ namespace QUADETOR.UI.Controller.DataAccess.DB
                 CloseCommand(command);
             }
 
-            return eobrConfig;
+            return eobrConfigList;
         }
 
         /// <summary>
