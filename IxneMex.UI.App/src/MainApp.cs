@@ -81,11 +81,11 @@ namespace IxneMex.UI.App
 		{
 			if (userControl is controls.Home)
 			{
-				using(AdminController ctrlTripArchive = new AdminController())
+				using(AdminController adminController = new AdminController())
 				{
 					ShowMenu();
 					// If eobr is not activated then do not show remaining menus
-					string identifier = ctrlTripArchive.GetEobrIdentifier();
+					string identifier = adminController.GetEobrIdentifier();
 					// The Configuration menu is enabled only when the unit has a non-empty
 					// identifier; both null and "" disable it.
 					if (identifier == null || identifier == "")
@@ -163,13 +163,13 @@ namespace IxneMex.UI.App
 		
 		private bool PerformLogout()
 		{
-			bool inputValid = true;
+			bool loggedOut = true;
 			using(CursorManager.ShowWaitCursor())
 			{
 				AdminController.Shutdown();
 			}
 
-			return inputValid;
+			return loggedOut;
 		}	
 		#region Event Handlers
 
@@ -248,25 +248,25 @@ namespace IxneMex.UI.App
 		{
 			using(CursorManager.ShowWaitCursor())
 			{
-				string activationLiberatedName = Globals.DataFileDirectory();
+				string dataFileDirectory = Globals.DataFileDirectory();
 
 				// A missing data directory is taken to mean the app already needs activation.
-				if (Directory.Exists(activationLiberatedName))
+				if (Directory.Exists(dataFileDirectory))
 				{
-					string databaseFilePath = Path.Combine(activationLiberatedName, Globals.DatabaseFilePath);
+					string databaseFilePath = Path.Combine(dataFileDirectory, Globals.DatabaseFilePath);
 					if (File.Exists(databaseFilePath))
 					{
-						string activatedDatabaseFilePath = Path.Combine(activationLiberatedName, "KMBcopy.sdf");
+						string backupDatabaseFilePath = Path.Combine(dataFileDirectory, "KMBcopy.sdf");
 						// An existing backup is never overwritten. File.Move would throw if the
 						// destination existed.
-						if (!File.Exists(activatedDatabaseFilePath))
+						if (!File.Exists(backupDatabaseFilePath))
 						{
 							// Attributes are cleared first so that read-only or hidden flags do
 							// not block the move.
 							FileEx.SetAttributes(databaseFilePath, FileAttributes.Normal);
 							// Moving the database to the backup name makes the app require
 							// activation.
-							File.Move(databaseFilePath, activatedDatabaseFilePath);
+							File.Move(databaseFilePath, backupDatabaseFilePath);
 							MessageBox.Show("Successfully caused GarvizaMobile to require activation.", "IxneMex", MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
 						}
 						else

@@ -79,9 +79,9 @@ namespace QUADETOR.UI.App
 
         private void PerformSystemStartup()
         {
-            string startupMessage = null;
-            int startupStatus = 0;
-            bool canLogin = true;
+            string eobrDeviceName = null;
+            int numEobrDevicesDetected = 0;
+            bool isDatabaseOk = true;
 
             try
             {
@@ -95,7 +95,7 @@ namespace QUADETOR.UI.App
 
                     // The out values overwrite the defaults set above and are later passed to the
                     // login control.
-                    controller.PerformSystemStartup(SplashScreen.Current.SplashScreen_OnSystemStartupProgress, out canLogin, out startupMessage, out startupStatus);
+                    controller.PerformSystemStartup(SplashScreen.Current.SplashScreen_OnSystemStartupProgress, out isDatabaseOk, out eobrDeviceName, out numEobrDevicesDetected);
 
                     // Setup the form
                     this.Text = Globals.ApplicationDisplayName;
@@ -109,7 +109,7 @@ namespace QUADETOR.UI.App
                     // Close the splash screen
                     SplashScreen.ShutdownSplashScreen();
 
-                    control.EnableLogin(startupMessage, startupStatus, canLogin);
+                    control.EnableLogin(eobrDeviceName, numEobrDevicesDetected, isDatabaseOk);
                 }
                 else
                 {

@@ -54,7 +54,7 @@ namespace QUADETOR.UI.App
 
 
 
-        private void Login_Activated(object sender, EventArgs e)
+        private void Logout_Activated(object sender, EventArgs e)
         {
         }
 
@@ -84,7 +84,7 @@ namespace QUADETOR.UI.App
             this.ClientSize = new System.Drawing.Size(240, 266);
             this.Menu = this.mainMenu1;
             this.Name = "Logout";
-            this.Activated += new System.EventHandler(this.Login_Activated);
+            this.Activated += new System.EventHandler(this.Logout_Activated);
             this.ResumeLayout(false);
 
         }

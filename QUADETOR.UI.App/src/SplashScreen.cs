@@ -109,7 +109,7 @@ namespace QUADETOR.UI.App
 
         public void KillMe(object o, EventArgs e)
         {
-            // Stops the tick timer before closing so Draw no longer runs.
+            // Stops the tick timer before closing so CountTick no longer runs.
             this.splashTimer.Dispose();
             this.Close();
         }
@@ -117,7 +117,7 @@ namespace QUADETOR.UI.App
         /// <summary>
         /// Runs on a thread-pool thread, not on the UI thread, and touches no controls.
         /// </summary>
-        private void Draw(object state)
+        private void CountTick(object state)
         {
             numUpdates++;
         }
@@ -138,8 +138,8 @@ namespace QUADETOR.UI.App
 
             System.Reflection.Assembly asm = System.Reflection.Assembly.GetExecutingAssembly();
 
-            System.IO.Stream jpgStream = asm.GetManifestResourceStream("QUADETOR.UI.App.QUADETOR.bmp");
-            System.Drawing.Bitmap bm = new Bitmap(jpgStream);
+            System.IO.Stream logoStream = asm.GetManifestResourceStream("QUADETOR.UI.App.QUADETOR.bmp");
+            System.Drawing.Bitmap bm = new Bitmap(logoStream);
             this.picLogo.Image = bm;
             this.picLogo.SizeMode = PictureBoxSizeMode.StretchImage;
 
@@ -148,7 +148,7 @@ namespace QUADETOR.UI.App
 
             this.lblProgress.Text = "Loading...";
 
-            TimerCallback tc = new TimerCallback(Draw);
+            TimerCallback tc = new TimerCallback(CountTick);
             // The first tick comes one interval after Load, so the count starts at zero.
             this.splashTimer = new System.Threading.Timer(tc, null, this.timerInterval_ms, this.timerInterval_ms);
 

@@ -35,7 +35,7 @@ namespace App.Tests
             {
                 Logout screen = new Logout();
                 form.ShowControl(screen, "ucLogout");
-                ComboBox choice = Host.Field<ComboBox>(screen, "cboOnDuty");
+                ComboBox choice = Host.Field<ComboBox>(screen, "cboOffDuty");
                 Message escape = Message.Create(choice.Handle, 0x0102, (IntPtr)27, IntPtr.Zero);
                 choice.WindowTarget.OnMessage(ref escape);
 

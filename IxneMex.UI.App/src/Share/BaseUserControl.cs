@@ -237,14 +237,14 @@ namespace IxneMex.UI.App.Share
 
         protected Boolean ShowConfirmationMessage(string msg)
         {
-            Boolean agreeToDelete = false;
+            Boolean confirmed = false;
 
             // The default button is Yes, and the result is true only for Yes.
             DialogResult result = MessageBox.Show(msg, Globals.ApplicationDisplayName, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
 
-            agreeToDelete = (result == DialogResult.Yes);
+            confirmed = (result == DialogResult.Yes);
 
-            return agreeToDelete;
+            return confirmed;
         }
 
         /// <summary>

@@ -140,7 +140,7 @@ namespace QUADETOR.Testing.EobrTestAppEmb.controls
         {
             int eobrRetVal = -1;
             bool bEomDetected = false;
-            bool bBadBlock = false;
+            bool bIgnoreFlag = false;
             int blockNbr = -1;
             int pageNbr = -1;
             int entry_byte = -1;
@@ -239,11 +239,11 @@ namespace QUADETOR.Testing.EobrTestAppEmb.controls
                                         // reset for every record, so it never carries over.
                                         if (rec.DiagnosticData_bReserved == 0x7f)
                                         {
-                                            bBadBlock = true;
+                                            bIgnoreFlag = true;
                                         }
                                         else
                                         {
-                                            bBadBlock = false;
+                                            bIgnoreFlag = false;
                                         }
 
                                         // A missing or unexpected hemisphere letter is logged as
@@ -261,7 +261,7 @@ namespace QUADETOR.Testing.EobrTestAppEmb.controls
                                         // here it prints as 00.1.
                                         dumpLine = String.Format("{0:000}:{1:00}:{2:00}\t{3}\t{4}\t{5}\t\t0x{6:X8}\t{7}\t{8:#00.0}\t{9:#000000.0}\t{10:#0000.0}\t{11}\t{12:#00.00000} {13}\t{14:#00.00000} {15}\t{16}\t0x{17:X8}\t0x{18:X2}",
                                             blockNbr, pageNbr, entry_byte + ENTRIES_PER_HALF_PAGE * entry_halfpage,
-                                            rec.RecordID, rec.TimeStampUtc, bBadBlock, rec.OverallStatus, rec.IsEngineRunning, rec.SpeedometerReading > 0.0m && rec.SpeedometerReading <= 0.1m ? 0.1m : rec.SpeedometerReading, rec.OdometerReading, rec.Tachometer,
+                                            rec.RecordID, rec.TimeStampUtc, bIgnoreFlag, rec.OverallStatus, rec.IsEngineRunning, rec.SpeedometerReading > 0.0m && rec.SpeedometerReading <= 0.1m ? 0.1m : rec.SpeedometerReading, rec.OdometerReading, rec.Tachometer,
                                             rec.GpsTimeStampUtc, rec.GpsLatitude, rec.NorthSouthInd, rec.GpsLongitude, rec.EastWestInd, rec.PosFixIndicator,
                                             rec.DiagnosticData_dwAddress, rec.DiagnosticData_bReserved);
                                         if (eobrBinTextWriter != null)

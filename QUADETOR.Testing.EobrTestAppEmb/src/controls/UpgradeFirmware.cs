@@ -76,13 +76,13 @@ namespace QUADETOR.Testing.EobrTestAppEmb.controls
             int returnCode = -1;
             try
             {
-                string firmware, hardware, manufacturer, modelNumber, date;
+                string firmware, usbRevision, recordRevision, bootloaderRevision, dllRevision;
                 using( CursorManager.ShowWaitCursor() )
                 {
-                    date = null;
+                    dllRevision = null;
                     // Only the firmware revision is kept; the other outputs are read and
                     // discarded.
-                    returnCode = Globals.EobrDevice.TechnicianIF_GetEOBRRevisions(out firmware, out hardware, out manufacturer, out modelNumber, out date);
+                    returnCode = Globals.EobrDevice.TechnicianIF_GetEOBRRevisions(out firmware, out usbRevision, out recordRevision, out bootloaderRevision, out dllRevision);
                     if( returnCode == 0 )
                     {
                         version = firmware;

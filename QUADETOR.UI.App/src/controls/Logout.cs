@@ -14,7 +14,7 @@ namespace QUADETOR.UI.App.controls
     {
         private IContainer components;
         private Label label1;
-        private ComboBox cboOnDuty;
+        private ComboBox cboOffDuty;
         private DateTimePicker dteOffDuty;
         private Label lblMessage;
         private Label label2;
@@ -45,36 +45,36 @@ namespace QUADETOR.UI.App.controls
         {
             base.LoadControls();
 
-            cboOnDuty.DisplayMember = "Key";
-            cboOnDuty.ValueMember = "Value";
-            cboOnDuty.Items.Add(new KeyValuePair<string, TimeOffsetKind>("Now", TimeOffsetKind.Now));
-            cboOnDuty.Items.Add(new KeyValuePair<string, TimeOffsetKind>("15 Minutes", TimeOffsetKind.FifeteenMinutes));
-            cboOnDuty.Items.Add(new KeyValuePair<string, TimeOffsetKind>("30 Minutes", TimeOffsetKind.ThiryMinutes));
-            cboOnDuty.Items.Add(new KeyValuePair<string, TimeOffsetKind>("1 Hours", TimeOffsetKind.OneHour));
-            cboOnDuty.Items.Add(new KeyValuePair<string, TimeOffsetKind>("Exact time", TimeOffsetKind.ExactTime));
-            cboOnDuty.Focus();
+            cboOffDuty.DisplayMember = "Key";
+            cboOffDuty.ValueMember = "Value";
+            cboOffDuty.Items.Add(new KeyValuePair<string, TimeOffsetKind>("Now", TimeOffsetKind.Now));
+            cboOffDuty.Items.Add(new KeyValuePair<string, TimeOffsetKind>("15 Minutes", TimeOffsetKind.FifeteenMinutes));
+            cboOffDuty.Items.Add(new KeyValuePair<string, TimeOffsetKind>("30 Minutes", TimeOffsetKind.ThiryMinutes));
+            cboOffDuty.Items.Add(new KeyValuePair<string, TimeOffsetKind>("1 Hours", TimeOffsetKind.OneHour));
+            cboOffDuty.Items.Add(new KeyValuePair<string, TimeOffsetKind>("Exact time", TimeOffsetKind.ExactTime));
+            cboOffDuty.Focus();
 
             // The indexes must match the order of the items added above; a changed item order
             // makes the saved preference select the wrong entry. Unknown values fall back to Now.
             switch (UI.Controller.Configuration.Globals.UserPreference.OffDutyOffset)
             {
                 case TimeOffsetKind.Now:
-                    cboOnDuty.SelectedIndex = 0;
+                    cboOffDuty.SelectedIndex = 0;
                     break;
                 case TimeOffsetKind.FifeteenMinutes:
-                    cboOnDuty.SelectedIndex = 1;
+                    cboOffDuty.SelectedIndex = 1;
                     break;
                 case TimeOffsetKind.ThiryMinutes:
-                    cboOnDuty.SelectedIndex = 2;
+                    cboOffDuty.SelectedIndex = 2;
                     break;
                 case TimeOffsetKind.OneHour:
-                    cboOnDuty.SelectedIndex = 3;
+                    cboOffDuty.SelectedIndex = 3;
                     break;
                 case TimeOffsetKind.ExactTime:
-                    cboOnDuty.SelectedIndex = 4;
+                    cboOffDuty.SelectedIndex = 4;
                     break;
                 default:
-                    cboOnDuty.SelectedIndex = 0;
+                    cboOffDuty.SelectedIndex = 0;
                     break;
             }
 
@@ -93,7 +93,7 @@ namespace QUADETOR.UI.App.controls
                 label1.Font = new Font(existingFont.Name, existingFont.Size, FontStyle.Bold);
                 label2.Font = new Font(existingFont.Name, existingFont.Size, FontStyle.Bold);
 
-                cboOnDuty.Font = new Font(existingFont.Name, existingFont.Size, FontStyle.Regular);
+                cboOffDuty.Font = new Font(existingFont.Name, existingFont.Size, FontStyle.Regular);
             }
 
         }
@@ -134,7 +134,7 @@ namespace QUADETOR.UI.App.controls
         {
             bool returnValue = true;
 
-            KeyValuePair<string,TimeOffsetKind> selected = (KeyValuePair<string,TimeOffsetKind>)cboOnDuty.SelectedItem;
+            KeyValuePair<string,TimeOffsetKind> selected = (KeyValuePair<string,TimeOffsetKind>)cboOffDuty.SelectedItem;
 
             TimeOffsetKind timeOffsetKind = selected.Value;
             // Only an exact time is checked, and only while the picker is enabled; the fixed
@@ -169,7 +169,7 @@ namespace QUADETOR.UI.App.controls
                 using (CursorManager cm = CursorManager.ShowWaitCursor())
                 {
 
-                    KeyValuePair<string, TimeOffsetKind> selected = (KeyValuePair<string, TimeOffsetKind>)cboOnDuty.SelectedItem;
+                    KeyValuePair<string, TimeOffsetKind> selected = (KeyValuePair<string, TimeOffsetKind>)cboOffDuty.SelectedItem;
 
                     TimeOffsetKind timeOffsetKind = selected.Value;
 
@@ -259,9 +259,9 @@ namespace QUADETOR.UI.App.controls
         /// The picker can only be edited while Exact time is selected, which is what Validate and
         /// PerformLogout rely on.
         /// </summary>
-        private void cboOnDuty_SelectedIndexChanged(object sender, EventArgs e)
+        private void cboOffDuty_SelectedIndexChanged(object sender, EventArgs e)
         {
-            KeyValuePair<string, TimeOffsetKind> selected = (KeyValuePair<string, TimeOffsetKind>)cboOnDuty.SelectedItem;
+            KeyValuePair<string, TimeOffsetKind> selected = (KeyValuePair<string, TimeOffsetKind>)cboOffDuty.SelectedItem;
 
             TimeOffsetKind timeOffsetKind = selected.Value;
 
@@ -397,7 +397,7 @@ namespace QUADETOR.UI.App.controls
         private void InitializeComponent()
         {
             this.label1 = new Label();
-            this.cboOnDuty = new ComboBox();
+            this.cboOffDuty = new ComboBox();
             this.dteOffDuty = new DateTimePicker();
             this.lblMessage = new Label();
             this.label2 = new Label();
@@ -406,12 +406,12 @@ namespace QUADETOR.UI.App.controls
             this.label1.Name = "label1";
             this.label1.Size = new Size(191, 20);
             this.label1.Text = "Actual Time Off-Duty:";
-            this.cboOnDuty.DropDownStyle = ComboBoxStyle.DropDownList;
-            this.cboOnDuty.Location = new Point(3, 32);
-            this.cboOnDuty.Name = "cboOnDuty";
-            this.cboOnDuty.Size = new Size(147, 22);
-            this.cboOnDuty.TabIndex = 0;
-            this.cboOnDuty.SelectedIndexChanged += new EventHandler(this.cboOnDuty_SelectedIndexChanged);
+            this.cboOffDuty.DropDownStyle = ComboBoxStyle.DropDownList;
+            this.cboOffDuty.Location = new Point(3, 32);
+            this.cboOffDuty.Name = "cboOffDuty";
+            this.cboOffDuty.Size = new Size(147, 22);
+            this.cboOffDuty.TabIndex = 0;
+            this.cboOffDuty.SelectedIndexChanged += new EventHandler(this.cboOffDuty_SelectedIndexChanged);
             this.dteOffDuty.CustomFormat = "hh:mm tt";
             this.dteOffDuty.Format = DateTimePickerFormat.Custom;
             this.dteOffDuty.Location = new Point(3, 63);
@@ -432,7 +432,7 @@ namespace QUADETOR.UI.App.controls
             base.Controls.Add(this.label2);
             base.Controls.Add(this.lblMessage);
             base.Controls.Add(this.dteOffDuty);
-            base.Controls.Add(this.cboOnDuty);
+            base.Controls.Add(this.cboOffDuty);
             base.Controls.Add(this.label1);
             base.Name = "Logout";
             base.Size = new Size(197, 227);

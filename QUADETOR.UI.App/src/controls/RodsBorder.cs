@@ -52,14 +52,14 @@ namespace QUADETOR.UI.App.controls
             try
             {
 
-                RuleSetTypeEnum newMode, oldMode;
-                newMode = oldMode = default(RuleSetTypeEnum);
+                RuleSetTypeEnum currentRuleset, newRuleset;
+                currentRuleset = newRuleset = default(RuleSetTypeEnum);
 
                 // Rule sets that no case below matches leave the labels at their designer text,
                 // "<current>" and "<new>".
-                MyController.GetBorderCrossingRuleset(out newMode, out oldMode);
+                MyController.GetBorderCrossingRuleset(out currentRuleset, out newRuleset);
 
-                switch (newMode)
+                switch (currentRuleset)
                 {
                     case RuleSetTypeEnum.US60Hour:
                         this.lblCurrent.Text = "US 7 day/60 Hour";
@@ -79,7 +79,7 @@ namespace QUADETOR.UI.App.controls
                 }
 
 				
-                switch (oldMode)
+                switch (newRuleset)
                 {
                     case RuleSetTypeEnum.US60Hour:
                         this.lblNewRule.Text = "US 7 day/60 Hour";

@@ -51,14 +51,14 @@ namespace QUADETOR.UI.App.controls
             
             try
             {
-                DateTime timeStart, timeEnd;
+                DateTime logDate, eventStartTime;
                 DutyStatusEnum status;
                 Location location;
 
-                RuleSetTypeEnum newMode;
+                RuleSetTypeEnum ruleset;
 
                 //Get the current values from Controller 
-                MyController.GetCurrentEventValues(out timeStart, out timeEnd, out status, out location, out newMode);
+                MyController.GetCurrentEventValues(out logDate, out eventStartTime, out status, out location, out ruleset);
 
                 // A status without a case keeps the designer text "<status>".
                 switch (status)
@@ -86,10 +86,10 @@ namespace QUADETOR.UI.App.controls
 
 
                 //Fill in the fields
-                this.dteStartTime.Value = timeEnd;
+                this.dteStartTime.Value = eventStartTime;
                 
-                // The picker starts at the current event's end time. Only hours, minutes and AM/PM
-                // can be changed, so that end time's date is kept.
+                // The picker starts at the current event's start time. Only hours, minutes and AM/PM
+                // can be changed, so that start time's date is kept.
                 this.dteStartTime.ShowUpDown = true;
 
                 this.dteStartTime.Focus();

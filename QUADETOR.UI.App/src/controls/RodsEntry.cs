@@ -271,7 +271,7 @@ namespace QUADETOR.UI.App.controls {
                     case RuleSetTypeEnum.US70Hour: rulesetDescr = "US70"; break;
                     case RuleSetTypeEnum.Canadian_Cycle1: rulesetDescr = "C1"; break;
                     case RuleSetTypeEnum.Canadian_Cycle2: rulesetDescr = "C2"; break;
-                    // The Alaska rule sets show the short codes FL7 and FL8. Any value not listed
+                    // The Florida rule sets show the short codes FL7 and FL8. Any value not listed
                     // falls back to its enum name, so a new rule set still shows something.
                     case RuleSetTypeEnum.Florida_7Day: rulesetDescr = "FL7"; break;
                     case RuleSetTypeEnum.Florida_8Day: rulesetDescr = "FL8"; break;

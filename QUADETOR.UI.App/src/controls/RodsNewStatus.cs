@@ -32,15 +32,15 @@ namespace QUADETOR.UI.App.controls
 
             try
             {
-                DateTime eventTime;
-                DateTime coDriversEventTime;
+                DateTime logDate;
+                DateTime eventStartTime;
                 DutyStatusEnum status;
                 Location location;
                 RuleSetTypeEnum ruleSetType;
 
                 // Only the current status is used here. It decides which choices the combo box
                 // offers.
-                MyController.GetCurrentEventValues(out eventTime, out coDriversEventTime, out status, out location, out ruleSetType);
+                MyController.GetCurrentEventValues(out logDate, out eventStartTime, out status, out location, out ruleSetType);
                 DateTime cHomeTime = MyController.CurrentClockHomeTerminalTime;
 
                 lblTimestamp.Text = cHomeTime.ToShortTimeString();
@@ -166,12 +166,12 @@ namespace QUADETOR.UI.App.controls
                 DateTime homeTime = MyController.CurrentClockHomeTerminalTime;
                 if (cboStatus.SelectedIndex >= 0)
                 {
-                    DateTime eventTime;
-                    DateTime coDriversEventTime;
+                    DateTime logDate;
+                    DateTime eventStartTime;
                     DutyStatusEnum dutyStatus;
                     QUADETOR.Shared.ProxyData.Location location;             
                     RuleSetTypeEnum ruleSetType;
-                    MyController.GetCurrentEventValues(out eventTime, out coDriversEventTime, out dutyStatus, out location, out ruleSetType);
+                    MyController.GetCurrentEventValues(out logDate, out eventStartTime, out dutyStatus, out location, out ruleSetType);
 
                     // The status is read again at OK time, not taken from when the screen loaded,
                     // because the vehicle may have begun moving or the status may have changed
@@ -187,7 +187,7 @@ namespace QUADETOR.UI.App.controls
                     // Items are always added as KeyValuePair<string, DutyStatusEnum>, and this
                     // cast depends on that. DisplayMember "Key" shows the text part.
                     KeyValuePair<string, DutyStatusEnum> newStatus = (KeyValuePair<string, DutyStatusEnum>)cboStatus.SelectedItem;
-                    DutyStatusEnum status2 = newStatus.Value;
+                    DutyStatusEnum newDutyStatus = newStatus.Value;
 
                     TimeSpan timeOfDay = homeTime.TimeOfDay;
                             
@@ -199,7 +199,7 @@ namespace QUADETOR.UI.App.controls
                             // controller decides which date it belongs to. The location comes from
                             // the current event values, so the new status is logged at the last
                             // known place.
-                            MyController.PerformManualStatusChange(timeOfDay, status2, location.Name);
+                            MyController.PerformManualStatusChange(timeOfDay, newDutyStatus, location.Name);
                             Return();
                         }
                     }

@@ -59,11 +59,11 @@ namespace QUADETOR.UI.App.controls
 
             try
             {
-                DateTime eventTime, originalStatusStartTime;
+                DateTime logDate, originalStatusStartTime;
                 DutyStatusEnum originalDutyStatus;
                 Location fixedLocationInfo;
                 RuleSetTypeEnum ruleSetType;
-                MyController.GetCurrentEventValues(out eventTime, out originalStatusStartTime, out originalDutyStatus, out fixedLocationInfo, out ruleSetType);
+                MyController.GetCurrentEventValues(out logDate, out originalStatusStartTime, out originalDutyStatus, out fixedLocationInfo, out ruleSetType);
                 
                 LoadDutyStatusItems(originalDutyStatus);
 
@@ -197,11 +197,11 @@ namespace QUADETOR.UI.App.controls
                 using (CursorManager.ShowWaitCursor())
                 {
 
-                    DateTime eventTime, originalStatusStartTime;
+                    DateTime logDate, originalStatusStartTime;
                     DutyStatusEnum originalDutyStatus;
                     Location fixedLocationInfo;
                     RuleSetTypeEnum ruleSetType;
-                    MyController.GetCurrentEventValues(out eventTime, out originalStatusStartTime, out originalDutyStatus, out fixedLocationInfo, out ruleSetType);
+                    MyController.GetCurrentEventValues(out logDate, out originalStatusStartTime, out originalDutyStatus, out fixedLocationInfo, out ruleSetType);
 
                     //Verify you can't add if driving
                     if (originalDutyStatus == DutyStatusEnum.Driving && MyController.IsVehicleInMotion())

@@ -53,7 +53,7 @@ namespace QUADETOR.UI.App.controls
                         string date = l.LogDate.ToShortDateString();
                         string driving = "-";
                         string onduty = "-";
-                        string miles = "-";
+                        string distance = "-";
                         string weeklytotal = "-";
 
                         if (l.IsComplete)
@@ -65,13 +65,13 @@ namespace QUADETOR.UI.App.controls
 
                             if (MyController.DisplayDistanceAsKilometers)
                             {
-                                // Distance is taken to be miles and is turned into kilometers for
+                                // Distance is taken to be distance and is turned into kilometers for
                                 // display, for example 100 becomes "160.9".
                                 decimal kilometers = l.Distance * 1.609344m;
-                                miles = kilometers.ToString("0.0");
+                                distance = kilometers.ToString("0.0");
                             }
                             else
-                                miles = l.Distance.ToString("0.0");
+                                distance = l.Distance.ToString("0.0");
 
                             // Only the row whose date matches the first log gets the weekly total.
                             // Other complete rows are left blank, and incomplete rows keep "-".
@@ -82,7 +82,7 @@ namespace QUADETOR.UI.App.controls
 
                         }
 
-                        lstLogSummary.Items.Add(new ListViewItem(new string[] { date, driving, onduty, miles, weeklytotal }));
+                        lstLogSummary.Items.Add(new ListViewItem(new string[] { date, driving, onduty, distance, weeklytotal }));
                     }
 
                     // Auto size the columns.

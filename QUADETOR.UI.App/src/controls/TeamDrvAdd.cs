@@ -174,7 +174,7 @@ namespace QUADETOR.UI.App.controls
             ShowNextControlOnForm(control, controlName);
         }
 
-        private void chkDuration_CheckStateChanged(object sender, EventArgs e)
+        private void chkStart_CheckStateChanged(object sender, EventArgs e)
         {
             // The start time is only editable when the team is not marked as starting at the start
             // of the log.
@@ -332,7 +332,7 @@ namespace QUADETOR.UI.App.controls
             this.chkStart.Size = new Size(171, 20);
             this.chkStart.TabIndex = 3;
             this.chkStart.Text = "Team at start of log";
-            this.chkStart.CheckStateChanged += new EventHandler(this.chkDuration_CheckStateChanged);
+            this.chkStart.CheckStateChanged += new EventHandler(this.chkStart_CheckStateChanged);
             // 
             // TeamDrvAdd
             // 

@@ -120,7 +120,7 @@ namespace QUADETOR.UI.App.controls
             ShowNextControlOnForm(control, controlName);
         }
 
-        private void chkDuration_CheckStateChanged(object sender, EventArgs e)
+        private void chkStop_CheckStateChanged(object sender, EventArgs e)
         {
             // The end time is only editable when the team is not being stopped at end of log.
             dteEndTime.Enabled = !chkStop.Checked;
@@ -246,7 +246,7 @@ namespace QUADETOR.UI.App.controls
             this.chkStop.Size = new Size(214, 20);
             this.chkStop.TabIndex = 2;
             this.chkStop.Text = "Stop team at end of log";
-            this.chkStop.CheckStateChanged += new EventHandler(this.chkDuration_CheckStateChanged);
+            this.chkStop.CheckStateChanged += new EventHandler(this.chkStop_CheckStateChanged);
             // 
             // TeamDrvEnd
             // 

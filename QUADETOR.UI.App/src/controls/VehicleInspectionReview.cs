@@ -191,12 +191,12 @@ namespace QUADETOR.UI.App.controls
         private void Return()
         {
             string userControlName = "ucRodsEntry";
-            BaseUserControl choosePhotos = FindControl(userControlName);
-            if (choosePhotos == null)
+            BaseUserControl rodsEntry = FindControl(userControlName);
+            if (rodsEntry == null)
             {
-                choosePhotos = new RodsEntry();
+                rodsEntry = new RodsEntry();
             }
-            ShowNextControlOnForm(choosePhotos, userControlName);
+            ShowNextControlOnForm(rodsEntry, userControlName);
         }
 
         private void btnDownload_Click(object sender, EventArgs e)

@@ -105,7 +105,7 @@ namespace QUADETOR.UI.App.controls
                 // whatever text they had, and HandleException runs once.
                 try
                 {
-                    // These are overwritten by the out parameters on line 105.
+                    // These are overwritten by the out parameters of GetEobrVersionInfo.
                     string strEOBRMainVersion = string.Empty;
                     string strEOBRBootloaderVersion = string.Empty;
                     string strUSBVersion = string.Empty;
@@ -169,43 +169,43 @@ namespace QUADETOR.UI.App.controls
             // screen has already navigated away.
             if (!HasAlreadyBeenLoaded)
             {
-                // The base font is read from lblUniqueId before line 160 replaces that label's
+                // The base font is read from lblUniqueId before it replaces that label's
                 // font. Captions get the bold style and values get the regular style at the same
                 // name and size.
-                System.Drawing.Font boldStyle = lblUniqueId.Font;
-                lblTitle.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Bold);
-                label10.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Bold);
-                label11.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Bold);
-                label12.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Bold);
-                label13.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Bold);
-                label14.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Bold);
-                label15.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Bold);
-                label17.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Bold);
-                label18.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Bold);
-                label2.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Bold);
-                label3.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Bold);
-                label4.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Bold);
-                label5.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Bold);
-                label6.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Bold);
-                label7.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Bold);
-                label8.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Bold);
-                label9.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Bold);
-                lblUniqueId.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Regular);
-                lblSerialNumber.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Regular);
-                lblCompanyPassKey.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Regular);
-                lblDataCollectionRate.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Regular);
-                lblCommTimeout.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Regular);
-                lblBusType.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Regular);
-                lblEOBRMainVersion.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Regular);
-                lblEOBRBootloader.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Regular);
-                lblEOBRRecordVersion.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Regular);
-                lblEOBRUSBVersion.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Regular);
-                lblEOBRDLLVersion.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Regular);
-                lblEOBRClock.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Regular);
-                lblDeviceClock.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Regular);
-                lblReferenceTimestamp.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Regular);
-                lblOdometerMultiplier.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Regular);
-                lblOdometerOffset.Font = new System.Drawing.Font(boldStyle.Name, boldStyle.Size, System.Drawing.FontStyle.Regular);
+                System.Drawing.Font baseFont = lblUniqueId.Font;
+                lblTitle.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Bold);
+                label10.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Bold);
+                label11.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Bold);
+                label12.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Bold);
+                label13.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Bold);
+                label14.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Bold);
+                label15.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Bold);
+                label17.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Bold);
+                label18.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Bold);
+                label2.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Bold);
+                label3.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Bold);
+                label4.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Bold);
+                label5.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Bold);
+                label6.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Bold);
+                label7.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Bold);
+                label8.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Bold);
+                label9.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Bold);
+                lblUniqueId.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Regular);
+                lblSerialNumber.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Regular);
+                lblCompanyPassKey.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Regular);
+                lblDataCollectionRate.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Regular);
+                lblCommTimeout.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Regular);
+                lblBusType.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Regular);
+                lblEOBRMainVersion.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Regular);
+                lblEOBRBootloader.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Regular);
+                lblEOBRRecordVersion.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Regular);
+                lblEOBRUSBVersion.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Regular);
+                lblEOBRDLLVersion.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Regular);
+                lblEOBRClock.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Regular);
+                lblDeviceClock.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Regular);
+                lblReferenceTimestamp.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Regular);
+                lblOdometerMultiplier.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Regular);
+                lblOdometerOffset.Font = new System.Drawing.Font(baseFont.Name, baseFont.Size, System.Drawing.FontStyle.Regular);
             }
         }
         #endregion
