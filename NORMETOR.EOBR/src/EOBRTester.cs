@@ -348,12 +348,12 @@ namespace NORMETOR.EOBR
 
             if (retCode == EobrReturnCode.S_SUCCESS)
             {
-                double waterFilterMultiplier = 0;
-                double waterFilterOffset = 0;
+                double readBackMultiplier = 0;
+                double readBackOffset = 0;
                 // The values read back here are discarded, and the real comparison happens in
                 // VerifyCalibrationMultiplierAndOffset. This read only gates it, because a failed
                 // read returns false without throwing.
-                retCode = (EobrReturnCode)this.eobrDevice.GetOdometerCalibration(out waterFilterOffset, out waterFilterMultiplier);
+                retCode = (EobrReturnCode)this.eobrDevice.GetOdometerCalibration(out readBackOffset, out readBackMultiplier);
 
                 if (retCode == EobrReturnCode.S_SUCCESS)
                 {

@@ -968,7 +968,7 @@ namespace NORMETOR.EOBR
             WriteToApiLogIfNecessary(true, "Initialize", string.Format("deviceName = {0}", deviceName));
 
             // The connection mode is the one stored by the last SearchForEOBRDevices call. Until a
-            // search runs, the mode is Undefined and every call takes the fallback branch.
+            // search runs, the mode is Unknown and every call takes the fallback branch.
             if (m_ConnectionMode == QUADETOR.EOBR.CommunicationsMode.USB)
             {
                 if (IsPlatformWinCE(System.Environment.OSVersion.Platform) == true)
@@ -1003,7 +1003,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-               errorCode = m_charSize;
+               errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             WriteToApiLogIfNecessary(
@@ -1053,7 +1053,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             convertedErrorCode = MapErrorCode(errorCode);
@@ -1145,7 +1145,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = this.m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             WriteToApiLogIfNecessary(
@@ -1193,7 +1193,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             convertedErrorCode = MapErrorCode(errorCode);
@@ -1276,7 +1276,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             convertedErrorCode = MapErrorCode(errorCode);
@@ -1361,7 +1361,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             convertedErrorCode = MapErrorCode(errorCode);
@@ -1418,7 +1418,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             convertedErrorCode = MapErrorCode(errorCode);
@@ -1486,7 +1486,7 @@ namespace NORMETOR.EOBR
                 }
                 else
                 {
-                    errorCode = m_charSize;
+                    errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
                 }
 
                 convertedErrorCode = MapErrorCode(errorCode);
@@ -1547,7 +1547,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             convertedErrorCode = MapErrorCode(errorCode);
@@ -1604,7 +1604,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             convertedErrorCode = MapErrorCode(errorCode);
@@ -1664,7 +1664,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             convertedErrorCode = MapErrorCode(errorCode);
@@ -1740,7 +1740,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             convertedErrorCode = MapErrorCode(errorCode);
@@ -1933,7 +1933,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
                 diagRecord = null;
             }
 
@@ -1987,7 +1987,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             convertedErrorCode = MapErrorCode(errorCode);
@@ -2172,7 +2172,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
                 rDevicesOnJbus = null;
             }
 
@@ -2269,7 +2269,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             convertedErrorCode = MapErrorCode(errorCode);
@@ -2281,7 +2281,7 @@ namespace NORMETOR.EOBR
         }
 
         /// <summary>
-        /// systemMode starts as Undefined and keeps whatever the native call writes, even on
+        /// systemMode starts as Unknown and keeps whatever the native call writes, even on
         /// failure.
         /// </summary>
         public int TechnicianIF_GetSystemMode(out QUADETOR.EOBR.SystemMode systemMode)
@@ -2321,7 +2321,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             convertedErrorCode = MapErrorCode(errorCode);
@@ -2375,7 +2375,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             // Without a USB or Bluetooth mode, tempBusType is still 0, and casting 0 to the enum
@@ -2429,7 +2429,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             convertedErrorCode = MapErrorCode(errorCode);
@@ -2481,7 +2481,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
                 rDataRate = 0;
             }
 
@@ -2533,7 +2533,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             convertedErrorCode = MapErrorCode(errorCode);
@@ -2583,7 +2583,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             convertedErrorCode = MapErrorCode(errorCode);
@@ -2633,7 +2633,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             convertedErrorCode = MapErrorCode(errorCode);
@@ -2686,7 +2686,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             convertedErrorCode = MapErrorCode(errorCode);
@@ -2738,7 +2738,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             convertedErrorCode = MapErrorCode(errorCode);
@@ -2790,7 +2790,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             convertedErrorCode = MapErrorCode(errorCode);
@@ -2858,7 +2858,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             convertedErrorCode = MapErrorCode(errorCode);
@@ -2927,7 +2927,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             convertedErrorCode = MapErrorCode(errorCode);
@@ -2977,7 +2977,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             convertedErrorCode = MapErrorCode(errorCode);
@@ -3031,7 +3031,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             convertedErrorCode = MapErrorCode(errorCode);
@@ -3091,7 +3091,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             convertedErrorCode = MapErrorCode(errorCode);
@@ -3146,7 +3146,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             convertedErrorCode = MapErrorCode(errorCode);
@@ -3221,7 +3221,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             convertedErrorCode = MapErrorCode(errorCode);
@@ -3261,7 +3261,7 @@ namespace NORMETOR.EOBR
             }
             catch (Exception)
             {
-                returnValue = m_charSize;
+                returnValue = (int)DllErrorCode.S_UNKNOWN_ERROR;
                 // Leaves the writer null after a failed open, so logging is disabled rather than
                 // left pointing at a closed writer.
                 m_LogAPIToFileStreamWriter = null;
@@ -3318,7 +3318,7 @@ namespace NORMETOR.EOBR
                 convertedErrorCode = (int) QUADETOR.EOBR.EobrReturnCode.S_DATA_OUT_OF_BOUND;
             }
 
-            // ParameterOutOfRange is returned as-is, without passing through MapErrorCode, and no
+            // S_DATA_OUT_OF_BOUND is returned as-is, without passing through MapErrorCode, and no
             // native call is made.
             if (convertedErrorCode == 0)
             {
@@ -3373,7 +3373,7 @@ namespace NORMETOR.EOBR
                 }
                 else
                 {
-                    errorCode = m_charSize;
+                    errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
                 }
 
                 convertedErrorCode = MapErrorCode(errorCode);
@@ -3427,7 +3427,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             convertedErrorCode = MapErrorCode(errorCode);
@@ -3486,7 +3486,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             convertedErrorCode = MapErrorCode(errorCode);
@@ -3538,7 +3538,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             convertedErrorCode = MapErrorCode(errorCode);
@@ -3599,7 +3599,7 @@ namespace NORMETOR.EOBR
             }
             else
             {
-                errorCode = m_charSize;
+                errorCode = (int)DllErrorCode.S_UNKNOWN_ERROR;
             }
 
             convertedErrorCode = MapErrorCode(errorCode);
@@ -3820,7 +3820,7 @@ namespace NORMETOR.EOBR
             eobrData.SpeedometerReading = (decimal) convertData.speedometer.speed;
             eobrData.InstantFuelEconomy = (decimal) convertData.instFuelEconomy;
             eobrData.AverageFuelEconomy = (decimal) convertData.avgFuelEconomy;
-            // Only 0 and 1 are valid cruise-control states. Any other byte maps to Invalid, never
+            // Only 0 and 1 are valid cruise-control states. Any other byte maps to Null, never
             // to an undefined enum value.
             if ((convertData.cruiseControlStatus == 0) || (convertData.cruiseControlStatus == 1))
             {

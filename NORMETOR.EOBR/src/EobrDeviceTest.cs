@@ -277,8 +277,8 @@ namespace NORMETOR.EOBR
             #region Set System Mode
             try
             {
-                // PassiveBluetooth is always set first. Over USB the mode is then switched to
-                // PassiveUSB, but over Bluetooth it is left as is. If the first call returns
+                // Usb_and_Bluetooth is always set first. Over USB the mode is then switched to
+                // USB, but over Bluetooth it is left as is. If the first call returns
                 // false, a failure is logged and an exception is thrown.
                 if (eobrTest.SetSystemMode(SystemMode.Usb_and_Bluetooth))
                 {
@@ -310,7 +310,7 @@ namespace NORMETOR.EOBR
             #region Set Bus Type
             try
             {
-                // Both bus types are written in turn, so the device ends up on Type1708. The &&
+                // Both bus types are written in turn, so the device ends up on J1708. The &&
                 // stops after the first false, and the second type is then never written.
                 if (eobrTest.SetJBusType(ActiveBusType.J1939) && eobrTest.SetJBusType(ActiveBusType.J1708))
                     LogPass("Bus Type set correctly.");

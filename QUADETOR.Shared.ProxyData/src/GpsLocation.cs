@@ -142,10 +142,10 @@ namespace QUADETOR.Shared.ProxyData
 		private static decimal ToDecimalDegrees(decimal val, char direction)
 		{
 			decimal result = val;
-			char NorthSouth = char.ToUpper(direction);
+			char upperDirection = char.ToUpper(direction);
 			if (val > 0.0M)
 			{
-				if (NorthSouth == GpsLocation.WEST || NorthSouth == GpsLocation.SOUTH) 
+				if (upperDirection == GpsLocation.WEST || upperDirection == GpsLocation.SOUTH) 
 				{
 					result *= -1.0M;
 				}

@@ -74,8 +74,8 @@ namespace GARTEDOR.LogChecker.CalcEngine.Canadian
 			// This is the time from the last 24-hour off-duty period to the end of the current log
 			// date. For example, 10 days after it, 15 days minus 10 days leaves 5 days.
 			var nextDay = summary.LogStartTimestamp.AddDays(1);
-			var longestTimeRemainingBeforeOffDuty = nextDay.Subtract(summary.Recent24HourOffDutyPeriod);
-			var weeklyAvailWithoutOffDuty = WEEKLY_TIME_UNTIL_MANDATORY_OFFDUTY.Subtract(longestTimeRemainingBeforeOffDuty);
+			var timeSinceLast24HourOffDuty = nextDay.Subtract(summary.Recent24HourOffDutyPeriod);
+			var weeklyAvailWithoutOffDuty = WEEKLY_TIME_UNTIL_MANDATORY_OFFDUTY.Subtract(timeSinceLast24HourOffDuty);
 			if (weeklyAvailWithoutOffDuty.CompareTo(avail) < 0)
 			{
 				avail = weeklyAvailWithoutOffDuty;

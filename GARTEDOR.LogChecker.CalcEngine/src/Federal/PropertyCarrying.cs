@@ -554,8 +554,8 @@ namespace GARTEDOR.LogChecker.CalcEngine.Federal
             // 14-hour window; 10 hours or more does not.
             if (length.TotalHours < 10)
             {
-                bool isOffDutyBelow10Processed = Summary.CombinableOffDutyPeriod.ProcessOffDutyTime(length, Summary);
-                if (isOffDutyBelow10Processed)
+                bool isFullBreak = Summary.CombinableOffDutyPeriod.ProcessOffDutyTime(length, Summary);
+                if (isFullBreak)
                 {
                     Summary.HasDrivingOccurredAfterDailyReset = false;
                 }
@@ -563,8 +563,8 @@ namespace GARTEDOR.LogChecker.CalcEngine.Federal
             }
             else
             {
-                bool is10HourOffDuty = Summary.CombinableOffDutyPeriod.ProcessOffDutyTime(length, Summary);
-                if (is10HourOffDuty)
+                bool isFullBreak = Summary.CombinableOffDutyPeriod.ProcessOffDutyTime(length, Summary);
+                if (isFullBreak)
                 {
                     Summary.HasDrivingOccurredAfterDailyReset = false;
                 }
@@ -592,8 +592,8 @@ namespace GARTEDOR.LogChecker.CalcEngine.Federal
             else
             {
                 ProcessOffDutyFor8HourDrivingRule(length);
-                bool isSleeperProcessed = Summary.CombinableOffDutyPeriod.ProcessSleeperTime(length, Summary);
-                if (isSleeperProcessed)
+                bool isFullBreak = Summary.CombinableOffDutyPeriod.ProcessSleeperTime(length, Summary);
+                if (isFullBreak)
                 {
                     Summary.HasDrivingOccurredAfterDailyReset = false;
                 }
