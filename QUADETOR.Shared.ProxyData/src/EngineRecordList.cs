@@ -80,7 +80,7 @@ namespace QUADETOR.Shared.ProxyData
 				{
 					using (BinaryWriter bw = new BinaryWriter(engineRecordStream))
 					{
-						bw.Write((int)EngineRecords.Length);
+						bw.Write(EngineRecords.Length);
 						// The reader checks Build in this version to tell whether the fuel, brake,
 						// cruise and transmission fields follow.
 						bw.Write(Assembly.GetExecutingAssembly().GetName().Version.ToString());
@@ -127,7 +127,7 @@ namespace QUADETOR.Shared.ProxyData
 						{
 							EngineRecord r = new EngineRecord();
 							engineRecords.Add(r);
-							r.EobrOverallStatus = (Int32)br.ReadInt32();
+							r.EobrOverallStatus = br.ReadInt32();
 							r.RecordType = (EngineRecordTypeEnum)br.ReadInt32();
 							Int64 ticks = br.ReadInt64();
 							r.EobrTimestamp = new DateTime(ticks, DateTimeKind.Utc);
@@ -176,7 +176,7 @@ namespace QUADETOR.Shared.ProxyData
 				{
 					using (BinaryWriter bw = new BinaryWriter(engineRecordStream))
 					{
-						bw.Write((int)EngineRecords.Length);
+						bw.Write(EngineRecords.Length);
 						bw.Write(Assembly.GetExecutingAssembly().GetName().Version.ToString());
 
 						foreach (EngineRecord er in EngineRecords)
@@ -220,7 +220,7 @@ namespace QUADETOR.Shared.ProxyData
 						{
 							EngineRecord r = new EngineRecord();
 							engineRecords.Add(r);
-							r.EobrOverallStatus = (Int32)br.ReadInt32();
+							r.EobrOverallStatus = br.ReadInt32();
 							r.RecordType = (EngineRecordTypeEnum)br.ReadInt32();
 
 							Int64 ticks = br.ReadInt64();

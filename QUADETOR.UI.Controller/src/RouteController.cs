@@ -449,9 +449,8 @@ namespace QUADETOR.UI.Controller
                         }
                         else
                         {
-                            StatusRecord odometerRecord = new StatusRecord();
                             // If no validOdometer record was found then search until one is found or until the stop time is passed
-                            odometerRecord = SearchForValidOdometer(current.TimeStampUtc, stopTimestamp);
+                            StatusRecord odometerRecord = SearchForValidOdometer(current.TimeStampUtc, stopTimestamp);
                             if (odometerRecord != null)
                             {
                                 record = odometerRecord;

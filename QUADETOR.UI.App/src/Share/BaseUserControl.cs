@@ -184,7 +184,7 @@ namespace QUADETOR.UI.App.Share
 
                 if (_containingForm != null)
                 {
-                    form = (BaseForm)_containingForm;
+                    form = _containingForm;
                 }
 
                 return form;

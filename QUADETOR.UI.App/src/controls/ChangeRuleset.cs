@@ -163,7 +163,7 @@ namespace QUADETOR.UI.App.controls
             using (CursorManager cursor = CursorManager.ShowWaitCursor())
             {
                 const string ctrlName = "ucRodsEntry";
-                BaseUserControl dc = FindControl(ctrlName) as BaseUserControl;
+                BaseUserControl dc = FindControl(ctrlName);
                 if (dc == null)
                 {
                     dc = new RodsEntry();

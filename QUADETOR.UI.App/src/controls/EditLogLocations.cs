@@ -62,7 +62,7 @@ namespace QUADETOR.UI.App.controls
                 foreach (LogEvent evt in _logEventList.LogEvents)
                 {
                     // The cast assumes every event has a start time.
-                    DateTime localTime = (DateTime)evt.StartTime;
+                    DateTime localTime = evt.StartTime;
                     
                     //load the twelve hour time format
                     string time = localTime.ToShortTimeString();

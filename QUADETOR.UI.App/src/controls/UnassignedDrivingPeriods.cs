@@ -66,7 +66,7 @@ namespace QUADETOR.UI.App.controls
                 foreach (var unassignedDrivingPeriod in _unclaimedDrivingPeriods)
                 {
                     var displayPeriod = unassignedDrivingPeriod.UnassignedDrivingPeriod;
-                    Decimal distance = (Decimal)displayPeriod.Distance;
+                    Decimal distance = displayPeriod.Distance;
                     if (empController.DisplayDistanceAsKilometers)
                     {
                         // Converts miles to kilometres; for example, 10 miles becomes 16.09344 km

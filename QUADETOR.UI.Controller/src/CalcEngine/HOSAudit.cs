@@ -46,7 +46,7 @@ namespace QUADETOR.UI.Controller.CalcEngine
 
 				for ( DateTime auditDate = empLogStartDate; auditDate.CompareTo(empLogEndDate) <= 0; auditDate = auditDate.AddDays(1.0) )
 				{
-					log = (EmployeeLog)EmployeeLogUtilities.FindLog(auditDate, logList);
+					log = EmployeeLogUtilities.FindLog(auditDate, logList);
 					logSummary = Audit(log, auditDate, currentClockTime, true);
 						
 					// Keys are added in ascending date order. The reverse step below depends on
@@ -96,7 +96,7 @@ namespace QUADETOR.UI.Controller.CalcEngine
 			for ( int i = daysBack; i >= 0; i-- )
 			{
 				DateTime auditDate = dateBack.AddDays(i);
-				EmployeeLog log = (EmployeeLog)EmployeeLogUtilities.FindLog(auditDate, logList);
+				EmployeeLog log = EmployeeLogUtilities.FindLog(auditDate, logList);
 				logSummary = Audit(log, auditDate, DateTime.MinValue, false);
 				reverseChronologicalLogSummaries.Add(logSummary);
 			}
@@ -179,7 +179,7 @@ namespace QUADETOR.UI.Controller.CalcEngine
 			{
 				if ( logSummaries.ContainsKey(otherLogDate) )
 				{
-					otherLogSummary = (LogSummary)logSummaries[otherLogDate];
+					otherLogSummary = logSummaries[otherLogDate];
 					if ( otherLogSummary.IsComplete )
 					{
 						// Off-duty time at the start of a day joins the off-duty run from the end

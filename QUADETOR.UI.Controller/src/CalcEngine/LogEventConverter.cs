@@ -78,7 +78,7 @@ namespace QUADETOR.UI.Controller.CalcEngine
 						{
 							if ( segmentedEvents.Count > 0 )
 							{
-								LogEvent eventPreviouslyAdded = (LogEvent)segmentedEvents[segmentedEvents.Count - 1];
+								LogEvent eventPreviouslyAdded = segmentedEvents[segmentedEvents.Count - 1];
 								// Back-to-back slots with the same status are merged by keeping
 								// only the first one, so the output holds only changes of status.
 								if ( eventPreviouslyAdded.DutyStatusEnum != workEvent.DutyStatusEnum )
@@ -205,7 +205,7 @@ namespace QUADETOR.UI.Controller.CalcEngine
 			else if ( logEvents.Count == 1 )
 			{
 				// only a single event indicates unchanged duty status during the evaluated interval
-				rightEvent = (LogEvent) logEvents[0];
+				rightEvent = logEvents[0];
 				// With a single event, the whole slot counts as that status.
 				rightEventDuration = endTimeOfSegment.Subtract(startTimeOfSegment);
 				if ( rightEvent.DutyStatusEnum == DutyStatusEnum.Driving )
@@ -224,7 +224,7 @@ namespace QUADETOR.UI.Controller.CalcEngine
 				TimeSpan onDutyDuration = new TimeSpan(0, 0, 0);
 				for ( int i = 0; i < logEvents.Count; i++ )
 				{
-					ev = (LogEvent)logEvents[i];
+					ev = logEvents[i];
 					evStartTime = ev.StartTime;
 					// An event carried in from before the slot is only counted from the slot's
 					// start.
@@ -235,7 +235,7 @@ namespace QUADETOR.UI.Controller.CalcEngine
 
 					if ( i + 1 < logEvents.Count )
 					{
-						LogEvent nextEv = (LogEvent)logEvents[i+1];
+						LogEvent nextEv = logEvents[i+1];
 						// An event's length runs until the next event starts. The last event runs
 						// until the slot ends.
 						durationInMinutes = nextEv.StartTime.Subtract(evStartTime);

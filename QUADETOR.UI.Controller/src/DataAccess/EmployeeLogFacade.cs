@@ -86,9 +86,7 @@ namespace QUADETOR.UI.Controller.DataAccess
 
             if (excludeTodaysLog)
             {
-                DateTime today = DateTime.MinValue;
-                today = Utility.ClockUtilities.CurrentHomeTerminalTime(CurrentUser);
-                today = today.Date;
+                DateTime today = Utility.ClockUtilities.CurrentHomeTerminalTime(CurrentUser).Date;
 
                 foreach (EmployeeLog log in returnObjs)
                 {
@@ -115,9 +113,7 @@ namespace QUADETOR.UI.Controller.DataAccess
 
             if (excludeTodaysLog)
             {
-                DateTime today = DateTime.MinValue;
-                today = Utility.ClockUtilities.CurrentHomeTerminalTime(CurrentUser);
-                today = today.Date;
+                DateTime today = Utility.ClockUtilities.CurrentHomeTerminalTime(CurrentUser).Date;
 
                 foreach (EmployeeLog log in new List<EmployeeLog>(returnObjs))
                 {
@@ -152,9 +148,7 @@ namespace QUADETOR.UI.Controller.DataAccess
 
             if (excludeTodaysLog)
             {
-                DateTime today = DateTime.MinValue;
-                today = Utility.ClockUtilities.CurrentHomeTerminalTime(CurrentUser);
-                today = today.Date;
+                DateTime today = Utility.ClockUtilities.CurrentHomeTerminalTime(CurrentUser).Date;
 
                 foreach (EmployeeLog log in returnObjs)
                 {

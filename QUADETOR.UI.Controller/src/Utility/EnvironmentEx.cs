@@ -426,7 +426,7 @@ namespace QUADETOR.UI.Controller.Utility
                 ex.lpVerb = System.IntPtr.Zero;
                 // nShow of 1 asks for the window to be shown normally. With fMask at 0 no optional
                 // members are used.
-                ex.nShow = (int)1;
+                ex.nShow = 1;
                 ex.lpFile = wstring;
                 // The unmanaged string must stay allocated until this call returns, so it is freed
                 // only afterwards.
@@ -457,7 +457,7 @@ namespace QUADETOR.UI.Controller.Utility
                     result = GetDiskFreeSpaceEx("\\", out freeBytesAvailable, out totalBytes, out totalFreeBytes );
                     if (result)
                     {
-                        bytesAvailable = (ulong)freeBytesAvailable;
+                        bytesAvailable = freeBytesAvailable;
                         result = true;
                     }
                 }

@@ -758,7 +758,7 @@ namespace QUADETOR.UI.Controller.DataAccess.DB
                     // The employee id is read so the user can be found again in the destination
                     // database by that id. User keys are matched there by employee id, not copied
                     // across.
-                    Guid employeeID; employeeID = new Guid(); employeeID = this.ReadValue(reader, "employeeId", Guid.Empty);
+                    Guid employeeID = this.ReadValue(reader, "employeeId", Guid.Empty);
 
                     UserPersist userPersist = new UserPersist(CurrentUser);
                     int userKey = userPersist.FetchPrimaryKey(employeeID.ToString());

@@ -126,7 +126,7 @@ IsHaulingExplosivesDefault
             // own per-column defaults.
             EmployeeRule obj = base.CreateEntityFrom(reader);
             // Now fill in the fields specific for the sub class.
-            obj.PrimaryKey = this.ReadValue(reader, "key", (int)-1);
+            obj.PrimaryKey = this.ReadValue(reader, "key", -1);
             // Each default here (0.5 miles, 10 minutes, Central, Solo, the 70-hour/8-day rule set,
             // all flags false) is what the driver gets when the column is null or missing.
             obj.DrivingStartDistanceMiles = this.ReadValue(reader, "distance", (decimal)0.5);
