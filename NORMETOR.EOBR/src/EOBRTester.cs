@@ -601,7 +601,7 @@ namespace NORMETOR.EOBR
 
             // Error log slots 0 to 31 are probed. Any slot that answers with something other than
             // NoMoreRecords counts as not erased.
-            for (byte ctr = 0; ctr < 32; ctr++)
+            for (byte ctr = 0; ctr < EobrDevice.MAX_ERROR_LOG_NUM; ctr++)
             {
                 status = (ErrorLogStatus)this.eobrDevice.TechnicianIF_GetErrorLog(ctr, out errorCode, out timestamp);
                 if (status != ErrorLogStatus.NoMoreRecords)

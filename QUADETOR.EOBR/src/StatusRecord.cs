@@ -265,7 +265,7 @@ namespace QUADETOR.EOBR
 			bool returnValue = false;
 			// A status of exactly 8 is the GPS flag alone, so a GPS-only failure is not treated as
 			// significant; GPS combined with any other flag still is.
-			if (this.OverallStatus <= (int)DeviceErrorFlags.None || this.OverallStatus == 8)
+			if (this.OverallStatus <= (int)DeviceErrorFlags.None || this.OverallStatus == (int)DeviceErrorFlags.GPS)
 			{
 				returnValue = false;
 			}

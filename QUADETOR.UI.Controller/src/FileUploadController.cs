@@ -178,11 +178,11 @@ namespace QUADETOR.UI.Controller
                 {
                     string clientName = string.Format("EOBR{0}", eobrReader.EobrSerialNumber);
                     // Clear Error Logs
-                    int retCode = EobrReader.Current.Technician_ClearAllRecordData(clientName, 4u);
+                    int retCode = EobrReader.Current.Technician_ClearAllRecordData(clientName, DataRecordType.ErrorLog);
                     if (retCode == 0)
                     {
                         // Clear Statistics
-                        retCode = EobrReader.Current.Technician_ClearAllRecordData(clientName, 8u);
+                        retCode = EobrReader.Current.Technician_ClearAllRecordData(clientName, DataRecordType.FuelAndDistanceSummaryRecord);
                     }
                     if (retCode != 0)
                     {

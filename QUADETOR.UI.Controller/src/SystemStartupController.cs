@@ -353,7 +353,7 @@ namespace QUADETOR.UI.Controller
                                 var serialNumber = EobrReader.Current.GetSerialNumber();
                                 if (!string.IsNullOrEmpty(serialNumber))
                                 {
-                                    returnCode = EobrReader.Current.Technician_ClearAllRecordData("EOBR" + serialNumber, 8u);
+                                    returnCode = EobrReader.Current.Technician_ClearAllRecordData("EOBR" + serialNumber, DataRecordType.FuelAndDistanceSummaryRecord);
                                 }  
                             }
 

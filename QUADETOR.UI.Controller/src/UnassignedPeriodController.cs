@@ -105,7 +105,7 @@ namespace QUADETOR.UI.Controller
                 {
                     UnclaimedDrivingPeriod unclaimedDrivingPeriod = new UnclaimedDrivingPeriod();
                     unclaimedDrivingPeriod.UnassignedDrivingPeriod = period;
-                    //4179 - Need conversion for the StartTime and StopTime
+                    //Need conversion for the StartTime and StopTime
                     DateTime newStartTime = ClockUtilities.ToHomeTerminalTime(CurrentUser, period.StartTime);
                     if (newStartTime.CompareTo(logStartTime) < 0)
                     {
@@ -685,7 +685,6 @@ namespace QUADETOR.UI.Controller
                         DateTime startTime = ClockUtilities.ToHomeTerminalTime(CurrentUser, period.StartTime);
                         DateTime stopTime = ClockUtilities.ToHomeTerminalTime(CurrentUser, period.StopTime);
 
-                        // 4179 
                         // We might still be driving with 'today's date' as the log date
                         // Carry it over!
                         if ( today.CompareTo(startTime.Date) == 0 || today.CompareTo(stopTime.Date) == 0 )

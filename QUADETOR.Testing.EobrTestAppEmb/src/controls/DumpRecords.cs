@@ -193,7 +193,7 @@ namespace QUADETOR.Testing.EobrTestAppEmb.controls
                                 // entries = 1280 reads, so at least 12.8 s of sleep per block.
                                 System.Threading.Thread.Sleep(10);
                                 // Interpret msg //
-                                if (eobrRetVal == 4)
+                                if (eobrRetVal == (int)EobrReturnCode.S_NO_DATA)
                                 {
                                     if (eobrBinTextWriter != null)
                                     {
@@ -203,7 +203,7 @@ namespace QUADETOR.Testing.EobrTestAppEmb.controls
                                         eobrBinTextWriter.WriteLine("{0:000}:{1:00}:{2:00}\tNo Data Retrieved", blockNbr, pageNbr, entry_byte + ENTRIES_PER_HALF_PAGE * entry_halfpage);
                                     }
                                 }
-                                else if (eobrRetVal == 11)
+                                else if (eobrRetVal == (int)EobrReturnCode.S_NO_HISTORICAL_DATA)
                                 {
                                     if (eobrBinTextWriter != null)
                                     {
@@ -270,7 +270,7 @@ namespace QUADETOR.Testing.EobrTestAppEmb.controls
                                         }
                                     }
                                 }
-                                else if( eobrRetVal == 255 )
+                                else if( eobrRetVal == (int)EobrReturnCode.S_GENERAL_ERROR )
                                 {
                                     if( eobrBinTextWriter != null )
                                     {

@@ -67,7 +67,7 @@ namespace QUADETOR.UI.App.controls
                             {
                                 // Distance is taken to be distance and is turned into kilometers for
                                 // display, for example 100 becomes "160.9".
-                                decimal kilometers = l.Distance * 1.609344m;
+                                decimal kilometers = l.Distance * Globals.MILESTOKILOMETERS;
                                 distance = kilometers.ToString("0.0");
                             }
                             else

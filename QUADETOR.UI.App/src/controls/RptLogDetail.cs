@@ -49,10 +49,10 @@ namespace QUADETOR.UI.App.controls
                 decimal dist = eLog.TotalLogDistance + eLog.MobileDerivedDistance();
                 if (this.MyController.DisplayDistanceAsKilometers)
                 {
-                    // 1.609344 is the exact number of kilometres in a statute mile, so the sum
+                    // MILESTOKILOMETERS is the exact number of kilometres in a statute mile, so the sum
                     // above is in miles. For example, 100.0 miles becomes 160.9344 km and shows as
                     // "160.9".
-                    dist = dist * 1.609344m;
+                    dist = dist * QUADETOR.UI.Controller.Configuration.Globals.MILESTOKILOMETERS;
                 }
                 // The format keeps one decimal and always shows at least one whole digit, so 0.04
                 // shows as "0.0" and 1234.56 shows as "1234.6". There are no group separators, so

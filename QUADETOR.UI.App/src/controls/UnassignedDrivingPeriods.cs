@@ -71,7 +71,7 @@ namespace QUADETOR.UI.App.controls
                     {
                         // Converts miles to kilometres; for example, 10 miles becomes 16.09344 km
                         // and is shown as "16.1".
-                        distance = distance*1.609344m; 
+                        distance = distance*UI.Controller.Configuration.Globals.MILESTOKILOMETERS;
                     }
 
                     //lets go ahead and create it here

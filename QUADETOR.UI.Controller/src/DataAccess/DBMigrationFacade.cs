@@ -105,7 +105,7 @@ namespace QUADETOR.UI.Controller.DataAccess
                 {
                     MigrateEngineRecordTable(currentDBCommand, updateDBCommand, currentVersion, updateVersion);
                 }
-                if (currentVersion.Build > 3100)
+                if (currentVersion.Build > ReleaseVersions.RELEASE_3100)
                 {
                     MigrateEobrConfigurationTable(currentDBCommand, updateDBCommand, currentVersion, updateVersion);
                 }

@@ -658,7 +658,7 @@ namespace QUADETOR.UI.Controller.EOBR
                     QUADETOR.UI.Controller.Utility.ErrorLog.RecordMessage(String.Format("EobrReader.ReadClockUniversalTime failed with RC='{0}'", rc));
                     universalTime = DateTime.UtcNow;
                     // 10 is ERR_NOT_CONNECTED.
-                    if (CurrentConnectionState == ConnectionState.ONLINE && rc == 10) // ERR_NOT_CONNECTED
+                    if (CurrentConnectionState == ConnectionState.ONLINE && rc == ERR_NOT_CONNECTED)
                     {
                         TransitionDeviceToNewState(ConnectionState.OFFLINE, "EobrReader.ReadClockUniversalTime detected disconnection.");
                     }

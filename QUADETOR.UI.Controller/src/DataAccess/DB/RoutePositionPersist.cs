@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlServerCe;
 using QUADETOR.Shared.ProxyData;
+using QUADETOR.UI.Controller.Share;
 
 namespace QUADETOR.UI.Controller.DataAccess.DB
 {
@@ -252,7 +253,7 @@ namespace QUADETOR.UI.Controller.DataAccess.DB
           this.AddParm(command, "odometer", DbType.Decimal, reader);
           this.AddParm(command, "isSubmitted", DbType.Boolean, reader);
           // Builds up to 3054 have no serial column, so migrated rows get an empty serial.
-          if (currentVersion.Build > 3054)
+          if (currentVersion.Build > ReleaseVersions.RELEASE_3054)
           {
             this.AddParm(command, "eobrSerialNumber", DbType.String, reader);
           }

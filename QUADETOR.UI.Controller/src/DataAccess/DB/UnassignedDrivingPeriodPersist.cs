@@ -4,6 +4,7 @@ using System.Collections.Generic;
 
 using System.Data;
 using System.Data.SqlServerCe;
+using QUADETOR.UI.Controller.Share;
 
 namespace QUADETOR.UI.Controller.DataAccess.DB
 {
@@ -404,7 +405,7 @@ namespace QUADETOR.UI.Controller.DataAccess.DB
       this.AddParm(command, "isSubmitted", DbType.Boolean, reader);
       this.AddParm(command, "isClaimed", DbType.Boolean, reader);
       // Builds up to 3054 have no serial column, so the serial is stored as an empty string.
-      if (currentVersion.Build > 3054)
+      if (currentVersion.Build > ReleaseVersions.RELEASE_3054)
       {
         this.AddParm(command, "eobrSerialNumber", DbType.String, reader);
       }
