@@ -441,9 +441,11 @@ namespace QUADETOR.UI.Controller
                         multiplier = (double)(actualDashboardOdometerValue / currentOdometer);
                     }
 
-                    // Unlike the offset method, this saves even when the EOBR reading was invalid,
-                    // with multiplier 0 and EobrOdometer -1.
-                    success = SaveOdometerCalibrations(0, multiplier);
+                    // As in the offset method, an invalid EOBR reading calibrates and saves nothing.
+                    if (currentOdometer > 0)
+                    {
+                        success = SaveOdometerCalibrations(0, multiplier);
+                    }
                     if (success)
                     {
                         // create the configuration entity
@@ -889,10 +891,6 @@ namespace QUADETOR.UI.Controller
             EobrReader reader = EobrReader.Current;
             int result = reader.Technician_SetOdometerCalibration(offset, multiplier);
             success = (result == EobrReader.ERR_SUCCESS);
-
-            // This overwrites the device result, so the method always returns true even if setting
-            // the calibration failed.
-            success = true;
 
             return success;
         }

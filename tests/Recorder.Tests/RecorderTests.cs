@@ -250,6 +250,8 @@ namespace Recorder.Tests
                 DateTime calibrated = DateTime.UtcNow;
                 Assert.True(_trip.WaitFor(10, () => _trip.LastRecord.TimeStampUtc > calibrated && _trip.LastRecord.OdometerReading == recorder + more));
             }
+            // A dashboard reading the recorder cannot take is refused, not reported done.
+            lock (_trip.Gate) Assert.False(config.PerformOdometerCalibrationOffset(recorder + 100000000m));
         }
 
         [Fact]
