@@ -811,10 +811,10 @@ namespace QUADETOR.UI.Controller
                             hardBrakeUpperBound = tenSecEobrReport.TimeStampUtc.AddSeconds((double)HARD_BRAKE_SURROUNDING_SECONDS);
                         }
                     }
+                    // Advances only on a reading; a failed query keeps the last reading as the
+                    // comparison base.
+                    prevEobrReport = tenSecEobrReport;
                 }
-                // Advances even when the query failed, so the next comparison uses an empty
-                // StatusRecord.
-                prevEobrReport = tenSecEobrReport;
             }
             // The caller sees this as the previous reading from here on, so brakes already found
             // here are not detected again against the old reading.
