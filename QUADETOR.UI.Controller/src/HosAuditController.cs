@@ -1188,6 +1188,9 @@ namespace QUADETOR.UI.Controller
         private List<DriverHoursAvailableSummary> CreateSummariesToSend()
         {
             List<DriverHoursAvailableSummary> list = new List<DriverHoursAvailableSummary>();
+            // The current user's summary is put back after the loop, so it again matches the
+            // cached engine.
+            HoursOfServiceSummary currentUsersSummary = this.CalcEngineSummary;
 
             try
             {
@@ -1197,7 +1200,7 @@ namespace QUADETOR.UI.Controller
                 {
                     // Building the engine stores that user's summary in the shared
                     // CalcEngineSummary. The next line reads it from there, so the two must stay
-                    // together. After the loop, the shared summary holds the last user's values.
+                    // together.
                     IHosRulesetCalcEngine engine = this.CreateCalcEngineFor(targetUser);
                     HoursOfServiceSummary summary = this.CalcEngineSummary;
 
@@ -1243,6 +1246,7 @@ namespace QUADETOR.UI.Controller
             {
                 ErrorLog.RecordException(e);
             }
+            this.CalcEngineSummary = currentUsersSummary;
 
             return list;
         }

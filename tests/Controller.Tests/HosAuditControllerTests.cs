@@ -57,11 +57,16 @@ namespace Controller.Tests
             otherLog.IsShortHaulExceptionUsed = true;
             EmployeeLogController elc = new EmployeeLogController();
             elc.SaveLocalEmployeeLog(other, otherLog);
+            HoursOfServiceSummary currentSummary = new HoursOfServiceSummary();
+            new State().Put(StateConsts.CalcEngineSummary, currentSummary);
 
-            new HosAuditController().PerformServerUpdate();
+            HosAuditController audit = new HosAuditController();
+            audit.PerformServerUpdate();
 
             Assert.False(elc.GetLocalEmployeeLog(other, today).IsShortHaulExceptionUsed);
             Assert.True(currentLog.IsWeeklyResetUsedOverridden);
+            // The screens' summary is still the current user's.
+            Assert.Same(currentSummary, audit.CalcEngineSummary);
         }
 
         internal static User NewUser()
