@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Xml.Serialization;
 using QUADETOR.Shared.ProxyData;
 using QUADETOR.UI.Controller;
 using QUADETOR.UI.Controller.Configuration;
@@ -96,6 +97,16 @@ namespace Services.Tests
 
             logs.DownloadRecordsForCompliance(false);
             Assert.NotNull(logs.GetEmployeeLog(day));
+        }
+
+        [Fact]
+        public void LogDatesKeepTheirCenturyInTheServiceMessages()
+        {
+            XmlSerializer serializer = new XmlSerializer(typeof(EmployeeLog));
+            StringWriter text = new StringWriter();
+            serializer.Serialize(text, new EmployeeLog { LogDate = new DateTime(2051, 3, 1) });
+            EmployeeLog read = (EmployeeLog)serializer.Deserialize(new StringReader(text.ToString()));
+            Assert.Equal(new DateTime(2051, 3, 1), read.LogDate);
         }
 
         [Fact]

@@ -3,7 +3,7 @@ using System;
 namespace QUADETOR.Shared.ProxyData.Utility
 {
     /// <summary>
-    /// Shared string format for DateTime fields in the XML exchange, using a two-digit year and a
+    /// Shared string format for DateTime fields in the XML exchange, using a four-digit year and a
     /// 12-hour clock.
     /// </summary>
     internal class DateTimeSerializer
@@ -22,7 +22,7 @@ namespace QUADETOR.Shared.ProxyData.Utility
             {
                 // The 12-hour "hh" needs the "tt" designator, or 1 AM and 1 PM would produce the
                 // same text.
-                newTs = System.Xml.XmlConvert.ToString(ts, "M/d/yy hh:mm:ss tt");
+                newTs = System.Xml.XmlConvert.ToString(ts, "M/d/yyyy hh:mm:ss tt");
             }
 
             return newTs;
@@ -41,12 +41,13 @@ namespace QUADETOR.Shared.ProxyData.Utility
             {
                 try
                 {
-                    newTs = System.Xml.XmlConvert.ToDateTime(ts, "M/d/yy hh:mm:ss tt");
+                    newTs = System.Xml.XmlConvert.ToDateTime(ts, "M/d/yyyy hh:mm:ss tt");
                 }
                 catch (Exception)
                 {
-                    // Falls back to a culture-dependent parse for text not in the fixed format. If
-                    // this parse also fails, its exception reaches the caller.
+                    // Falls back to a culture-dependent parse for text not in the fixed format,
+                    // such as the earlier two-digit year. If this parse also fails, its exception
+                    // reaches the caller.
                     newTs = DateTime.Parse(ts);
                 }
             }
