@@ -47,6 +47,8 @@ namespace QUADETOR.UI.App.controls
 
             cboOffDuty.DisplayMember = "Key";
             cboOffDuty.ValueMember = "Value";
+            // Cleared first so that loading again does not add the choices twice.
+            cboOffDuty.Items.Clear();
             cboOffDuty.Items.Add(new KeyValuePair<string, TimeOffsetKind>("Now", TimeOffsetKind.Now));
             cboOffDuty.Items.Add(new KeyValuePair<string, TimeOffsetKind>("15 Minutes", TimeOffsetKind.FifeteenMinutes));
             cboOffDuty.Items.Add(new KeyValuePair<string, TimeOffsetKind>("30 Minutes", TimeOffsetKind.ThiryMinutes));
