@@ -16,7 +16,7 @@ public class LogCheckerServiceClient : CFClientBase<ILogCheckerService>, ILogChe
     /// <summary>
     /// The default endpoint of the service.
     /// </summary>
-    public static System.ServiceModel.EndpointAddress EndpointAddress = new System.ServiceModel.EndpointAddress("http://logchecker.example/QUADETORServices/LogCheckerService.svc");
+    public static System.ServiceModel.EndpointAddress EndpointAddress = new System.ServiceModel.EndpointAddress("https://logchecker.example/QUADETORServices/LogCheckerService.svc");
 
     private const string ActionNamespace = "http://www.fleetlogs.example/MobileServices/ILogCheckerService/";
 
@@ -61,7 +61,7 @@ public class LogCheckerServiceClient : CFClientBase<ILogCheckerService>, ILogChe
     {
         CustomBinding binding = new CustomBinding();
         binding.Elements.Add(new TextMessageEncodingBindingElement(MessageVersion.Soap11, Encoding.UTF8));
-        binding.Elements.Add(new HttpTransportBindingElement());
+        binding.Elements.Add(new HttpsTransportBindingElement());
         return binding;
     }
 
